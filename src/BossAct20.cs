@@ -1,0 +1,438 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine.SceneManagement;
+
+public class BossAct20 : MonoBehaviour
+{
+	public float speed = 0.01f;
+	public float hp = 5f;
+	private int attack_flug;
+	public GameObject Shoot1;
+	public GameObject Shoot2;
+
+	private int shoot1_cnt = 2;
+	private int shoot2_cnt = 5;
+	private int shoot2_all_cnt = 3;
+	private int shoot3_cnt = 3;
+	private int shoot1_cnt_real;
+	private int shoot2_cnt_real;
+	private int shoot2_all_cnt_real;
+	private int shoot3_cnt_real;
+	private Animator animator;
+	private int conflict = 0;
+	private float ori_hp;
+	private float attack_wait_time = 0f;
+	private float wait_time = 0f;
+	private bool dead_flug = false;
+	public GameObject boom_point;
+	public GameObject boom_point2;
+	private string lrchk = "R";
+
+	// コイン配置数
+	public int coin_count = 1;
+	// コインプラスの値
+	public int coin_plus = 1;
+	private bool first_motion = true;
+
+	// Use this for initialization
+	void Start ()
+	{
+		animator = transform.GetComponentInChildren<Animator>();
+		ori_hp = hp;
+	}
+    void FixedUpdate()
+	{
+		//HPが0未満になったらDeadなどの処理
+		if (hp < 0) {
+			Dead_act();
+		}
+		if (attack_wait_time > 0) {
+			attack_wait_time -= Time.deltaTime;
+		}
+		if (wait_time > 0) {
+			wait_time -= Time.deltaTime;
+		}
+		if (first_motion) {
+			if (transform.localPosition.x > 180) {
+				transform.position += transform.right * speed * -1;
+			} else {
+				first_motion = false;
+				attack_flug = 1;
+				animator.SetTrigger ("Attack1");
+			}
+		} else {
+			if (conflict == 0 || conflict == 3) {
+				if (wait_time <= 0) {
+					if (attack_flug == 1) {
+						
+					} else if (attack_flug == 2 || attack_flug == 4) {
+						if (attack_wait_time > 0) {
+							if (!animator.GetCurrentAnimatorStateInfo (0).IsName ("Idle")) {
+								animator.SetTrigger ("Idle");
+							}
+						} else {
+							if (transform.localScale.x == 1) {
+								if (transform.localPosition.y < -150 || transform.localPosition.x > -177) {
+									if (transform.localPosition.y < -150) {
+										transform.position += transform.up * 0.01f;
+									}
+									if (transform.localPosition.x > -177) {
+										transform.position += transform.right * -0.02f;
+									}
+								} else {
+									if (attack_flug == 2) {
+										if (!animator.GetCurrentAnimatorStateInfo (0).IsName ("Attack_2")) {
+											animator.SetTrigger ("Attack2");
+										}
+									} else if (attack_flug == 4) {
+										if (!animator.GetCurrentAnimatorStateInfo (0).IsName ("Attack_3")) {
+											animator.SetTrigger ("Attack3");
+										}
+									}
+								}
+							} else {
+								if (transform.localPosition.y < -150 || transform.localPosition.x < -177) {
+									if (transform.localPosition.y < -150) {
+										transform.position += transform.up * 0.01f;
+									}
+									if (transform.localPosition.x < -177) {
+										transform.position += transform.right * 0.02f;
+									}
+								} else {
+									if (attack_flug == 2) {
+										if (!animator.GetCurrentAnimatorStateInfo (0).IsName ("Attack_2")) {
+											animator.SetTrigger ("Attack2");
+										}
+									} else if (attack_flug == 4) {
+										if (!animator.GetCurrentAnimatorStateInfo (0).IsName ("Attack_3")) {
+											animator.SetTrigger ("Attack3");
+										}
+									}
+								}
+							}
+						}
+					} else if (attack_flug == 3) {
+						if (lrchk == "L") {
+							if (transform.localScale.x == 1) {
+								transform.localScale = new Vector3 ( -1f,  transform.localScale.y,  transform.localScale.z); 
+							}
+							if (transform.localPosition.y > -312 || transform.localPosition.x > -515) {
+								if (this.transform.GetComponent<BoxCollider2D> ().enabled) {
+									this.transform.GetComponent<BoxCollider2D> ().enabled = false;
+								}
+								if (transform.localPosition.y > -312) {
+									transform.position += transform.up * -0.01f;
+								}
+								if (transform.localPosition.x > -515) {
+									transform.position += transform.right * -0.02f;
+								}
+							} else {
+								this.transform.GetComponent<BoxCollider2D> ().enabled = true;
+								attack_flug = 1;
+								animator.SetTrigger ("Attack1");
+							}
+						} else {
+							if (transform.localScale.x == -1) {
+								transform.localScale = new Vector3 ( 1f,  transform.localScale.y,  transform.localScale.z); 
+							}
+							if (transform.localPosition.y > -312 || transform.localPosition.x < 180) {
+								if (this.transform.GetComponent<BoxCollider2D> ().enabled) {
+									this.transform.GetComponent<BoxCollider2D> ().enabled = false;
+								}
+								if (transform.localPosition.y > -312) {
+									transform.position += transform.up * -0.01f;
+								}
+								if (transform.localPosition.x < 180) {
+									transform.position += transform.right * 0.02f;
+								}
+							} else {
+								this.transform.GetComponent<BoxCollider2D> ().enabled = true;
+								attack_flug = 1;
+								animator.SetTrigger ("Attack1");
+							}
+						}
+
+
+					}
+				}
+			} else if (conflict == 1) {
+				if (transform.localScale.x == 1) {
+					if (transform.localPosition.x < 377) {
+						transform.Translate (Vector3.right * (speed * Time.deltaTime));
+						transform.position += transform.right * speed;
+					}
+				} else {
+					transform.Translate (Vector3.left * (speed * Time.deltaTime));
+					transform.position += transform.right * (speed * 2 * -1);
+				}
+			} else if (conflict == 2) {
+				if (transform.localScale.x == 1) {
+					if (transform.localPosition.x < 377) {
+						transform.position += transform.right * speed;
+					}
+				} else {
+					transform.position += transform.right * speed;
+				}
+			}
+		}
+	}
+	public void Shoot1Act() {
+		GameObject bullet = Instantiate (Shoot1, boom_point.transform.position, boom_point.transform.rotation) as GameObject;
+		bullet.transform.parent = GameObject.Find("CharacterPanel").transform;
+		if (this.name == "Boss20(Clone)") {
+			bullet.GetComponent<BossShoot_1_Act> ().hp = 93000;
+		}
+		// 発射カウントを増やす
+		shoot1_cnt_real++;
+		// 発射カウントが指定値に達していない場合
+		if (shoot1_cnt > shoot1_cnt_real){
+			StartCoroutine("Shoot1_again");
+		} else {    //達した場合
+			wait_time = 2;
+			shoot1_cnt_real = 0;
+			int attack = Random.Range (0, 2);
+			if (attack == 0) {
+				attack_flug = 2;
+				attack_wait_time = 2;
+			} else {
+				attack_flug = 4;
+				attack_wait_time = 2;
+			}
+		}
+	}
+
+	IEnumerator Shoot1_again()
+	{
+		yield return new WaitForSeconds (6f);
+		animator.SetTrigger ("Attack1");
+	}
+	/// <summary>
+	/// 別のColliderと接触した時の処理
+	/// </summary>
+	/// <param name="col">接触したCollider</param>
+	void OnTriggerEnter2D (Collider2D col)
+	{
+		if (col.tag == "Knight" || col.tag == "Fire" || col.tag == "Sword" || col.tag == "Skill") {
+			int rogin_a = 0;
+			int rogin_m = 0;
+			int rogin_c = 0;
+			if (GameObject.Find ("SceneManager").GetComponent<StageManger> () != null) {
+				rogin_a = GameObject.Find ("SceneManager").GetComponent<StageManger> ().point_a;
+				rogin_m = GameObject.Find ("SceneManager").GetComponent<StageManger> ().point_m;
+				rogin_c = GameObject.Find ("SceneManager").GetComponent<StageManger> ().point_c;
+			} else if (GameObject.Find ("SceneManager").GetComponent<StageBossManger> () != null) {
+				rogin_a = GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().point_a;
+				rogin_m = GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().point_m;
+				rogin_c = GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().point_c;
+			} 
+			if (PlayerPrefs.GetInt ("cri_plus", 0) > 0) {
+				rogin_c += Mathf.CeilToInt(rogin_c * (PlayerPrefs.GetInt ("cri_plus", 0) * 0.01f));
+			}
+			float percent = rogin_c / 100f;
+			float rand = 1;
+			if (Random.Range (1.0f, 100.0f) <= percent) {
+				rand = Random.Range(5.0f, 10.0f);
+			}
+			if (col.tag == "Knight") {
+				conflict = 1;
+				hp = hp - 1 * rand;
+			} else if (col.tag == "Fire") {
+				conflict = 3;
+				hp = hp - ((1 * rogin_m / 100f) * rand);
+			} else if (col.tag == "Sword") {
+				conflict = 2;
+				hp = hp - ((3*rogin_m/100f) * rand);
+			} else if (col.tag == "Skill") {
+				conflict = 2;
+				hp = hp - ((3*rogin_a/100f) * rand);
+				GameObject.Find("SceneManager").GetComponent<StageBossManger>().Sword_hit();
+			}
+			if (rand > 1) {
+				PlayCriticalParticle ();
+			}
+			PlayHitParticle ();
+		}
+	}
+	public void PlayCriticalParticle() {
+		GameObject.Find("Camera").GetComponent<CameraShake>().shake = 0.5f;
+		GameObject obj = Resources.Load("Prefabs/Critical") as GameObject;
+		Vector3 pos = this.transform.position;
+		pos.y += 0.5f;
+		if (this.transform.localScale.x == 1) {
+			pos.x -= 0.1f;
+		} else {
+			pos.x += 0.2f;
+		}
+		GameObject instance = Instantiate(obj, pos, this.transform.rotation) as GameObject;
+		instance.transform.parent = GameObject.Find("CharacterPanel").transform;
+	}
+
+	public void PlayFireParticle() {
+		StartCoroutine("StopFireParticle");
+	}
+	IEnumerator StopFireParticle()
+	{
+		yield return new WaitForSeconds(1f);
+	}
+	/*エフェクトの再生*/
+	public void PlayHitParticle() {
+		GameObject obj = Resources.Load("Prefabs/Ray") as GameObject;
+		Vector3 pos = this.transform.position;
+		pos.y += 0.1f;
+		if (this.transform.localScale.x == 1) {
+			pos.x -= 0.1f;
+		} else {
+			pos.x += 0.1f;
+		}
+		GameObject instance = Instantiate(obj, pos, this.transform.rotation) as GameObject;
+		instance.transform.parent = GameObject.Find("CharacterPanel").transform;
+		StartCoroutine("StopHitParticle");
+	}
+	IEnumerator StopHitParticle()
+	{
+		float wait_second = 0.1f;
+		if (conflict == 2) {
+			wait_second = 0.15f;
+		} else {
+			wait_second = 0.3f;
+		}
+		yield return new WaitForSeconds(wait_second);
+		conflict = 0;
+		if (hp < ori_hp / 3) {
+			shoot1_cnt = 3;
+			shoot3_cnt = 4;
+			animator.speed = 2;
+		}
+	}
+
+	private void Dead_act() {
+		if (dead_flug == false) {
+			dead_flug = true;
+			for (int i = 0; i < coin_count; i++) {
+				GameObject obj = Resources.Load("Prefabs/Coin") as GameObject;
+				GameObject instance = Instantiate(obj, this.transform.position, this.transform.rotation) as GameObject;
+				instance.GetComponent<CoinAct>().coin_plus = coin_plus;
+				instance.transform.parent = GameObject.Find("CharacterPanel").transform;
+			}
+			GameObject[] means = GameObject.FindGameObjectsWithTag("Mob");
+			foreach (GameObject mean in means)
+			{
+				if (mean.GetComponent<BossShoot_1_Act>()) {
+					Destroy (mean);
+				}
+			}
+			this.transform.GetComponent<BoxCollider2D>().enabled = false;
+			animator.SetTrigger("Idle");
+			GameObject.Find("SceneManager").GetComponent<StageBossManger>().coin += coin_count;
+			// 発射カウントをリセット
+			shoot1_cnt_real = shoot1_cnt;
+			shoot2_cnt_real = shoot2_cnt;
+			shoot2_all_cnt_real = shoot2_all_cnt;
+			if (animator.speed != 1) {
+				animator.speed = 1;
+			}
+			attack_flug = 1;
+			PlayFlow ();
+			PlayerPrefs.SetInt("Portal", 1);
+		}
+	}
+	public void Shoot2Act() {
+		// 発射カウントを増やす
+		shoot2_cnt_real++;
+		// 発射カウントが指定値に達していない場合
+		if (shoot2_cnt > shoot2_cnt_real){
+			GameObject bullet = Instantiate (Shoot2, boom_point2.transform.position, boom_point2.transform.rotation) as GameObject;
+			bullet.transform.parent = GameObject.Find("CharacterPanel").transform;
+			StartCoroutine("Shoot2_again");
+		} else {    //達した場合
+			shoot2_all_cnt_real++;
+			if (shoot2_all_cnt > shoot2_all_cnt_real) {
+				StartCoroutine("Shoot2_all_again");
+			} else {
+				animator.SetTrigger ("Move");
+				wait_time = 2;
+				shoot2_cnt_real = 0;
+				shoot2_all_cnt_real = 0;
+				int attack = Random.Range (0, 2);
+				if (attack == 0) {
+					lrchk = "L";
+				} else {
+					lrchk = "R";
+				}
+				attack_flug = 3;
+			}
+		}
+	}
+
+	IEnumerator Shoot2_again()
+	{
+		yield return new WaitForSeconds (0.2f);
+		Shoot2Act ();
+	}
+	IEnumerator Shoot2_all_again()
+	{
+		yield return new WaitForSeconds (1f);
+		shoot2_cnt_real = 0;
+		Shoot2Act ();
+	}
+	public void PlayFlow () {
+		if (GameObject.Find("SceneManager").GetComponent<StageBossManger>().hp > 0) {
+			StartCoroutine("before_PlayFlow");
+			GameObject.FindGameObjectWithTag ("Knight").GetComponent<BoxCollider2D> ().enabled = false;
+		}
+	}
+	IEnumerator before_PlayFlow()
+	{
+		yield return new WaitForSeconds (0.3f);
+		GameObject[] coins  = GameObject.FindGameObjectsWithTag("Coin");
+		foreach (GameObject _coin in coins) {
+			if (_coin.GetComponent<CoinAct>() != null) {
+				_coin.GetComponent<CoinAct>().Pick_clear();
+			} else if (_coin.GetComponent<ItemAct>() != null) {
+				_coin.GetComponent<ItemAct>().Pick_clear();
+			}
+		}
+		// スコアを足す
+		long all_coin = long.Parse (PlayerPrefs.GetString ("coin", "0")) + GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().coin;
+		PlayerPrefs.SetString ("coin", all_coin.ToString ());
+		StartCoroutine("PlayFlow2");
+	}
+	IEnumerator PlayFlow2()
+	{
+		yield return new WaitForSeconds (1f);
+		GameObject.Find("SceneManager").transform.GetComponent<StageBossManger>().GameSuccess();
+	}
+	public void Shoot3Act() {
+		// 発射カウントを増やす
+		shoot3_cnt_real++;
+		// 発射カウントが指定値に達していない場合
+		if (shoot3_cnt > shoot3_cnt_real){
+			int rand = 0;
+			while (PlayerPrefs.GetInt ("boss_target_num", 0) == rand || rand == 0) {
+				rand = Random.Range (1, 8);
+			}
+			PlayerPrefs.SetInt ("boss_target_num", rand);
+			string target = "BossShoot3_" + rand;
+			GameObject.Find("CharacterPanel").transform.Find (target).gameObject.SetActive(true);
+			StartCoroutine("Shoot3_again");
+		} else {    //達した場合
+			animator.SetTrigger ("Move");
+			wait_time = 2;
+			shoot3_cnt_real = 0;
+			int attack = Random.Range (0, 2);
+			if (attack == 0) {
+				lrchk = "L";
+			} else {
+				lrchk = "R";
+			}
+			attack_flug = 3;
+		}
+	}
+
+	IEnumerator Shoot3_again()
+	{
+		yield return new WaitForSeconds (1f);
+		Shoot3Act ();
+	}
+}

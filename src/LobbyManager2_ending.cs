@@ -1,0 +1,953 @@
+using UnityEngine;
+using UnityEngine.Advertisements;
+using System.Collections;
+using System;
+using Fungus;
+
+public class LobbyManager2_ending : MonoBehaviour {
+
+	public GameObject knight;
+	public GameObject seller;
+	public GameObject shop;
+	[HideInInspector]public string p_item;
+	[HideInInspector]public GameObject p_obj;
+
+	private string[] pitems;	// 아이템 아이디
+	private string[] eitems;
+
+	public AudioClip stage_sound;
+	private Animator animator;
+	private Animator seller_animator;
+	private float move_time = 0f;
+	
+	private bool title_setup = false;
+	public GameObject before_center;
+
+	private GameObject knight_position;
+
+
+	void OnEnable(){
+		// 광고횟수 체크
+		string saveAdsTime = PlayerPrefs.GetString ("SaveAdsTime", System.DateTime.Now.ToString ());
+		DateTime saveDateTime = DateTime.Parse(saveAdsTime);
+		TimeSpan compareTime = DateTime.Today - saveDateTime;
+		if (compareTime.TotalSeconds > 0) {
+			PlayerPrefs.SetInt("ads_count", 5);
+		}
+		if (Application.loadedLevelName == "Lobby_title" || Application.loadedLevelName == "Lobby_title2") {
+		}else {	// 타이틀 화면이 아니면 
+			// 강화, 상점 알림 체크
+			CheckSellMark ();
+			FreeGold_check ();
+		}
+	}
+
+	void Start () {
+		if (PlayerPrefs.GetInt ("Portal", 0) == 1) {
+			GameObject.Find ("House/CharacterPanel").transform.FindChild ("Portal").gameObject.SetActive (true);
+		} else {
+			GameObject.Find ("House/CharacterPanel").transform.FindChild ("Portal").gameObject.SetActive (false);
+		}
+
+		if (PlayerPrefs.GetString("SaveLastTime", "none")=="none"){
+			PlayerPrefs.SetString("SaveLastTime", System.DateTime.Now.ToString());
+		}
+		Time.timeScale = 1;
+		// 착용장비
+		string pi = PlayerPrefs.GetString("pitems", "1|17|33|49");
+		string ei = PlayerPrefs.GetString("eitems", "#1#|#17#|#33#|#49#");
+		pitems = pi.Split('|');
+		eitems = ei.Split('|');	
+		// 타이틀 화면이 아니면
+		if (Application.loadedLevelName == "Lobby_title" || Application.loadedLevelName == "Lobby_title2") {
+
+		}else {
+			// 버튼 on/off
+			if (Debug.isDebugBuild)
+			{
+				GameObject.Find("UIPanel").transform.FindChild("Debug_reset").transform.gameObject.SetActive(true);
+			}
+			GameObject.Find ("GoHouse").GetComponent<UIButton> ().isEnabled = false;
+			animator = knight.transform.GetComponentInChildren<Animator> ();
+			seller_animator = seller.transform.GetComponentInChildren<Animator> ();
+			title_setup = true;
+			// 강화, 상점 알림 체크
+			CheckSellMark ();
+		}
+		// 스테이지 버튼 set
+		int cs_id = 11;
+		if (PlayerPrefs.GetInt("c_stage_id") != 0){
+			cs_id = PlayerPrefs.GetInt("c_stage_id");
+		}		
+		if (Application.loadedLevelName == "Lobby" || Application.loadedLevelName == "Lobby_title") {
+			if (cs_id >= 111){
+				cs_id = 105;	// 데모용
+			}
+		}
+
+		GameObject.Find (cs_id.ToString ()).transform.FindChild ("point").gameObject.SetActive (true);
+		knight_position = GameObject.Find (cs_id.ToString ()).transform.parent.transform.parent.gameObject;
+
+		GameObject[] sbs = GameObject.FindGameObjectsWithTag ("stage_btn");
+		foreach (GameObject go in sbs) {			
+			if (int.Parse(go.name) <= cs_id){
+				go.GetComponent <UIButton> ().isEnabled = true;
+				if (int.Parse(go.name) < cs_id && cs_id != 11){
+					if (int.Parse(go.name) % 5 == 0){
+						if (go.name == "15" || go.name == "35" || go.name == "55" || go.name == "75" || go.name == "95"){
+							go.GetComponent<UISprite>().spriteName = "MapStageClear_3";
+							go.GetComponent<UIButton>().normalSprite = "MapStageClear_3";
+							go.GetComponent<UIButton>().pressedSprite = "MapStageClear_3_1";
+						}else{
+							go.GetComponent<UISprite>().spriteName = "MapStageClear_2";
+							go.GetComponent<UIButton>().normalSprite = "MapStageClear_2";
+							go.GetComponent<UIButton>().pressedSprite = "MapStageClear_2_1";
+						}
+					}else{
+						go.GetComponent<UISprite>().spriteName = "MapStageClear_1";
+						go.GetComponent<UIButton>().normalSprite = "MapStageClear_1";
+						go.GetComponent<UIButton>().pressedSprite = "MapStageClear_1_1";
+					}
+				}
+			}else{
+				go.GetComponent<UIButton> ().isEnabled = false;
+			}
+		}
+
+		Knight_change ();
+
+		// 던전잠금, 이펙트
+		if (PlayerPrefs.GetInt("lock_clear", 0) == 1){
+			DungeonSet_zero();
+			StartCoroutine("LockEffAct");
+		}else{
+			before_center = GameObject.Find("House");
+			if(Application.loadedLevelName == "Lobby" || Application.loadedLevelName == "Lobby2"){
+				if (PlayerPrefs.GetInt("LobbyFlug", 0) == 1){
+					DungeonSet_zero();
+				}else{
+					DungeonSet();
+				}				
+			}else{
+				DungeonSet_zero();
+			}
+		}
+		StartCoroutine("ForIdle");
+		// 집분위기로 오면 상점열리게
+		StartCoroutine("ForShop");
+	}
+
+	IEnumerator ForIdle(){
+		yield return new WaitForSeconds(0.2f);
+		animator.SetTrigger ("Idle");
+	}
+	IEnumerator ForShop(){
+		yield return new WaitForSeconds(1f);
+		GoShop ();
+		StartCoroutine("ShopFlowStart");
+	}
+
+	IEnumerator ShopFlowStart(){
+		yield return new WaitForSeconds(1f);
+		GameObject.Find("UIPanel").transform.FindChild("WhitePanel").gameObject.SetActive(true);
+		GameObject.Find ("FlowObj").transform.FindChild ("Flowchart1").GetComponent<Flowchart> ().ExecuteBlock ("Start");
+	}
+	public void ShopFlowEnd(){
+		GameObject.Find("UIPanel").transform.FindChild("WhitePanel").gameObject.SetActive(false);
+		if (PlayerPrefs.GetInt ("Stone", 0) > 0) {
+			GameObject.Find("UIPanel").transform.FindChild("WhitePanel").gameObject.SetActive(true);
+			GameObject.Find ("FlowObj").transform.FindChild ("Flowchart2").GetComponent<Flowchart> ().ExecuteBlock ("Start");
+		}else{
+			GameObject.Find("UIPanel").transform.FindChild("WhitePanel").gameObject.SetActive(true);
+			GameObject.Find ("FlowObj").transform.FindChild ("Flowchart2_2").GetComponent<Flowchart> ().ExecuteBlock ("Start");
+		}
+	}
+	public void ShopFlowEnd2(){
+		GameObject.Find("UIPanel").transform.FindChild("WhitePanel").gameObject.SetActive(false);
+	}
+
+	IEnumerator ForGoDungeon(){
+		yield return new WaitForSeconds(0.2f);
+		GoDungeon ();
+	}
+
+	public void DungeonSet_zero(){
+		if (PlayerPrefs.GetInt ("c_stage_id", 0) >= 201) {
+			GameObject.Find ("Dungeon20").transform.FindChild ("Panel").gameObject.SetActive (false);
+		}
+		if (PlayerPrefs.GetInt ("c_stage_id", 0) >= 191) {
+			GameObject.Find ("Dungeon19").transform.FindChild ("Panel").gameObject.SetActive (false);
+		}
+		if (PlayerPrefs.GetInt ("c_stage_id", 0) >= 181) {
+			GameObject.Find ("Dungeon18").transform.FindChild ("Panel").gameObject.SetActive (false);
+		}
+		if (PlayerPrefs.GetInt ("c_stage_id", 0) >= 171) {
+			GameObject.Find ("Dungeon17").transform.FindChild ("Panel").gameObject.SetActive (false);
+		}
+		if (PlayerPrefs.GetInt ("c_stage_id", 0) >= 161) {
+			GameObject.Find ("Dungeon16").transform.FindChild ("Panel").gameObject.SetActive (false);
+		}
+		if (PlayerPrefs.GetInt ("c_stage_id", 0) >= 151) {
+			GameObject.Find ("Dungeon15").transform.FindChild ("Panel").gameObject.SetActive (false);
+		}
+		if (PlayerPrefs.GetInt ("c_stage_id", 0) >= 141) {
+			GameObject.Find ("Dungeon14").transform.FindChild ("Panel").gameObject.SetActive (false);
+		}
+		if (PlayerPrefs.GetInt ("c_stage_id", 0) >= 131) {
+			GameObject.Find ("Dungeon13").transform.FindChild ("Panel").gameObject.SetActive (false);
+		}
+		if (PlayerPrefs.GetInt ("c_stage_id", 0) >= 121) {
+			GameObject.Find ("Dungeon12").transform.FindChild ("Panel").gameObject.SetActive (false);
+		}
+	}
+		
+	private void DungeonSet(){
+		if (Application.loadedLevelName == "Lobby_title2" || Application.loadedLevelName == "Lobby2") {
+			if (PlayerPrefs.GetInt ("c_stage_id", 0) >= 201) {
+				GameObject.Find ("Dungeon20").transform.FindChild ("Panel").gameObject.SetActive (false);
+			}
+			if (PlayerPrefs.GetInt ("c_stage_id", 0) >= 191) {
+				GameObject.Find ("Dungeon19").transform.FindChild ("Panel").gameObject.SetActive (false);
+			}
+			if (PlayerPrefs.GetInt ("c_stage_id", 0) >= 181) {
+				GameObject.Find ("Dungeon18").transform.FindChild ("Panel").gameObject.SetActive (false);
+			}
+			if (PlayerPrefs.GetInt ("c_stage_id", 0) >= 171) {
+				GameObject.Find ("Dungeon17").transform.FindChild ("Panel").gameObject.SetActive (false);
+			}
+			if (PlayerPrefs.GetInt ("c_stage_id", 0) >= 161) {
+				GameObject.Find ("Dungeon16").transform.FindChild ("Panel").gameObject.SetActive (false);
+			}
+			if (PlayerPrefs.GetInt ("c_stage_id", 0) >= 151) {
+				GameObject.Find ("Dungeon15").transform.FindChild ("Panel").gameObject.SetActive (false);
+			}
+			if (PlayerPrefs.GetInt ("c_stage_id", 0) >= 141) {
+				GameObject.Find ("Dungeon14").transform.FindChild ("Panel").gameObject.SetActive (false);
+			}
+			if (PlayerPrefs.GetInt ("c_stage_id", 0) >= 131) {
+				GameObject.Find ("Dungeon13").transform.FindChild ("Panel").gameObject.SetActive (false);
+			}
+			if (PlayerPrefs.GetInt ("c_stage_id", 0) >= 121) {
+				GameObject.Find ("Dungeon12").transform.FindChild ("Panel").gameObject.SetActive (false);
+			}
+		}else{
+			if (PlayerPrefs.GetInt ("c_stage_id", 0) >= 101) {
+				GameObject.Find ("Dungeon10").transform.FindChild ("Panel").gameObject.SetActive (false);
+			}
+			if (PlayerPrefs.GetInt ("c_stage_id", 0) >= 91) {
+				GameObject.Find ("Dungeon09").transform.FindChild ("Panel").gameObject.SetActive (false);
+			}
+			if (PlayerPrefs.GetInt ("c_stage_id", 0) >= 81) {
+				GameObject.Find ("Dungeon08").transform.FindChild ("Panel").gameObject.SetActive (false);
+			}
+			if (PlayerPrefs.GetInt ("c_stage_id", 0) >= 71) {
+				GameObject.Find ("Dungeon07").transform.FindChild ("Panel").gameObject.SetActive (false);
+			}
+			if (PlayerPrefs.GetInt ("c_stage_id", 0) >= 61) {
+				GameObject.Find ("Dungeon06").transform.FindChild ("Panel").gameObject.SetActive (false);
+			}
+			if (PlayerPrefs.GetInt ("c_stage_id", 0) >= 51) {
+				GameObject.Find ("Dungeon05").transform.FindChild ("Panel").gameObject.SetActive (false);
+			}
+			if (PlayerPrefs.GetInt ("c_stage_id", 0) >= 41) {
+				GameObject.Find ("Dungeon04").transform.FindChild ("Panel").gameObject.SetActive (false);
+			}
+			if (PlayerPrefs.GetInt ("c_stage_id", 0) >= 31) {
+				GameObject.Find ("Dungeon03").transform.FindChild ("Panel").gameObject.SetActive (false);
+			}
+			if (PlayerPrefs.GetInt ("c_stage_id", 0) >= 21) {
+				GameObject.Find ("Dungeon02").transform.FindChild ("Panel").gameObject.SetActive (false);
+			}
+		}
+
+		StartCoroutine("DungeonSet2");
+	}
+	IEnumerator DungeonSet2(){
+		yield return new WaitForSeconds(0.01f);		
+		Vector3 pos = knight_position.transform.localPosition;
+		pos.y = pos.y * -1;
+		SpringPanel.Begin (GameObject.Find("ScrollView").gameObject, pos, 1000);
+		before_center = knight_position;
+		GameObject.Find ("GoHouse").GetComponent<UIButton> ().isEnabled = true;
+		GameObject.Find("GoDown").GetComponent<UIButton> ().isEnabled=false;
+	}
+
+	IEnumerator LockEffAct(){
+		yield return new WaitForSeconds(1f);
+		if (PlayerPrefs.GetInt ("c_stage_id") == 21) {
+			GameObject.Find ("Dungeon02").transform.FindChild ("Panel").gameObject.SetActive (true);
+			GameObject.Find("Dungeon02").transform.FindChild ("Stage").gameObject.SetActive (false);
+			GameObject.Find ("ScrollView/Grid").GetComponent<UICenterOnChild> ().CenterOn (GameObject.Find ("ScrollView/Grid/Dungeon02").transform);
+			GameObject.Find("Dungeon02").transform.FindChild ("Panel/Lock/Lock2").GetComponent<LockAct> ().LockEff_On ();
+			before_center = GameObject.Find("Dungeon02");
+		}else if (PlayerPrefs.GetInt ("c_stage_id") == 31) {
+			GameObject.Find ("Dungeon03").transform.FindChild ("Panel").gameObject.SetActive (true);
+			GameObject.Find("Dungeon03").transform.FindChild ("Stage").gameObject.SetActive (false);
+			GameObject.Find ("ScrollView/Grid").GetComponent<UICenterOnChild> ().CenterOn (GameObject.Find ("ScrollView/Grid/Dungeon03").transform);
+			GameObject.Find("Dungeon03").transform.FindChild ("Panel/Lock/Lock2").GetComponent<LockAct> ().LockEff_On ();
+			before_center = GameObject.Find("Dungeon03");
+		}else if (PlayerPrefs.GetInt ("c_stage_id") == 41) {
+			GameObject.Find ("Dungeon04").transform.FindChild ("Panel").gameObject.SetActive (true);
+			GameObject.Find("Dungeon04").transform.FindChild ("Stage").gameObject.SetActive (false);
+			GameObject.Find ("ScrollView/Grid").GetComponent<UICenterOnChild> ().CenterOn (GameObject.Find ("ScrollView/Grid/Dungeon04").transform);
+			GameObject.Find("Dungeon04").transform.FindChild ("Panel/Lock/Lock2").GetComponent<LockAct> ().LockEff_On ();
+			before_center = GameObject.Find("Dungeon04");
+		}else if (PlayerPrefs.GetInt ("c_stage_id") == 51) {
+			GameObject.Find ("Dungeon05").transform.FindChild ("Panel").gameObject.SetActive (true);
+			GameObject.Find("Dungeon05").transform.FindChild ("Stage").gameObject.SetActive (false);
+			GameObject.Find ("ScrollView/Grid").GetComponent<UICenterOnChild> ().CenterOn (GameObject.Find ("ScrollView/Grid/Dungeon05").transform);
+			GameObject.Find("Dungeon05").transform.FindChild ("Panel/Lock/Lock2").GetComponent<LockAct> ().LockEff_On ();
+			before_center = GameObject.Find("Dungeon05");
+		}else if (PlayerPrefs.GetInt ("c_stage_id") == 61) {
+			GameObject.Find ("Dungeon06").transform.FindChild ("Panel").gameObject.SetActive (true);
+			GameObject.Find("Dungeon06").transform.FindChild ("Stage").gameObject.SetActive (false);
+			GameObject.Find ("ScrollView/Grid").GetComponent<UICenterOnChild> ().CenterOn (GameObject.Find ("ScrollView/Grid/Dungeon06").transform);
+			GameObject.Find("Dungeon06").transform.FindChild ("Panel/Lock/Lock2").GetComponent<LockAct> ().LockEff_On ();
+			before_center = GameObject.Find("Dungeon06");
+		}else if (PlayerPrefs.GetInt ("c_stage_id") == 71) {
+			GameObject.Find ("Dungeon07").transform.FindChild ("Panel").gameObject.SetActive (true);
+			GameObject.Find("Dungeon07").transform.FindChild ("Stage").gameObject.SetActive (false);
+			GameObject.Find ("ScrollView/Grid").GetComponent<UICenterOnChild> ().CenterOn (GameObject.Find ("ScrollView/Grid/Dungeon07").transform);
+			GameObject.Find("Dungeon07").transform.FindChild ("Panel/Lock/Lock2").GetComponent<LockAct> ().LockEff_On ();
+			before_center = GameObject.Find("Dungeon07");
+		}else if (PlayerPrefs.GetInt ("c_stage_id") == 81) {
+			GameObject.Find ("Dungeon08").transform.FindChild ("Panel").gameObject.SetActive (true);
+			GameObject.Find("Dungeon08").transform.FindChild ("Stage").gameObject.SetActive (false);
+			GameObject.Find ("ScrollView/Grid").GetComponent<UICenterOnChild> ().CenterOn (GameObject.Find ("ScrollView/Grid/Dungeon08").transform);
+			GameObject.Find("Dungeon08").transform.FindChild ("Panel/Lock/Lock2").GetComponent<LockAct> ().LockEff_On ();
+			before_center = GameObject.Find("Dungeon08");
+		}else if (PlayerPrefs.GetInt ("c_stage_id") == 91) {
+			GameObject.Find ("Dungeon09").transform.FindChild ("Panel").gameObject.SetActive (true);
+			GameObject.Find("Dungeon09").transform.FindChild ("Stage").gameObject.SetActive (false);
+			GameObject.Find ("ScrollView/Grid").GetComponent<UICenterOnChild> ().CenterOn (GameObject.Find ("ScrollView/Grid/Dungeon09").transform);
+			GameObject.Find("Dungeon09").transform.FindChild ("Panel/Lock/Lock2").GetComponent<LockAct> ().LockEff_On ();
+			before_center = GameObject.Find("Dungeon09");
+		}else if (PlayerPrefs.GetInt ("c_stage_id") == 101) {
+			GameObject.Find ("Dungeon10").transform.FindChild ("Panel").gameObject.SetActive (true);
+			GameObject.Find("Dungeon10").transform.FindChild ("Stage").gameObject.SetActive (false);
+			GameObject.Find ("ScrollView/Grid").GetComponent<UICenterOnChild> ().CenterOn (GameObject.Find ("ScrollView/Grid/Dungeon10").transform);
+			GameObject.Find("Dungeon10").transform.FindChild ("Panel/Lock/Lock2").GetComponent<LockAct> ().LockEff_On ();
+			before_center = GameObject.Find("Dungeon10");
+		}
+	}
+
+	IEnumerator Button_motion(){
+		yield return new WaitForSeconds(1.5f);
+		GameObject.Find("UIRoot").transform.FindChild("UIPanel").transform.gameObject.SetActive(true);
+
+		// 리셋버튼 활성화
+		if (Debug.isDebugBuild)
+		{
+			GameObject.Find("UIPanel").transform.FindChild("Debug_reset").transform.gameObject.SetActive(true);
+		}
+
+		GameObject.Find ("GoHouse").GetComponent<UIButton> ().isEnabled = false;
+		animator = knight.transform.GetComponentInChildren<Animator> ();
+		seller_animator = seller.transform.GetComponentInChildren<Animator> ();
+		title_setup = true;
+
+		// 강화, 상점 알림 체크
+		CheckSellMark ();
+	}
+
+	private float fgchk_time = 0;
+	void FixedUpdate () {		
+		if (DateTime.Now.Hour == 0){
+			if (DateTime.Now.Minute == 0){
+				if (DateTime.Now.Second == 0){
+					if (PlayerPrefs.GetInt ("ads_count", 0) < 5) {
+						PlayerPrefs.SetInt ("ads_count", 5);
+					}
+				}
+			}
+		}
+		// 무료골드 체크
+		fgchk_time += Time.deltaTime;
+		if (fgchk_time > 60f) {
+			fgchk_time = 0;
+			FreeGold_check ();
+		}
+
+		if(title_setup){			
+			if (animator.GetCurrentAnimatorStateInfo(0).IsName("Move")){
+				if (knight.transform.localScale.x == 1){
+					if (knight.transform.localPosition.x < 110){						
+						knight.transform.position += transform.right * 0.006f;
+					}else{
+						Vector3 scales = knight.transform.localScale;
+						scales.x = -1f;
+						knight.transform.localScale = scales;
+					}
+				}else{					
+					if (knight.transform.localPosition.x > -340){						
+						knight.transform.position += transform.right * -0.006f;
+					}else{
+						Vector3 scales = knight.transform.localScale;
+						scales.x = 1f;
+						knight.transform.localScale = scales;
+					}
+				}
+			}
+
+			GameObject.Find ("ScrollView/Grid").GetComponent<UICenterOnChild> ().onCenter = new UICenterOnChild.OnCenterCallback (knowWhatIsCentered);
+		}
+	}
+		
+	public void knowWhatIsCentered(GameObject _centeredItem) {
+		
+		if (_centeredItem != before_center) {
+			if (_centeredItem != GameObject.Find ("House")) {
+				GameObject.Find ("GoHouse").GetComponent<UIButton> ().isEnabled = true;
+				GameObject.Find ("Shop").GetComponent<TweenPosition> ().PlayReverse ();
+				seller_animator.SetTrigger ("Walk");
+				if (_centeredItem == knight_position) {
+					GameObject.Find ("GoDown").GetComponent<UIButton> ().isEnabled = false;
+				} else {
+					GameObject.Find ("GoDown").GetComponent<UIButton> ().isEnabled = true;
+				}
+
+				if (_centeredItem == GameObject.Find ("Dungeon01") || _centeredItem == GameObject.Find ("House")){
+					if (Application.loadedLevelName == "Lobby" || Application.loadedLevelName == "Lobby_title") {
+						GameObject.Find ("BGSprite").GetComponent<UISprite> ().spriteName = "LobbyBack_2";
+					}else{
+						GameObject.Find ("BGSprite").GetComponent<UISprite> ().spriteName = "LobbyBack_2_2";
+					}
+				}else{
+					GameObject.Find ("BGSprite").GetComponent<UISprite> ().spriteName = "MapSelect_back";
+				}
+			}else{
+				GameObject.Find ("GoHouse").GetComponent<UIButton> ().isEnabled = false;
+				if (_centeredItem == knight_position) {
+					GameObject.Find ("GoDown").GetComponent<UIButton> ().isEnabled = false;
+				} else {
+					GameObject.Find ("GoDown").GetComponent<UIButton> ().isEnabled = true;
+				}
+				if (_centeredItem == GameObject.Find ("Dungeon01") || _centeredItem == GameObject.Find ("House")){
+					if(Application.loadedLevelName == "Lobby" || Application.loadedLevelName == "Lobby_title") {
+						GameObject.Find ("BGSprite").GetComponent<UISprite> ().spriteName = "LobbyBack_2";
+					}else{
+						GameObject.Find ("BGSprite").GetComponent<UISprite> ().spriteName = "LobbyBack_2_2";
+					}
+				}else{
+					GameObject.Find ("BGSprite").GetComponent<UISprite> ().spriteName = "MapSelect_back";
+				}
+			}
+			before_center = _centeredItem;
+		}
+	}
+
+	// 아래 화살표 클릭
+	public void GoDungeon(){
+		if (knight_position != GameObject.Find ("Dungeon01")) {
+			GameObject.Find ("BGSprite").GetComponent<UISprite> ().spriteName = "MapSelect_back";
+		}
+		GameObject.Find ("ScrollView/Grid").GetComponent<UICenterOnChild> ().CenterOn (knight_position.transform);		
+	}
+
+
+	// 윗 화살표 클릭
+	public void GoHome(){
+		if (Application.loadedLevelName == "Lobby" || Application.loadedLevelName == "Lobby_title") {
+			GameObject.Find ("BGSprite").GetComponent<UISprite> ().spriteName = "LobbyBack_2";
+		}else{
+			GameObject.Find ("BGSprite").GetComponent<UISprite> ().spriteName = "LobbyBack_2_2";
+		}
+		GameObject.Find ("ScrollView/Grid").GetComponent<UICenterOnChild> ().CenterOn (GameObject.Find ("ScrollView/Grid/House").transform);
+	}
+
+	// 왼쪽 아래 버튼 클릭 (상점!!)
+	public void GoShop(){				
+		GoHome ();
+		seller_animator.SetTrigger ("Walk");
+		GameObject.Find ("Shop").GetComponent<TweenPosition> ().Play ();
+	}
+
+	public void SellerStop(){
+		seller_animator.SetTrigger ("Idle");
+	}
+
+	public void Stage_click(){
+		AudioSource audio = GetComponent<AudioSource>();
+
+		audio.clip = stage_sound;
+		audio.Play ();
+	}
+
+	public void Shop_click(){
+		// 강화 아이콘 띄우기
+		PlayerPrefs.SetInt("s_sellmark", 1);
+
+		GameObject.Find ("CharacterPanel").transform.Find ("Knight_lobby").gameObject.SetActive (false);			
+		GameObject.Find ("CharacterPanel").transform.Find ("Fairy").gameObject.SetActive (false);		
+		GameObject.Find ("Shop").transform.Find ("Seller").gameObject.SetActive (false);
+		if (PlayerPrefs.GetInt ("Portal", 0) == 1) {
+			GameObject.Find ("CharacterPanel").transform.Find ("Portal").gameObject.SetActive (false);
+		}
+		GameObject.Find ("UIPanel").transform.Find ("BlockPanel").gameObject.SetActive (true);// 드래그 방지
+		GameObject.Find ("UIPanel").transform.Find ("ShopPanel").gameObject.SetActive (true);
+	}
+
+	public void ShopExit_click(){
+		GameObject.Find ("CommonManager").GetComponent<CommonManager> ().Button_click ();	
+
+		GameObject.Find ("CharacterPanel").transform.Find ("Knight_lobby").gameObject.SetActive (true);
+		GameObject.Find ("CharacterPanel").transform.Find ("Fairy").gameObject.SetActive (true);
+		GameObject.Find ("Shop").transform.Find ("Seller").gameObject.SetActive (true);
+		if (PlayerPrefs.GetInt ("Portal", 0) == 1) {
+			GameObject.Find ("CharacterPanel").transform.Find ("Portal").gameObject.SetActive (true);
+		}
+		GameObject.Find ("UIPanel").transform.Find ("BlockPanel").gameObject.SetActive (false);// 드래그 방지
+		GameObject.Find ("UIPanel").transform.Find ("ShopPanel").gameObject.SetActive (false);
+		if (before_center.transform.FindChild ("Stage") != null) {
+			before_center.transform.FindChild ("Stage").gameObject.SetActive (true);
+			before_center.transform.FindChild ("StageNamePanel").gameObject.SetActive (true);
+		}
+		// 강화, 상점 알림 갱신
+		Knight_change ();
+		CheckSellMark ();
+	}
+
+	public void StateExit_click(){
+		GameObject.Find ("CommonManager").GetComponent<CommonManager> ().Button_click ();	
+
+		GameObject.Find ("CharacterPanel").transform.Find ("Knight_lobby").gameObject.SetActive (true);
+		GameObject.Find ("CharacterPanel").transform.Find ("Fairy").gameObject.SetActive (true);
+		GameObject.Find ("Shop").transform.Find ("Seller").gameObject.SetActive (true);
+		if (PlayerPrefs.GetInt ("Portal", 0) == 1) {
+			GameObject.Find ("CharacterPanel").transform.Find ("Portal").gameObject.SetActive (true);
+		}
+		GameObject.Find ("UIPanel").transform.Find ("BlockPanel").gameObject.SetActive (false);// 드래그 방지
+		GameObject.Find ("UIPanel").transform.Find ("KnightPanel").gameObject.SetActive (false);
+		if (before_center != null && before_center.transform.FindChild ("Stage") != null) {
+			before_center.transform.FindChild ("Stage").gameObject.SetActive (true);
+			before_center.transform.FindChild ("StageNamePanel").gameObject.SetActive (true);
+		}
+		// 강화, 상점 알림 갱신
+		Knight_change ();
+		CheckSellMark ();
+	}
+
+	public void Setting_click(){
+		GameObject.Find ("CharacterPanel").transform.Find ("Knight_lobby").gameObject.SetActive (false);			
+		GameObject.Find ("CharacterPanel").transform.Find ("Fairy").gameObject.SetActive (false);		
+		GameObject.Find ("Shop").transform.Find ("Seller").gameObject.SetActive (false);
+		if (PlayerPrefs.GetInt ("Portal", 0) == 1) {
+			GameObject.Find ("CharacterPanel").transform.Find ("Portal").gameObject.SetActive (false);
+		}
+		if (before_center != null && before_center.transform.FindChild ("Stage") != null) {
+			before_center.transform.FindChild ("Stage").gameObject.SetActive (false);
+			before_center.transform.FindChild ("StageNamePanel").gameObject.SetActive (false);
+		}
+		GameObject.Find ("UIPanel").transform.Find ("BlockPanel").gameObject.SetActive (true);// 드래그 방지
+		GameObject.Find ("UIPanel").transform.Find ("SettingPanel").gameObject.SetActive (true);
+		if (PlayerPrefs.GetInt ("set_mute", 0) == 1) {
+			GameObject.Find ("Sound").GetComponent<UISprite> ().spriteName = "Button_SoundOff";
+		} else {
+			GameObject.Find ("Sound").GetComponent<UISprite> ().spriteName = "Button_SoundOn";
+		}
+		Social.localUser.Authenticate (HandleAuthenticated);			// GameCenter 재확인
+	}
+
+	public void State_click(){
+		// 강화 스프라이트 끄기
+		PlayerPrefs.SetInt ("k_sellmark", 1);
+
+		GameObject.Find ("CharacterPanel").transform.Find ("Knight_lobby").gameObject.SetActive (false);			
+		GameObject.Find ("CharacterPanel").transform.Find ("Fairy").gameObject.SetActive (false);		
+		GameObject.Find ("Shop").transform.Find ("Seller").gameObject.SetActive (false);
+		if (PlayerPrefs.GetInt ("Portal", 0) == 1) {
+			GameObject.Find ("CharacterPanel").transform.Find ("Portal").gameObject.SetActive (false);
+		}
+		if (before_center != null && before_center.transform.FindChild ("Stage") != null) {
+			before_center.transform.FindChild ("Stage").gameObject.SetActive (false);
+			before_center.transform.FindChild ("StageNamePanel").gameObject.SetActive (false);
+		}
+		GameObject.Find ("UIPanel").transform.Find ("BlockPanel").gameObject.SetActive (true);// 드래그 방지
+		GameObject.Find ("UIPanel").transform.Find ("KnightPanel").gameObject.SetActive (true);	
+
+		if (PlayerPrefs.GetInt ("Candy", 0) > 0) {
+			GameObject.Find ("CandyPanel").transform.FindChild ("Candy").gameObject.SetActive (true);
+		}
+		if (PlayerPrefs.GetInt ("Stone", 0) > 0) {
+			GameObject.Find ("StonePanel").transform.FindChild ("Stone").gameObject.SetActive (true);
+		}
+
+		// 갱신
+		Knight_change ();
+	}
+
+	private void HandleAuthenticated (bool success) {
+
+	}
+	public void GameCenter_click(){
+		if (GameObject.Find ("SettingPanel").transform.FindChild ("Gamecenter").GetComponent<UISprite> ().spriteName == "Button_GameCenter") {
+			Social.ShowLeaderboardUI ();
+		} else {			
+			Social.localUser.Authenticate (HandleAuthenticated);
+		}
+	}
+
+
+	public void FaceBook_click(){
+		GameObject.Find ("ForFaceBook").GetComponent<FacebookAct>().FaceBookIcon_click();
+	}
+
+	public void SettingExit_click(){
+		GameObject.Find ("CharacterPanel").transform.Find ("Knight_lobby").gameObject.SetActive (true);
+		GameObject.Find ("CharacterPanel").transform.Find ("Fairy").gameObject.SetActive (true);
+		GameObject.Find ("Shop").transform.Find ("Seller").gameObject.SetActive (true);
+		if (PlayerPrefs.GetInt ("Portal", 0) == 1) {
+			GameObject.Find ("CharacterPanel").transform.Find ("Portal").gameObject.SetActive (true);
+		}
+		if (before_center.transform.FindChild ("Stage") != null) {
+			before_center.transform.FindChild ("Stage").gameObject.SetActive (true);
+			before_center.transform.FindChild ("StageNamePanel").gameObject.SetActive (true);
+		}
+		GameObject.Find ("UIPanel").transform.Find ("BlockPanel").gameObject.SetActive (false);// 드래그 방지
+		GameObject.Find ("UIPanel").transform.Find ("SettingPanel").gameObject.SetActive (false);
+	}
+
+	public void FreeGoldExit_click(){
+		GameObject.Find ("CharacterPanel").transform.Find ("Knight_lobby").gameObject.SetActive (true);
+		GameObject.Find ("CharacterPanel").transform.Find ("Fairy").gameObject.SetActive (true);
+		GameObject.Find ("Shop").transform.Find ("Seller").gameObject.SetActive (true);
+		if (PlayerPrefs.GetInt ("Portal", 0) == 1) {
+			GameObject.Find ("CharacterPanel").transform.Find ("Portal").gameObject.SetActive (true);
+		}
+		if (before_center != null && before_center.transform.FindChild ("Stage") != null) {
+			before_center.transform.FindChild ("Stage").gameObject.SetActive (true);
+			before_center.transform.FindChild ("StageNamePanel").gameObject.SetActive (true);
+		}
+
+		GameObject.Find ("UIPanel").transform.Find ("BlockPanel").gameObject.SetActive (false);// 드래그 방지
+		GameObject.Find ("UIPanel").transform.Find ("FreeGoldPanel").gameObject.SetActive (false);
+	}
+		
+	public void TitleClick(){
+		GameObject.Find ("UIRoot/Camera").GetComponent<TweenPosition> ().Play ();
+		StartCoroutine("Button_motion");
+	}
+
+	// 장비 적용
+	public void Knight_change(){
+		string ei = PlayerPrefs.GetString("eitems", "#1#|#17#|#33#|#49#");
+		eitems = ei.Split('|');
+		ItemsDataList datalist = new ItemsDataList("Data/items");
+		datalist.Load();	
+		ItemsData temp;
+		for (int id = 1; datalist.GetItemsData(id, out temp); id++) {
+			foreach(string items in eitems) {
+				string item_replace = items.Replace("#", string.Empty);
+				if (id.ToString() == item_replace){
+					if (temp.type == "head"){
+						GameObject[] gos = GameObject.FindGameObjectsWithTag("Head");
+						foreach (GameObject go in gos) {
+							go.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/"+temp.material) as Material;
+						}
+					}else if (temp.type == "body"){							
+						GameObject[] gos = GameObject.FindGameObjectsWithTag("Body");
+						foreach (GameObject go in gos) {
+							go.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/"+temp.material) as Material;
+						}
+					}else if (temp.type == "shild"){							
+						GameObject[] gos = GameObject.FindGameObjectsWithTag("Shild");
+						foreach (GameObject go in gos) {
+							go.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/"+temp.material) as Material;
+						}
+					}else if (temp.type == "sword"){							
+						GameObject[] gos = GameObject.FindGameObjectsWithTag("Sword");
+						foreach (GameObject go in gos) {
+							go.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/"+temp.material) as Material;
+						}
+					}
+					break;
+				}
+			}
+		}
+	}
+
+	// 강화, 상점 알림
+	public void CheckSellMark(){		
+		GameObject.Find ("GoKnight").transform.FindChild ("SellMark").gameObject.SetActive (false);
+		GameObject.Find ("GoShop").transform.FindChild ("SellMark").gameObject.SetActive (false);
+
+		long _coin = long.Parse (PlayerPrefs.GetString ("coin", "0"));
+		// 강화 체크
+		int l_coin = PlayerPrefs.GetInt("levelup_coin",10);		
+		int m_coin = 0, s_coin = 0;
+		string[] temp;
+		string pi = PlayerPrefs.GetString("pitems", "1|17|33|49");
+		temp = pi.Split('|');
+		LevelupData temp2;
+		LevelupDataList datalist2 = new LevelupDataList("Data/levelup");
+		datalist2.Load();		
+		datalist2.GetLevelupData(PlayerPrefs.GetInt("levelup_cnt", 0)+1, out temp2);
+		if (temp2 != null) {
+			l_coin = temp2.coin;
+		}
+		MagicsDataList  datalist3 = new MagicsDataList ("Data/magics"); 
+		datalist3.Load (); 
+		MagicsData temp3;
+		int mag_id = 1;
+		int buy_m_id = PlayerPrefs.GetInt("magic_id", 1);
+		for (; datalist3.GetMagicsData (mag_id, out temp3); mag_id++) {
+			if(buy_m_id+1 == mag_id){
+				if (PlayerPrefs.GetInt("c_stage_id", 0) < 111 && mag_id > 12){
+				}else{
+					m_coin = temp3.coin;
+				}
+				break;
+			}
+		}
+		SkillsDataList  datalist4 = new SkillsDataList ("Data/skills"); 
+		datalist4.Load (); 
+		mag_id = 1;
+		SkillsData temp4;
+		int buy_s_id = PlayerPrefs.GetInt("skill_id", 1);
+		for (; datalist4.GetSkillsData (mag_id, out temp4); mag_id++) {
+			if(buy_s_id+1 == mag_id){
+				if (PlayerPrefs.GetInt("c_stage_id", 0) < 111 && mag_id > 12){
+				}else{
+					s_coin = temp4.coin;
+				}
+				break;
+			}
+		}
+		if (l_coin <= _coin && l_coin != 0 || m_coin <= _coin && m_coin != 0 || s_coin <= _coin && s_coin != 0) {
+			if (PlayerPrefs.GetInt("k_sellmark", 0) == 0) {
+				GameObject.Find("GoKnight").transform.FindChild ("SellMark").gameObject.SetActive (true);
+			}
+		} else {
+			PlayerPrefs.SetInt ("k_sellmark", 0);
+		}
+
+		// 상점 체크
+		ItemsDataList datalist = new ItemsDataList("Data/items");
+		datalist.Load();	
+		ItemsData temp5;
+		int id = 1;
+		int i_coin = 0;
+		// 아이템 구입
+		bool is_flug = false;
+		for (; datalist.GetItemsData(id, out temp5); id++) {
+			i_coin = temp5.coin;
+			if (i_coin <= _coin && i_coin != 0) {
+				bool isflug2 = false;
+				foreach (string i in temp) {
+					if (int.Parse (i) == temp5.id) {
+						isflug2 = true;
+						break;
+					}
+				}
+				if (isflug2 == false) {
+					if (PlayerPrefs.GetInt ("c_stage_id", 0) < 111 && temp5.stage_type == 2) {
+						continue;
+					}
+					is_flug = true;
+					if (PlayerPrefs.GetInt ("s_sellmark", 0) == 0) {
+						GameObject.Find ("GoShop").transform.FindChild ("SellMark").gameObject.SetActive (true);
+					}
+					break;
+				}
+			} 
+		}
+		// 상점 갱신 체크 (바로 끄지말고)
+		if (is_flug == false) {
+			PlayerPrefs.SetInt ("s_sellmark", 0);
+		}
+	}
+
+	// 광고
+	public void AdsClick(){
+		// 광고횟수
+		int ads_count = PlayerPrefs.GetInt("ads_count", 5);		
+		if (Advertisement.IsReady())
+		{
+			Advertisement.Show("rewardedVideo", new ShowOptions{
+				resultCallback = result => {
+					if(result.ToString() == "Finished"){
+						long c_coin = long.Parse (PlayerPrefs.GetString ("coin", "0"));
+						int cs_id = PlayerPrefs.GetInt("c_stage_id", 11);
+						if (cs_id >= 205) {
+							cs_id = 205;
+						}
+						StageData temp;
+						StageDataList datalist = new StageDataList("Data/stage");
+						datalist.Load ();
+						datalist.GetStageData (cs_id, out temp);
+						c_coin += temp.levelup_coin;
+						PlayerPrefs.SetString ("coin", c_coin.ToString ());
+						ads_count--;
+						PlayerPrefs.SetInt("ads_count", ads_count);
+						PlayerPrefs.SetString ("SaveAdsTime", System.DateTime.Now.ToString ());
+						// 강화, 상점 알림 갱신
+						CheckSellMark ();
+						FreeGoldExit_click();
+					}
+				}
+			});
+		}
+	}
+
+	public void FreeGold_click(){
+		GameObject.Find ("CharacterPanel").transform.Find ("Knight_lobby").gameObject.SetActive (false);			
+		GameObject.Find ("CharacterPanel").transform.Find ("Fairy").gameObject.SetActive (false);		
+		GameObject.Find ("Shop").transform.Find ("Seller").gameObject.SetActive (false);
+		if (PlayerPrefs.GetInt ("Portal", 0) == 1) {
+			GameObject.Find ("CharacterPanel").transform.Find ("Portal").gameObject.SetActive (false);
+		}
+		if (before_center != null && before_center.transform.FindChild ("Stage") != null) {
+			before_center.transform.FindChild ("Stage").gameObject.SetActive (false);
+			before_center.transform.FindChild ("StageNamePanel").gameObject.SetActive (false);
+		}
+		GameObject.Find ("UIPanel").transform.Find ("BlockPanel").gameObject.SetActive (true);// 드래그 방지
+		GameObject.Find ("UIPanel").transform.Find ("FreeGoldPanel").gameObject.SetActive (true);
+		if (PlayerPrefs.GetInt ("FirstFB", 0) == 1) {
+			GameObject.Find ("UIPanel").transform.Find ("FreeGoldPanel/FaceBookBtn/Label").GetComponent<UILabel>().text = "FACEBOOK";
+		}
+
+		int cs_id = PlayerPrefs.GetInt("c_stage_id", 11);
+		if (cs_id >= 205) {
+			cs_id = 205;
+		}
+		StageData temp;
+		StageDataList datalist = new StageDataList("Data/stage");
+		datalist.Load ();
+		datalist.GetStageData (cs_id, out temp);
+		GameObject.Find("FreeGoldPanel").transform.FindChild ("VidoeBtn/Label").GetComponent<UILabel> ().text = "FREE GOLD\n"+string.Format("{0:#,###}",temp.levelup_coin);
+
+		int ads_count = PlayerPrefs.GetInt("ads_count", 5);
+		string saveAdsTime = PlayerPrefs.GetString ("SaveAdsTime", System.DateTime.Now.ToString ());
+		DateTime saveDateTime = DateTime.Parse(saveAdsTime);
+		TimeSpan compareTime = DateTime.Now - saveDateTime;
+		if (Advertisement.IsReady()){
+			if (ads_count > 0) {
+				if ((float)compareTime.TotalSeconds > 600) {
+					GameObject.Find("VidoeBtn").transform.GetComponent<UIButton>().isEnabled = true;
+				}else{
+					if (ads_count == 5){
+						GameObject.Find("VidoeBtn").transform.GetComponent<UIButton>().isEnabled = true;
+					}else{
+						GameObject.Find("VidoeBtn").transform.GetComponent<UIButton>().isEnabled = false;
+					}
+				}
+			}else{
+				GameObject.Find("VidoeBtn").transform.GetComponent<UIButton>().isEnabled = false;
+			}
+		}else{
+			GameObject.Find("VidoeBtn").transform.GetComponent<UIButton>().isEnabled = false;
+		}
+	}
+
+	public void FreeGold_check(){
+		int ads_count = PlayerPrefs.GetInt("ads_count", 5);
+		string saveAdsTime = PlayerPrefs.GetString ("SaveAdsTime", System.DateTime.Now.ToString ());
+		DateTime saveDateTime = DateTime.Parse(saveAdsTime);
+		TimeSpan compareTime = DateTime.Now - saveDateTime;
+		if (ads_count > 0) {
+			if ((float)compareTime.TotalSeconds > 600) {
+				GameObject.Find("FreeGold").transform.FindChild ("FGlight").gameObject.SetActive(true);
+			}else{
+				if (ads_count == 5){
+					GameObject.Find("FreeGold").transform.FindChild ("FGlight").gameObject.SetActive(true);
+				}else{
+					GameObject.Find("FreeGold").transform.FindChild ("FGlight").gameObject.SetActive(false);
+				}
+			}
+		}else{
+			GameObject.Find("FreeGold").transform.FindChild ("FGlight").gameObject.SetActive(false);
+		}
+	}
+
+	public void Tuto_Portal(){
+		GameObject.Find("Portal").transform.Find("tuto").gameObject.SetActive(true);	
+	}
+	public void Tuto_Portal_off(){
+		GameObject.Find("Portal").transform.Find("tuto").gameObject.SetActive(false);	
+	}
+	public void Tuto_End(){
+		GameObject.Find("UIPanel").transform.FindChild("WhitePanel").gameObject.SetActive(false);
+	}
+		
+	public void Fairy_coin_panel(){
+		// 경과시간 체크
+		string saveLastTime = PlayerPrefs.GetString ("SaveLastTime", System.DateTime.Now.ToString ());
+		DateTime saveDateTime = DateTime.Parse(saveLastTime);
+		TimeSpan compareTime = DateTime.Now - saveDateTime;
+		int hour = Mathf.FloorToInt ((float)compareTime.TotalSeconds / 3600);
+
+		if (hour >= 1) {
+			fairy_flug = true;
+			GameObject.Find ("Fairy").transform.FindChild ("F_Pick").gameObject.SetActive (true);
+			StartCoroutine ("set_Fairy_panel");
+		}else{
+			GameObject.Find ("CharacterPanel").transform.Find ("Knight_lobby").gameObject.SetActive (false);			
+			GameObject.Find ("CharacterPanel").transform.Find ("Fairy").gameObject.SetActive (false);		
+			if (PlayerPrefs.GetInt ("Portal", 0) == 1) {
+				GameObject.Find ("CharacterPanel").transform.Find ("Portal").gameObject.SetActive (false);
+			}
+			if (GameObject.Find ("Shop") != null) {
+				GameObject.Find ("Shop").transform.Find ("Seller").gameObject.SetActive (false);
+			}
+			GameObject.Find ("UIPanel").transform.Find ("BlockPanel").gameObject.SetActive (true);// 드래그 방지
+			GameObject.Find ("UIPanel").transform.Find ("FairyPanel").gameObject.SetActive (true);
+
+			fairy_flug = false;			
+			GameObject.Find ("UIPanel").transform.FindChild ("FairyPanel").gameObject.SetActive (true);
+			GameObject.Find("FairyLabel").GetComponent<UILabel>().text = "조금더 기다리셨다 오세요~";
+		}
+	}
+
+	private bool fairy_flug = false;
+	IEnumerator set_Fairy_panel(){
+		yield return new WaitForSeconds(0.6f);
+		GameObject.Find ("CharacterPanel").transform.Find ("Knight_lobby").gameObject.SetActive (false);			
+		GameObject.Find ("CharacterPanel").transform.Find ("Fairy").gameObject.SetActive (false);	
+		if (PlayerPrefs.GetInt ("Portal", 0) == 1) {
+			GameObject.Find ("CharacterPanel").transform.Find ("Portal").gameObject.SetActive (false);
+		}
+		if (GameObject.Find ("Shop") != null) {
+			GameObject.Find ("Shop").transform.Find ("Seller").gameObject.SetActive (false);
+		}
+		GameObject.Find ("UIPanel").transform.Find ("BlockPanel").gameObject.SetActive (true);// 드래그 방지
+		GameObject.Find ("UIPanel").transform.Find ("FairyPanel").gameObject.SetActive (true);
+
+		// 경과시간 체크
+		string saveLastTime = PlayerPrefs.GetString ("SaveLastTime", System.DateTime.Now.ToString ());
+		DateTime saveDateTime = DateTime.Parse(saveLastTime);
+		TimeSpan compareTime = DateTime.Now - saveDateTime;
+		int c_stage_id = PlayerPrefs.GetInt("c_stage_id", 11);
+		if (c_stage_id >= 205) {
+			c_stage_id = 205;
+		}
+		StageDataList datalist = new StageDataList("Data/stage");
+		datalist.Load ();
+		StageData t_stage;
+		datalist.GetStageData (c_stage_id, out t_stage);
+		long coin = long.Parse (PlayerPrefs.GetString ("coin", "0"));
+		int f_coin = Mathf.FloorToInt (t_stage.levelup_coin * 2 * ((float)compareTime.TotalSeconds / 86400)); 
+		PlayerPrefs.SetString ("coin", (coin+f_coin).ToString()); 
+		// 강화, 상점 알림 갱신
+		CheckSellMark ();
+
+		GameObject.Find ("UIPanel").transform.FindChild ("FairyPanel").gameObject.SetActive (true);
+		GameObject.Find("FairyLabel").GetComponent<UILabel>().text = "요정으로부터\n[ffc000]" + string.Format("{0:#,###}", f_coin) + "[-]골드를 받았습니다.";
+	}
+
+	public void Fairy_coin_click(){
+		if (fairy_flug) {
+			PlayerPrefs.SetString ("SaveLastTime", System.DateTime.Now.ToString ());
+		}
+		GameObject.Find ("CharacterPanel").transform.Find ("Knight_lobby").gameObject.SetActive (true);			
+		GameObject.Find ("CharacterPanel").transform.Find ("Fairy").gameObject.SetActive (true);
+		if (GameObject.Find ("Shop") != null) {
+			GameObject.Find ("Shop").transform.Find ("Seller").gameObject.SetActive (true);
+		}
+		if (PlayerPrefs.GetInt ("Portal", 0) == 1) {
+			GameObject.Find ("CharacterPanel").transform.Find ("Portal").gameObject.SetActive (true);
+		}
+		GameObject.Find ("UIPanel").transform.Find ("BlockPanel").gameObject.SetActive (false);// 드래그 방지
+		GameObject.Find ("UIPanel").transform.Find ("FairyPanel").gameObject.SetActive (false);
+	}
+
+}

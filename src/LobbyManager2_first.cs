@@ -1,0 +1,1282 @@
+using UnityEngine;
+using UnityEngine.Advertisements;
+using System.Collections;
+using Fungus;
+
+public class LobbyManager2_first : MonoBehaviour {
+
+	public GameObject knight;
+	public GameObject seller;
+	public GameObject shop;
+	[HideInInspector] public string p_item;
+	[HideInInspector] public GameObject p_obj;
+
+	string[] pitems;
+	string[] eitems;
+
+	public AudioClip stage_sound;
+
+	private Animator animator;
+	private Animator seller_animator;
+
+	private float move_time;
+
+	private bool title_setup;
+
+	public GameObject before_center;
+
+	private GameObject knight_position;
+
+	private bool fairy_flug;
+
+	private float fgchk_time;
+
+	private void OnEnable()
+	{
+		string savetime = PlayerPrefs.GetString("SaveAdsTime", System.DateTime.Now.ToString());
+		System.DateTime lastDateTime = System.DateTime.Parse(savetime);
+		System.TimeSpan compareTime = System.DateTime.Today - lastDateTime;
+		
+		if(compareTime.TotalSeconds > 0)
+		{
+			PlayerPrefs.SetInt("ads_count", 5); //광고 조회수 초기화
+		}
+		if(Application.loadedLevelName == "Lobby_title" || Application.loadedLevelName == "Lobby_title2")
+		{}
+		else
+		{
+			CheckSellMark();
+			FreeGold_check();
+		}
+	}
+	
+	void Start () 
+	{
+		if(PlayerPrefs.GetInt("Portal", 0) == 1)
+		{
+			GameObject.Find("House/CharacterPanel").transform.FindChild("Portal").gameObject.SetActive(true);
+		}
+		else
+		{
+			GameObject.Find("House/CharacterPanel").transform.FindChild("Portal").gameObject.SetActive(false);
+		}
+
+		if(PlayerPrefs.GetString("SaveLastTime", "none") == "none")
+		{
+			PlayerPrefs.SetString("SaveLastTime", System.DateTime.Now.ToString());
+		}
+		
+		Time.timeScale = 1.0f;
+		
+		string pitem = PlayerPrefs.GetString("pitems","1|17|33|49");
+		string eitem = PlayerPrefs.GetString("eitems","#1#|#17#|#33#|#49#");
+		pitems = pitem.Split('|');
+		eitems = eitem.Split('|');
+		
+		if(Application.loadedLevelName == "Lobby_title" || Application.loadedLevelName == "Lobby_title2")
+		{
+		}
+		else
+		{	
+			//리셋버튼 조절
+			if(Debug.isDebugBuild)
+			{
+				GameObject.Find("UIPanel").transform.FindChild("Debug_reset").transform.gameObject.SetActive(true);
+			}
+
+			GameObject.Find("GoHouse").GetComponent<UIButton>().isEnabled = false;
+			animator = knight.transform.GetComponentInChildren<Animator>();
+			seller_animator = seller.transform.GetComponentInChildren<Animator>();
+			title_setup = true;
+			
+			CheckSellMark();
+		}
+	
+		int stage_id = 11;
+		if(PlayerPrefs.GetInt("c_stage_id") != 0)
+		{
+			stage_id = PlayerPrefs.GetInt("c_stage_id");
+		}
+
+		if(Application.loadedLevelName == "Lobby" || Application.loadedLevelName == "Lobby_title")
+		{
+			if(stage_id >= 111)
+			{
+				stage_id = 105;
+			}
+		}
+		
+		GameObject.Find(stage_id.ToString()).transform.FindChild("point").gameObject.SetActive(true);
+		knight_position = GameObject.Find(stage_id.ToString()).transform.parent.transform.parent.gameObject; // 나이트 위치 잡아주기
+
+		//스테이지 버튼 활성화 체크
+		GameObject[] stage_btns = GameObject.FindGameObjectsWithTag("stage_btn");
+		foreach(GameObject stage_btn in stage_btns)
+		{
+			if(int.Parse(stage_btn.name) <= stage_id)
+			{
+				stage_btn.GetComponent<UIButton>().isEnabled = true;
+
+				if(int.Parse(stage_btn.name) < stage_id && stage_id != 11)
+				{
+					//동전,보석 등장
+					if(int.Parse (stage_btn.name) % 5 == 0)
+					{
+						if(stage_btn.name == "15" || stage_btn.name == "35" || stage_btn.name == "55" || stage_btn.name == "75" || stage_btn.name == "95")
+						{
+							stage_btn.GetComponent<UISprite>().spriteName = "MapStageClear_3";
+							stage_btn.GetComponent<UIButton>().normalSprite = "MapStageClear_3";
+							stage_btn.GetComponent<UIButton>().pressedSprite = "MapStageClear_3_1";
+						}
+						else
+						{
+							stage_btn.GetComponent<UISprite>().spriteName = "MapStageClear_2";
+							stage_btn.GetComponent<UIButton>().normalSprite = "MapStageClear_2";
+							stage_btn.GetComponent<UIButton>().pressedSprite = "MapStageClear_2_1";
+						}
+					}
+					else
+					{
+						stage_btn.GetComponent<UISprite>().spriteName = "MapStageClear_1";
+						stage_btn.GetComponent<UIButton>().normalSprite = "MapStageClear_1";
+						stage_btn.GetComponent<UIButton>().pressedSprite = "MapStageClear_1_1";
+					}
+				}
+			}
+			else
+				stage_btn.GetComponent<UIButton>().isEnabled = false;
+		}
+		
+		Knight_change();
+		
+		//맵잠금 체크
+		if(PlayerPrefs.GetInt("lock_clear",0) == 1)
+		{
+			DungeonSet_zero();
+			StartCoroutine("LockEffAct");
+		}
+		else //맵 잠금해제 일때
+		{
+			before_center = GameObject.Find("House");
+		
+			if(Application.loadedLevelName == "Lobby" || Application.loadedLevelName == "Lobby2")
+			{
+				// 맵 잠금 플래그
+				if(PlayerPrefs.GetInt("LobbyFlug",0) == 1)
+				{
+					DungeonSet_zero();
+				}
+				else
+				{
+					DungeonSet();
+				}
+			}
+			else
+			{
+				DungeonSet_zero();
+			}
+		}
+
+		if(PlayerPrefs.GetInt("lobby2_flug_once",0) == 1)
+		{
+			if(PlayerPrefs.GetInt("Stone",0) > 0)
+			{
+				StartCoroutine("ForIdle");
+				StartCoroutine("ForShop2");
+			}
+			else
+			{
+				GameObject.Find("UIPanel").transform.FindChild("WhitePanel").gameObject.SetActive(false);
+			}
+		}
+		else
+		{
+			StartCoroutine("ForIdle");
+			StartCoroutine("ForShop");
+		}
+	}
+	
+	IEnumerator ForIdle()
+	{
+		yield return new WaitForSeconds(0.2f);
+		
+		animator.SetTrigger("Idle");
+	}
+	
+	IEnumerator ForShop()
+	{
+		yield return new WaitForSeconds(1.0f);
+		
+		GoShop();
+		
+		// 시작 플로우 호출
+		StartCoroutine("ShopFlowStart");
+	}
+	
+	IEnumerator ForShop2()
+	{
+		yield return new WaitForSeconds(1.0f);
+		
+		GoShop();
+		
+		StartCoroutine("ShopFlowStart2");
+	}
+	
+	IEnumerator ShopFlowStart()
+	{
+		yield return new WaitForSeconds(1.0f);
+		
+		GameObject.Find("UIPanel").transform.FindChild("WhitePanel").gameObject.SetActive(true);
+
+		GameObject.Find("FlowObj").transform.FindChild("Flowchart1").GetComponent<Fungus.Flowchart>().ExecuteBlock("Start");
+	}
+	
+	IEnumerator ShopFlowStart2()
+	{
+		yield return new WaitForSeconds(1.0f);
+		
+		GameObject.Find("UIPanel").transform.FindChild("WhitePanel").gameObject.SetActive(true);
+		
+		GameObject.Find("FlowObj").transform.FindChild("Flowchart2").GetComponent<Fungus.Flowchart>().ExecuteBlock("Start");
+	}
+
+	public void ShopFlowEnd()
+	{
+		GameObject.Find("UIPanel").transform.FindChild("WhitePanel").gameObject.SetActive(false);
+		
+		PlayerPrefs.SetInt("lobby2_flug_once", 1);
+		PlayerPrefs.SetInt("lobby2_flug", 0);
+		
+		if(PlayerPrefs.GetInt("Stone",0) > 0)
+		{
+			GameObject.Find("UIPanel").transform.FindChild("WhitePanel").gameObject.SetActive(true);
+			GameObject.Find("FlowObj").transform.FindChild("Flowchart2").GetComponent<Fungus.Flowchart>().ExecuteBlock("Start");
+		}
+		else
+		{
+			GameObject.Find("UIPanel").transform.FindChild("WhitePanel").gameObject.SetActive(true);
+			GameObject.Find("FlowObj").transform.FindChild("Flowchart2_2").GetComponent<Fungus.Flowchart>().ExecuteBlock("Start");
+		}
+	}
+
+	public void ShopFlowEnd2()
+	{
+		GameObject.Find("UIPanel").transform.FindChild("WhitePanel").gameObject.SetActive(false);
+	}
+	
+	IEnumerator ForGoDungeon()
+	{
+		yield return new WaitForSeconds(0.2f);
+		
+		GoDungeon();
+	}
+	
+	public void DungeonSet_zero()
+	{
+		if(PlayerPrefs.GetInt("c_stage_id",0) >= 201)
+		{
+			GameObject.Find("Dungeon20").transform.FindChild("Panel").gameObject.SetActive(false);
+		}
+		if(PlayerPrefs.GetInt("c_stage_id",0) >= 191)
+		{
+			GameObject.Find("Dungeon19").transform.FindChild("Panel").gameObject.SetActive(false);
+		}
+		if(PlayerPrefs.GetInt("c_stage_id",0) >= 181)
+		{
+			GameObject.Find("Dungeon18").transform.FindChild("Panel").gameObject.SetActive(false);
+		}
+		if(PlayerPrefs.GetInt("c_stage_id",0) >= 171)
+		{
+			GameObject.Find("Dungeon17").transform.FindChild("Panel").gameObject.SetActive(false);
+		}
+		if(PlayerPrefs.GetInt("c_stage_id",0) >= 161)
+		{
+			GameObject.Find("Dungeon16").transform.FindChild("Panel").gameObject.SetActive(false);
+		}
+		if(PlayerPrefs.GetInt("c_stage_id",0) >= 151)
+		{
+			GameObject.Find("Dungeon15").transform.FindChild("Panel").gameObject.SetActive(false);
+		}
+		if(PlayerPrefs.GetInt("c_stage_id",0) >= 141)
+		{
+			GameObject.Find("Dungeon14").transform.FindChild("Panel").gameObject.SetActive(false);
+		}
+		if(PlayerPrefs.GetInt("c_stage_id",0) >= 131)
+		{
+			GameObject.Find("Dungeon13").transform.FindChild("Panel").gameObject.SetActive(false);
+		}
+		if(PlayerPrefs.GetInt("c_stage_id",0) >= 121)
+		{
+			GameObject.Find("Dungeon12").transform.FindChild("Panel").gameObject.SetActive(false);
+		}
+	}
+	
+	void DungeonSet()
+	{
+		if(Application.loadedLevelName == "Lobby_title2" || Application.loadedLevelName == "Lobby2")
+		{
+			if(PlayerPrefs.GetInt("c_stage_id",0) >= 201)
+			{
+				GameObject.Find("Dungeon20").transform.FindChild("Panel").gameObject.SetActive(false);
+			}
+			if(PlayerPrefs.GetInt("c_stage_id",0) >= 191)
+			{
+				GameObject.Find("Dungeon19").transform.FindChild("Panel").gameObject.SetActive(false);
+			}
+			if(PlayerPrefs.GetInt("c_stage_id",0) >= 181)
+			{
+				GameObject.Find("Dungeon18").transform.FindChild("Panel").gameObject.SetActive(false);
+			}
+			if(PlayerPrefs.GetInt("c_stage_id",0) >= 171)
+			{
+				GameObject.Find("Dungeon17").transform.FindChild("Panel").gameObject.SetActive(false);
+			}
+			if(PlayerPrefs.GetInt("c_stage_id",0) >= 161)
+			{
+				GameObject.Find("Dungeon16").transform.FindChild("Panel").gameObject.SetActive(false);
+			}
+			if(PlayerPrefs.GetInt("c_stage_id",0) >= 151)
+			{
+				GameObject.Find("Dungeon15").transform.FindChild("Panel").gameObject.SetActive(false);
+			}
+			if(PlayerPrefs.GetInt("c_stage_id",0) >= 141)
+			{
+				GameObject.Find("Dungeon14").transform.FindChild("Panel").gameObject.SetActive(false);
+			}
+			if(PlayerPrefs.GetInt("c_stage_id",0) >= 131)
+			{
+				GameObject.Find("Dungeon13").transform.FindChild("Panel").gameObject.SetActive(false);
+			}
+			if(PlayerPrefs.GetInt("c_stage_id",0) >= 121)
+			{
+				GameObject.Find("Dungeon12").transform.FindChild("Panel").gameObject.SetActive(false);
+			}
+		}
+		else
+		{
+			if(PlayerPrefs.GetInt("c_stage_id",0) >= 101)
+			{
+				GameObject.Find("Dungeon10").transform.FindChild("Panel").gameObject.SetActive(false);
+			}
+			if(PlayerPrefs.GetInt("c_stage_id",0) >= 91)
+			{
+				GameObject.Find("Dungeon09").transform.FindChild("Panel").gameObject.SetActive(false);
+			}
+			if(PlayerPrefs.GetInt("c_stage_id",0) >= 81)
+			{
+				GameObject.Find("Dungeon08").transform.FindChild("Panel").gameObject.SetActive(false);
+			}
+			if(PlayerPrefs.GetInt("c_stage_id",0) >= 71)
+			{
+				GameObject.Find("Dungeon07").transform.FindChild("Panel").gameObject.SetActive(false);
+			}
+			if(PlayerPrefs.GetInt("c_stage_id",0) >= 61)
+			{
+				GameObject.Find("Dungeon06").transform.FindChild("Panel").gameObject.SetActive(false);
+			}
+			if(PlayerPrefs.GetInt("c_stage_id",0) >= 51)
+			{
+				GameObject.Find("Dungeon05").transform.FindChild("Panel").gameObject.SetActive(false);
+			}
+			if(PlayerPrefs.GetInt("c_stage_id",0) >= 41)
+			{
+				GameObject.Find("Dungeon04").transform.FindChild("Panel").gameObject.SetActive(false);
+			}
+			if(PlayerPrefs.GetInt("c_stage_id",0) >= 31)
+			{
+				GameObject.Find("Dungeon03").transform.FindChild("Panel").gameObject.SetActive(false);
+			}
+			if(PlayerPrefs.GetInt("c_stage_id",0) >= 21)
+			{
+				GameObject.Find("Dungeon02").transform.FindChild("Panel").gameObject.SetActive(false);
+			}
+		}
+
+		StartCoroutine("DungeonSet2");
+	}
+
+	IEnumerator DungeonSet2()
+	{
+		yield return new WaitForSeconds(0.01f);
+		
+
+		Vector3 pos = knight_position.transform.localPosition;
+		pos.y = pos.y * -1;
+		
+		SpringPanel.Begin(GameObject.Find("ScrollView").gameObject, pos, 1000.0f);
+
+		before_center = knight_position;
+		
+		GameObject.Find("GoHouse").GetComponent<UIButton>().isEnabled = true;
+		GameObject.Find("GoDown").GetComponent<UIButton>().isEnabled = false;
+	}
+	
+	IEnumerator LockEffAct()
+	{
+		yield return new WaitForSeconds(1.0f);
+		
+		if(PlayerPrefs.GetInt("c_stage_id") == 21)
+		{
+			GameObject.Find("Dungeon02").transform.FindChild("Panel").gameObject.SetActive(true);
+			GameObject.Find("Dungeon02").transform.FindChild("Stage").gameObject.SetActive(false);
+			
+			GameObject.Find("ScrollView/Grid").GetComponent<UICenterOnChild>().CenterOn( GameObject.Find("ScrollView/Grid/Dungeon02").transform );
+			
+			GameObject.Find("Dungeon02").transform.FindChild("Panel/Lock/Lock2").GetComponent<LockAct>().LockEff_On();
+			
+			before_center = GameObject.Find("Dungeon02");
+		}
+		else if(PlayerPrefs.GetInt("c_stage_id") == 31)
+		{
+			GameObject.Find("Dungeon03").transform.FindChild("Panel").gameObject.SetActive(true);
+			GameObject.Find("Dungeon03").transform.FindChild("Stage").gameObject.SetActive(false);
+
+			GameObject.Find("ScrollView/Grid").GetComponent<UICenterOnChild>().CenterOn( GameObject.Find("ScrollView/Grid/Dungeon03").transform );
+			
+			GameObject.Find("Dungeon03").transform.FindChild("Panel/Lock/Lock2").GetComponent<LockAct>().LockEff_On();
+
+			before_center = GameObject.Find("Dungeon03");
+		}
+		else if(PlayerPrefs.GetInt("c_stage_id") == 41)
+		{
+			GameObject.Find("Dungeon04").transform.FindChild("Panel").gameObject.SetActive(true);
+			GameObject.Find("Dungeon04").transform.FindChild("Stage").gameObject.SetActive(false);
+
+			GameObject.Find("ScrollView/Grid").GetComponent<UICenterOnChild>().CenterOn( GameObject.Find("ScrollView/Grid/Dungeon04").transform );
+			
+			GameObject.Find("Dungeon04").transform.FindChild("Panel/Lock/Lock2").GetComponent<LockAct>().LockEff_On();
+
+			before_center = GameObject.Find("Dungeon04");
+		}
+		else if(PlayerPrefs.GetInt("c_stage_id") == 51)
+		{
+			GameObject.Find("Dungeon05").transform.FindChild("Panel").gameObject.SetActive(true);
+			GameObject.Find("Dungeon05").transform.FindChild("Stage").gameObject.SetActive(false);
+
+			GameObject.Find("ScrollView/Grid").GetComponent<UICenterOnChild>().CenterOn( GameObject.Find("ScrollView/Grid/Dungeon05").transform );
+			
+			GameObject.Find("Dungeon05").transform.FindChild("Panel/Lock/Lock2").GetComponent<LockAct>().LockEff_On();
+
+			before_center = GameObject.Find("Dungeon05");
+		}
+		else if(PlayerPrefs.GetInt("c_stage_id") == 61)
+		{
+			GameObject.Find("Dungeon06").transform.FindChild("Panel").gameObject.SetActive(true);
+			GameObject.Find("Dungeon06").transform.FindChild("Stage").gameObject.SetActive(false);
+
+			GameObject.Find("ScrollView/Grid").GetComponent<UICenterOnChild>().CenterOn( GameObject.Find("ScrollView/Grid/Dungeon06").transform );
+			
+			GameObject.Find("Dungeon06").transform.FindChild("Panel/Lock/Lock2").GetComponent<LockAct>().LockEff_On();
+
+			before_center = GameObject.Find("Dungeon06");
+		}
+		else if(PlayerPrefs.GetInt("c_stage_id") == 71)
+		{
+			GameObject.Find("Dungeon07").transform.FindChild("Panel").gameObject.SetActive(true);
+			GameObject.Find("Dungeon07").transform.FindChild("Stage").gameObject.SetActive(false);
+
+			GameObject.Find("ScrollView/Grid").GetComponent<UICenterOnChild>().CenterOn( GameObject.Find("ScrollView/Grid/Dungeon07").transform );
+			
+			GameObject.Find("Dungeon07").transform.FindChild("Panel/Lock/Lock2").GetComponent<LockAct>().LockEff_On();
+
+			before_center = GameObject.Find("Dungeon07");
+		}
+		else if(PlayerPrefs.GetInt("c_stage_id") == 81)
+		{
+			GameObject.Find("Dungeon08").transform.FindChild("Panel").gameObject.SetActive(true);
+			GameObject.Find("Dungeon08").transform.FindChild("Stage").gameObject.SetActive(false);
+
+			GameObject.Find("ScrollView/Grid").GetComponent<UICenterOnChild>().CenterOn( GameObject.Find("ScrollView/Grid/Dungeon08").transform );
+			
+			GameObject.Find("Dungeon08").transform.FindChild("Panel/Lock/Lock2").GetComponent<LockAct>().LockEff_On();
+
+			before_center = GameObject.Find("Dungeon08");
+		}
+		else if(PlayerPrefs.GetInt("c_stage_id") == 91)
+		{
+			GameObject.Find("Dungeon09").transform.FindChild("Panel").gameObject.SetActive(true);
+			GameObject.Find("Dungeon09").transform.FindChild("Stage").gameObject.SetActive(false);
+
+			GameObject.Find("ScrollView/Grid").GetComponent<UICenterOnChild>().CenterOn( GameObject.Find("ScrollView/Grid/Dungeon09").transform );
+			
+			GameObject.Find("Dungeon09").transform.FindChild("Panel/Lock/Lock2").GetComponent<LockAct>().LockEff_On();
+
+			before_center = GameObject.Find("Dungeon09");
+		}
+		else if(PlayerPrefs.GetInt("c_stage_id") == 101)
+		{
+			GameObject.Find("Dungeon10").transform.FindChild("Panel").gameObject.SetActive(true);
+			GameObject.Find("Dungeon10").transform.FindChild("Stage").gameObject.SetActive(false);
+
+			GameObject.Find("ScrollView/Grid").GetComponent<UICenterOnChild>().CenterOn( GameObject.Find("ScrollView/Grid/Dungeon10").transform );
+			
+			GameObject.Find("Dungeon10").transform.FindChild("Panel/Lock/Lock2").GetComponent<LockAct>().LockEff_On();
+
+			before_center = GameObject.Find("Dungeon10");
+		}
+	}
+	
+	IEnumerator Button_motion()
+	{
+		yield return new WaitForSeconds(1.5f);
+		
+		GameObject.Find("UIRoot").transform.FindChild("UIPanel").gameObject.SetActive(true);
+		
+		//리셋버튼 조절
+		if(Debug.isDebugBuild)
+		{
+			GameObject.Find("UIPanel").transform.FindChild("Debug_reset").transform.gameObject.SetActive(true);
+		}
+
+		GameObject.Find("GoHouse").GetComponent<UIButton>().isEnabled = false;
+		
+		animator = knight.transform.GetComponentInChildren<Animator>();
+		seller_animator = seller.transform.GetComponentInChildren<Animator>();
+		title_setup = true;
+		
+		CheckSellMark();
+	}
+	
+	void FixedUpdate()
+	{
+		if(System.DateTime.Now.Hour == 0)
+		{
+			if(System.DateTime.Now.Minute == 0)
+			{
+				//노광고 리셋
+				if(System.DateTime.Now.Second == 0)
+				{
+					if(PlayerPrefs.GetInt("ads_count", 0) < 5)
+					{
+						PlayerPrefs.SetInt("ads_count", 5);
+					}
+				}
+			}
+		}
+
+		fgchk_time += Time.deltaTime;
+		if(fgchk_time > 60.0f)
+		{
+			fgchk_time = 0.0f;
+			FreeGold_check();
+		}
+		
+		if(title_setup)
+		{
+			if(animator.GetCurrentAnimatorStateInfo(0).IsName("Move"))
+			{
+				if(knight.transform.localScale.x == 1)
+				{
+					if( !(knight.transform.localPosition.x >= 110) )
+					{
+						knight.transform.position +=  transform.right * 0.006f;
+					}
+					else
+					{
+						Vector3 v = knight.transform.localScale;
+						v.x = -1;
+						
+						knight.transform.localScale = v;
+					}
+				}
+				else
+				{
+					if( !(knight.transform.localPosition.x <= -340) )
+					{
+						knight.transform.position +=  transform.right * -0.006f;
+					}
+					else
+					{
+						Vector3 v = knight.transform.localScale;
+						v.x = 1;
+						
+						knight.transform.localScale = v;
+					}
+				}
+			}
+			
+			GameObject.Find("ScrollView/Grid").GetComponent<UICenterOnChild>().onCenter = knowWhatIsCentered;
+		}
+	}
+	
+	public void knowWhatIsCentered(GameObject _centeredItem)
+	{
+		if(_centeredItem != before_center)
+		{
+			if(_centeredItem != GameObject.Find("House"))
+			{
+				GameObject.Find("GoHouse").GetComponent<UIButton>().isEnabled = true;
+				
+				GameObject.Find("Shop").GetComponent<TweenPosition>().PlayReverse();
+				seller_animator.SetTrigger("Walk");
+				
+				if( _centeredItem == knight_position )
+				{
+					GameObject.Find("GoDown").GetComponent<UIButton>().isEnabled = false;
+				}
+				else 
+				{
+					GameObject.Find("GoDown").GetComponent<UIButton>().isEnabled = true;
+				}
+				
+				if(_centeredItem == GameObject.Find("Dungeon01") || _centeredItem == GameObject.Find("House"))
+				{	
+					if(Application.loadedLevelName == "Lobby" || Application.loadedLevelName == "Lobby_title")
+						GameObject.Find("BGSprite").GetComponent<UISprite>().spriteName = "LobbyBack_2";
+					else
+						GameObject.Find("BGSprite").GetComponent<UISprite>().spriteName = "LobbyBack_2_2";
+				}
+				else
+				{
+					GameObject.Find("BGSprite").GetComponent<UISprite>().spriteName = "MapSelect_back";
+				}
+			}
+			else
+			{
+				GameObject.Find("GoHouse").GetComponent<UIButton>().isEnabled = false;
+
+				if( _centeredItem == knight_position )
+				{
+					GameObject.Find("GoDown").GetComponent<UIButton>().isEnabled = false;
+				}
+				else 
+				{
+					GameObject.Find("GoDown").GetComponent<UIButton>().isEnabled = true;
+				}
+				
+				if(_centeredItem == GameObject.Find("Dungeon01") || _centeredItem == GameObject.Find("House"))
+				{	
+					if(Application.loadedLevelName == "Lobby" || Application.loadedLevelName == "Lobby_title")
+						GameObject.Find("BGSprite").GetComponent<UISprite>().spriteName = "LobbyBack_2";
+					else
+						GameObject.Find("BGSprite").GetComponent<UISprite>().spriteName = "LobbyBack_2_2";
+				}
+				else
+				{
+					GameObject.Find("BGSprite").GetComponent<UISprite>().spriteName = "MapSelect_back";
+				}
+			}
+			before_center = _centeredItem;
+		}
+	}
+	
+	public void GoDungeon()
+	{
+		if(knight_position != GameObject.Find("Dungeon01"))
+		{
+			GameObject.Find("BGSprite").GetComponent<UISprite>().spriteName = "MapSelect_back";
+		}
+		GameObject.Find("ScrollView/Grid").GetComponent<UICenterOnChild>().CenterOn( knight_position.transform );
+	}
+	
+	public void GoHome()
+	{
+		if(Application.loadedLevelName == "Lobby" || Application.loadedLevelName == "Lobby_title")
+			GameObject.Find("BGSprite").GetComponent<UISprite>().spriteName = "LobbyBack_2";
+		else
+			GameObject.Find("BGSprite").GetComponent<UISprite>().spriteName = "LobbyBack_2_2";
+		
+		GameObject.Find("ScrollView/Grid").GetComponent<UICenterOnChild>().CenterOn( GameObject.Find("ScrollView/Grid/House").transform );
+	}
+	
+	public void GoShop()
+	{
+		GoHome();
+		
+		seller_animator.SetTrigger("Walk");
+		GameObject.Find("Shop").GetComponent<TweenPosition>().Play();
+	}
+	
+	public void SellerStop()
+	{
+		seller_animator.SetTrigger("Idle");
+	}
+	
+	public void Stage_click()
+	{
+		AudioSource aud = GetComponent<AudioSource>();
+		aud.clip = stage_sound;
+		aud.Play();
+	}
+	
+	
+	//버튼관련함수
+	public void Shop_click()
+	{
+		PlayerPrefs.SetInt("s_sellmark",1);
+		GameObject.Find("CharacterPanel").transform.Find("Knight_lobby").gameObject.SetActive(false);
+		GameObject.Find("CharacterPanel").transform.Find("Fairy").gameObject.SetActive(false);
+		GameObject.Find("Shop").transform.Find("Seller").gameObject.SetActive(false);
+		GameObject.Find("UIPanel").transform.Find("BlockPanel").gameObject.SetActive(true);
+		GameObject.Find("UIPanel").transform.Find("ShopPanel").gameObject.SetActive(true);
+	}
+	
+	public void ShopExit_click()
+	{
+		GameObject.Find("CommonManager").GetComponent<CommonManager>().Button_click();
+
+		GameObject.Find("CharacterPanel").transform.Find("Knight_lobby").gameObject.SetActive(true);
+		GameObject.Find("CharacterPanel").transform.Find("Fairy").gameObject.SetActive(true);
+		GameObject.Find("Shop").transform.Find("Seller").gameObject.SetActive(true);
+		GameObject.Find("UIPanel").transform.Find("BlockPanel").gameObject.SetActive(false);
+		GameObject.Find("UIPanel").transform.Find("ShopPanel").gameObject.SetActive(false);
+		if(before_center.transform.FindChild("Stage") != null)
+		{
+			before_center.transform.FindChild("Stage").gameObject.SetActive(true);
+			before_center.transform.FindChild("StageNamePanel").gameObject.SetActive(true);
+		}
+		Knight_change();
+		CheckSellMark();
+	}
+	
+	public void StateExit_click()
+	{
+		GameObject.Find("CommonManager").GetComponent<CommonManager>().Button_click();
+
+		GameObject.Find("CharacterPanel").transform.Find("Knight_lobby").gameObject.SetActive(true);
+		GameObject.Find("CharacterPanel").transform.Find("Fairy").gameObject.SetActive(true);
+		GameObject.Find("Shop").transform.Find("Seller").gameObject.SetActive(true);
+		GameObject.Find("UIPanel").transform.Find("BlockPanel").gameObject.SetActive(false);
+		GameObject.Find("UIPanel").transform.Find("KnightPanel").gameObject.SetActive(false);
+		if(before_center != null && before_center.transform.FindChild("Stage") != null)
+		{
+			before_center.transform.FindChild("Stage").gameObject.SetActive(true);
+			before_center.transform.FindChild("StageNamePanel").gameObject.SetActive(true);
+		}
+
+		Knight_change();
+		CheckSellMark();
+	}
+	
+	public void Setting_click()
+	{
+		GameObject.Find("CharacterPanel").transform.Find("Knight_lobby").gameObject.SetActive(false);
+		GameObject.Find("CharacterPanel").transform.Find("Fairy").gameObject.SetActive(false);
+		GameObject.Find("Shop").transform.Find("Seller").gameObject.SetActive(false);
+		if(before_center != null && before_center.transform.FindChild("Stage") != null)
+		{
+			before_center.transform.FindChild("Stage").gameObject.SetActive(false);
+			before_center.transform.FindChild("StageNamePanel").gameObject.SetActive(false);
+		}
+		GameObject.Find("UIPanel").transform.Find("BlockPanel").gameObject.SetActive(true);
+		GameObject.Find("UIPanel").transform.Find("SettingPanel").gameObject.SetActive(true);
+		
+		if(PlayerPrefs.GetInt("set_mute",0) == 1)
+			GameObject.Find("Sound").GetComponent<UISprite>().spriteName = "Button_SoundOff";
+		else
+			GameObject.Find("Sound").GetComponent<UISprite>().spriteName = "Button_SoundOn";
+		
+		Social.localUser.Authenticate (HandleAuthenticated);
+	}
+
+	public void State_click()
+	{
+		PlayerPrefs.SetInt("k_sellmark",1);
+		GameObject.Find("CharacterPanel").transform.Find("Knight_lobby").gameObject.SetActive(false);
+		GameObject.Find("CharacterPanel").transform.Find("Fairy").gameObject.SetActive(false);
+		GameObject.Find("Shop").transform.Find("Seller").gameObject.SetActive(false);
+		if(before_center != null && before_center.transform.FindChild("Stage") != null)
+		{
+			before_center.transform.FindChild("Stage").gameObject.SetActive(false);
+			before_center.transform.FindChild("StageNamePanel").gameObject.SetActive(false);
+		}
+		GameObject.Find("UIPanel").transform.Find("BlockPanel").gameObject.SetActive(true);
+		GameObject.Find("UIPanel").transform.Find("KnightPanel").gameObject.SetActive(true);
+		if(PlayerPrefs.GetInt("Candy",0) > 0)
+			GameObject.Find("CandyPanel").transform.FindChild("Candy").gameObject.SetActive(true);
+		if(PlayerPrefs.GetInt("Stone",0) > 0)
+			GameObject.Find("StonePanel").transform.FindChild("Stone").gameObject.SetActive(true);
+		
+		Knight_change();
+	}
+	
+	void HandleAuthenticated (bool success) 
+	{
+	}
+	
+	public void GameCenter_click()
+	{
+		if(GameObject.Find("SettingPanel").transform.FindChild("Gamecenter").GetComponent<UISprite>().spriteName == "Button_GameCenter")
+		{
+			Social.ShowLeaderboardUI();
+		}
+		else
+		{
+			Social.localUser.Authenticate (HandleAuthenticated);
+		}
+	}
+	
+	public void FaceBook_click()
+	{
+		GameObject.Find ("ForFaceBook").GetComponent<FacebookAct>().FaceBookIcon_click();
+	}
+	
+	public void SettingExit_click()
+	{
+		GameObject.Find("CharacterPanel").transform.Find("Knight_lobby").gameObject.SetActive(true);
+		GameObject.Find("CharacterPanel").transform.Find("Fairy").gameObject.SetActive(true);
+		GameObject.Find("Shop").transform.Find("Seller").gameObject.SetActive(true);
+		if(before_center.transform.FindChild("Stage") != null)
+		{
+			before_center.transform.FindChild("Stage").gameObject.SetActive(true);
+			before_center.transform.FindChild("StageNamePanel").gameObject.SetActive(true);
+		}
+		GameObject.Find("UIPanel").transform.Find("BlockPanel").gameObject.SetActive(false);
+		GameObject.Find("UIPanel").transform.Find("SettingPanel").gameObject.SetActive(false);
+	}
+	
+	public void FreeGoldExit_click()
+	{
+		GameObject.Find("CharacterPanel").transform.Find("Knight_lobby").gameObject.SetActive(true);
+		GameObject.Find("CharacterPanel").transform.Find("Fairy").gameObject.SetActive(true);
+		GameObject.Find("Shop").transform.Find("Seller").gameObject.SetActive(true);
+		if(before_center != null && before_center.transform.FindChild("Stage") != null)
+		{
+			before_center.transform.FindChild("Stage").gameObject.SetActive(true);
+			before_center.transform.FindChild("StageNamePanel").gameObject.SetActive(true);
+		}
+		GameObject.Find("UIPanel").transform.Find("BlockPanel").gameObject.SetActive(false);
+		GameObject.Find("UIPanel").transform.Find("FreeGoldPanel").gameObject.SetActive(false);
+	}
+	
+	public void TitleClick()
+	{
+		GameObject.Find("UIRoot/Camera").GetComponent<TweenPosition>().Play();
+		
+		StartCoroutine("Button_motion");
+	}
+	
+	//캐릭 체인지
+	public void Knight_change()
+	{
+		string eitem = PlayerPrefs.GetString("eitems","#1#|#17#|#33#|#49#");
+		eitems = eitem.Split('|');
+		
+		ItemsDataList datalist = new ItemsDataList("Data/items");
+		datalist.Load();
+		
+		ItemsData i_item;
+		for(int i=1; datalist.GetItemsData(i, out i_item); i++)
+		{
+			foreach(string eitem_id in eitems)
+			{
+				string id = eitem_id.Replace ("#", string.Empty); 
+				if(i.ToString() == id)
+				{
+					if(i_item.type == "head")
+					{
+						GameObject[] meshs = GameObject.FindGameObjectsWithTag("Head");
+						foreach(GameObject p in meshs)
+						{
+							p.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + i_item.material) as Material;
+						}
+					}
+					else if(i_item.type == "body")
+					{
+						GameObject[] meshs = GameObject.FindGameObjectsWithTag("Body");
+						foreach(GameObject p in meshs)
+						{
+							p.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + i_item.material) as Material;
+						}
+					}
+					else if(i_item.type == "shild")
+					{
+						GameObject[] meshs = GameObject.FindGameObjectsWithTag("Shild");
+						foreach(GameObject p in meshs)
+						{
+							p.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + i_item.material) as Material;
+						}
+					}
+					else if(i_item.type == "sword")
+					{
+						GameObject[] meshs = GameObject.FindGameObjectsWithTag("Sword");
+						foreach(GameObject p in meshs)
+						{
+							p.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + i_item.material) as Material;
+						}
+					}
+					break;
+				}
+			}
+		}
+	}
+	
+	//셀마크 코인체크
+	public void CheckSellMark()
+	{
+		GameObject.Find("GoKnight").transform.FindChild("SellMark").gameObject.SetActive(false);
+		GameObject.Find("GoShop").transform.FindChild("SellMark").gameObject.SetActive(false);
+
+		long coin = long.Parse(PlayerPrefs.GetString("coin","0"));
+		int l_coin = PlayerPrefs.GetInt("levelup_coin", 10);
+		int m_coin = 0;
+		int s_coin = 0;
+		
+		string pitem = PlayerPrefs.GetString("pitems","1|17|33|49");
+		pitems = pitem.Split('|');
+		
+		//레벨업 코인 체크
+		LevelupData t_item;
+		LevelupDataList datalist1 = new LevelupDataList("Data/levelup");
+		datalist1.Load();
+		datalist1.GetLevelupData(PlayerPrefs.GetInt("levelup_cnt", 0)+1, out t_item);
+		
+		if(t_item != null)
+		{
+			l_coin = t_item.coin;
+		}
+		
+		//마법 코인 체크
+		MagicsDataList datalist2 = new MagicsDataList("Data/magics");
+		datalist2.Load();
+		MagicsData i2_item;
+		for(int i=1; datalist2.GetMagicsData(i, out i2_item); i++)
+		{
+			if(PlayerPrefs.GetInt("magic_id", 1)+1 == i)
+			{
+				if(PlayerPrefs.GetInt("c_stage_id", 0) < 111)
+				{
+					if(i > 12)
+					{
+					}
+					else
+					{
+						m_coin = i2_item.coin;
+					}
+				}
+				else
+				{
+					m_coin = i2_item.coin;
+				}
+				
+				break;
+			}
+		}
+		
+		//스킬 코인 체크
+		SkillsDataList datalist3 = new SkillsDataList("Data/skills");
+		datalist3.Load();
+		SkillsData i3_item;
+		for(int i=1; datalist3.GetSkillsData(i, out i3_item); i++)
+		{
+			if(PlayerPrefs.GetInt("skill_id", 1)+1 == i)
+			{
+				if(PlayerPrefs.GetInt("c_stage_id", 0) < 111)
+				{
+					if(i > 12)
+					{
+					}
+					else
+					{
+						s_coin = i3_item.coin;
+					}
+				}
+				else
+				{
+					s_coin = i3_item.coin;
+				}
+				
+				break;
+			}
+		}
+		
+		if(l_coin <= coin && l_coin != 0 || m_coin <= coin && m_coin != 0 || s_coin <= coin && s_coin != 0)
+		{
+			if(PlayerPrefs.GetInt("k_sellmark",0) == 0)
+			{
+				GameObject.Find("GoKnight").transform.FindChild("SellMark").gameObject.SetActive(true);
+			}
+		}
+		else
+		{
+			PlayerPrefs.SetInt("k_sellmark", 0);
+		}
+		
+		
+		//아이템 코인 체크
+		ItemsDataList datalist = new ItemsDataList("Data/items");
+		datalist.Load();
+
+		ItemsData i_item;
+		int i_coin;
+		bool sell_flug = false;
+		for(int i=1; datalist.GetItemsData(i, out i_item); i++)
+		{
+			i_coin = i_item.coin;
+			
+			if(i_coin <= coin && i_coin != 0)
+			{
+				bool sellmark = false;
+				foreach(string pitem_id in pitems)
+				{
+					if(int.Parse(pitem_id) == i_item.id)
+					{
+						sellmark = true;
+						break;
+					}
+				}
+
+				if(sellmark == false)
+				{
+					if(PlayerPrefs.GetInt("c_stage_id",0) < 111)
+					{
+						if(i_item.stage_type == 2)
+						{
+							continue;
+						}
+					}
+
+					sell_flug = true;
+
+					if(PlayerPrefs.GetInt("s_sellmark",0) == 0)
+						GameObject.Find("GoShop").transform.FindChild("SellMark").gameObject.SetActive(true);
+					
+					break;
+				}
+			}
+		}
+		
+		if(!sell_flug)
+		{
+			PlayerPrefs.SetInt("s_sellmark",0);
+		}
+	}
+	
+	public void AdsClick()
+	{
+		int ads_count = PlayerPrefs.GetInt("ads_count", 5);
+		
+		
+		if (Advertisement.IsReady())
+		{
+			Advertisement.Show("rewardedVideo", new ShowOptions()
+			{
+				resultCallback = (result) =>
+				{
+					if(result.ToString() == "Finished")
+					{
+						long coin = long.Parse(PlayerPrefs.GetString("coin","0"));
+						
+						int stage_id = PlayerPrefs.GetInt("c_stage_id", 11);
+						if(stage_id >= 205)
+						{
+							stage_id = 205;
+						}
+						
+						StageData t_stage;
+						StageDataList datalist = new StageDataList("Data/stage");
+						datalist.Load();
+						datalist.GetStageData(stage_id, out t_stage);
+						
+						coin += t_stage.levelup_coin;
+						
+						PlayerPrefs.SetString("coin", coin.ToString());
+						
+						ads_count = ads_count - 1;
+						PlayerPrefs.SetInt("ads_count", ads_count);
+						
+						PlayerPrefs.SetString("SaveAdsTime", System.DateTime.Now.ToString());
+						
+						CheckSellMark();
+						FreeGoldExit_click();
+					}
+				}
+			});
+
+		}
+	}
+
+	public void FreeGold_click()
+	{
+		GameObject.Find("CharacterPanel").transform.Find("Knight_lobby").gameObject.SetActive(false);
+		GameObject.Find("CharacterPanel").transform.Find("Fairy").gameObject.SetActive(false);
+		GameObject.Find("Shop").transform.Find("Seller").gameObject.SetActive(false);
+		if(before_center != null && before_center.transform.FindChild("Stage") != null)
+		{
+			before_center.transform.FindChild("Stage").gameObject.SetActive(false);
+			before_center.transform.FindChild("StageNamePanel").gameObject.SetActive(false);
+		}
+		GameObject.Find("UIPanel").transform.Find("BlockPanel").gameObject.SetActive(true);
+		GameObject.Find("UIPanel").transform.Find("FreeGoldPanel").gameObject.SetActive(true);
+		
+		if(PlayerPrefs.GetInt("FirstFB",0) == 1)
+		{
+			GameObject.Find("UIPanel").transform.Find("FreeGoldPanel/FaceBookBtn/Label").GetComponent<UILabel>().text = "FACEBOOK";
+		}
+
+		int stage_id = PlayerPrefs.GetInt("c_stage_id", 11);
+		if(stage_id >= 205)
+		{
+			stage_id = 205;
+		}
+		
+		StageData t_stage;
+		StageDataList datalist = new StageDataList("Data/stage");
+		datalist.Load();
+		datalist.GetStageData(stage_id, out t_stage);
+		
+		GameObject.Find("FreeGoldPanel").transform.FindChild("VidoeBtn/Label").GetComponent<UILabel>().text = "FREE GOLD\n"+string.Format("{0:#,###}", t_stage.levelup_coin);
+
+		int ads_count = PlayerPrefs.GetInt("ads_count", 5);
+		string savetime = PlayerPrefs.GetString("SaveAdsTime", System.DateTime.Now.ToString());
+		System.DateTime lastDateTime = System.DateTime.Parse(savetime);
+		System.TimeSpan compareTime = System.DateTime.Now - lastDateTime;
+
+		if (Advertisement.IsReady())
+		{
+			if(ads_count > 0)
+			{
+				if((float)compareTime.TotalSeconds > 600.0f)
+				{
+					GameObject.Find("VidoeBtn").transform.GetComponent<UIButton>().isEnabled = true;
+				}
+				else
+				{
+					if(ads_count == 5)
+					{
+						GameObject.Find("VidoeBtn").transform.GetComponent<UIButton>().isEnabled = true;
+					}
+					else
+					{
+						GameObject.Find("VidoeBtn").transform.GetComponent<UIButton>().isEnabled = false;
+					}
+				}
+			}
+			else
+			{
+				GameObject.Find("VidoeBtn").transform.GetComponent<UIButton>().isEnabled = false;
+			}
+		}
+		else
+		{
+			GameObject.Find("VidoeBtn").transform.GetComponent<UIButton>().isEnabled = false;
+		}
+	}
+	
+	public void FreeGold_check()
+	{
+		int ads_count = PlayerPrefs.GetInt("ads_count", 5);
+		string savetime = PlayerPrefs.GetString("SaveAdsTime", System.DateTime.Now.ToString());
+		System.DateTime lastDateTime = System.DateTime.Parse(savetime);
+		System.TimeSpan compareTime = System.DateTime.Now - lastDateTime;
+
+		if(ads_count > 0)
+		{
+			if((float)compareTime.TotalSeconds > 600.0f)
+			{
+				GameObject.Find("FreeGold").transform.FindChild("FGlight").gameObject.SetActive(true);
+			}
+			else
+			{
+				if(ads_count == 5)
+				{
+					GameObject.Find("FreeGold").transform.FindChild("FGlight").gameObject.SetActive(true);
+				}
+				else
+				{
+					GameObject.Find("FreeGold").transform.FindChild("FGlight").gameObject.SetActive(false);
+				}
+			}
+		}
+		else
+		{
+			GameObject.Find("FreeGold").transform.FindChild("FGlight").gameObject.SetActive(false);
+		}
+	}
+	
+	//요정코인 추가
+	public void Fairy_coin_panel()
+	{
+		string lastTime = PlayerPrefs.GetString("SaveLastTime", System.DateTime.Now.ToString());
+		System.DateTime lastDateTime = System.DateTime.Parse(lastTime);
+		System.TimeSpan compareTime = System.DateTime.Now - lastDateTime;
+		
+		int hours = Mathf.FloorToInt((float)compareTime.TotalSeconds/3600);
+		
+		if(hours >= 1)
+		{
+			fairy_flug = true;
+			GameObject.Find("Fairy").transform.FindChild("F_Pick").gameObject.SetActive(true);
+			
+			StartCoroutine("set_Fairy_panel");
+		}
+		else
+		{
+			GameObject.Find("CharacterPanel").transform.Find("Knight_lobby").gameObject.SetActive(false);
+			GameObject.Find("CharacterPanel").transform.Find("Fairy").gameObject.SetActive(false);
+			if(PlayerPrefs.GetInt("Portal", 0) == 1)
+			{
+				GameObject.Find("CharacterPanel").transform.Find("Portal").gameObject.SetActive(false);
+			}
+			if(GameObject.Find("Shop") != null)
+				GameObject.Find("Shop").transform.Find("Seller").gameObject.SetActive(false);
+			GameObject.Find("UIPanel").transform.Find("BlockPanel").gameObject.SetActive(true);
+			GameObject.Find("UIPanel").transform.Find("FairyPanel").gameObject.SetActive(true);
+			
+			fairy_flug = false;
+			
+			GameObject.Find("UIPanel").transform.FindChild("FairyPanel").gameObject.SetActive(true);
+			GameObject.Find("FairyLabel").GetComponent<UILabel>().text = "조금더 기다리셨다 오세요~";
+		}
+	}
+	
+	IEnumerator set_Fairy_panel()
+	{
+		yield return new WaitForSeconds(0.6f);
+
+		GameObject.Find("CharacterPanel").transform.Find("Knight_lobby").gameObject.SetActive(false);
+		GameObject.Find("CharacterPanel").transform.Find("Fairy").gameObject.SetActive(false);
+		if(PlayerPrefs.GetInt("Portal", 0) == 1)
+		{
+			GameObject.Find("CharacterPanel").transform.Find("Portal").gameObject.SetActive(false);
+		}
+		if(GameObject.Find("Shop") != null)
+			GameObject.Find("Shop").transform.Find("Seller").gameObject.SetActive(false);
+		GameObject.Find("UIPanel").transform.Find("BlockPanel").gameObject.SetActive(true);
+		GameObject.Find("UIPanel").transform.Find("FairyPanel").gameObject.SetActive(true);
+		
+		string lastTime = PlayerPrefs.GetString("SaveLastTime", System.DateTime.Now.ToString());
+		System.DateTime lastDateTime = System.DateTime.Parse(lastTime);
+		System.TimeSpan compareTime = System.DateTime.Now - lastDateTime;
+		
+		int c_stage_id = PlayerPrefs.GetInt("c_stage_id", 11);
+		if(c_stage_id >= 205)
+		{
+			c_stage_id = 205;
+		}
+		
+		StageDataList datalist = new StageDataList("Data/stage");
+		datalist.Load();
+		StageData t_stage;
+		datalist.GetStageData(c_stage_id, out t_stage);
+		
+		long coin = long.Parse(PlayerPrefs.GetString("coin","0"));
+		
+		int f_coin = Mathf.FloorToInt(t_stage.levelup_coin * 2 * ((float)compareTime.TotalSeconds/86400));
+		
+		PlayerPrefs.SetString("coin", (coin + f_coin).ToString());
+		
+		CheckSellMark();
+		
+		GameObject.Find("UIPanel").transform.FindChild("FairyPanel").gameObject.SetActive(true);
+		GameObject.Find("FairyLabel").GetComponent<UILabel>().text =  "요정으로부터\n[ffc000]"+string.Format("{0:#,###}", f_coin)+"[-]골드를 받았습니다.";
+	}
+	
+	public void Fairy_coin_click()
+	{
+		if(fairy_flug)
+		{
+			PlayerPrefs.SetString("SaveLastTime", System.DateTime.Now.ToString());
+		}
+		GameObject.Find("CharacterPanel").transform.Find("Knight_lobby").gameObject.SetActive(true);
+		GameObject.Find("CharacterPanel").transform.Find("Fairy").gameObject.SetActive(true);
+		if(GameObject.Find("Shop") != null)
+			GameObject.Find("Shop").transform.Find("Seller").gameObject.SetActive(true);
+		if(PlayerPrefs.GetInt("Portal", 0) == 1)
+		{
+			GameObject.Find("CharacterPanel").transform.Find("Portal").gameObject.SetActive(true);
+		}
+		GameObject.Find("UIPanel").transform.Find("BlockPanel").gameObject.SetActive(false);
+		GameObject.Find("UIPanel").transform.Find("FairyPanel").gameObject.SetActive(false);
+	}
+}

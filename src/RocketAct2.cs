@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class RocketAct2 : MonoBehaviour {
+    float hp = 10.0f;
+    // Use this for initialization
+    void Start()
+    {
+        Vector3 setVector = new Vector3();
+        setVector = transform.localScale;
+        setVector.x = 100f;
+        setVector.y = -100f;
+        transform.localScale = setVector;
+    }
+    void OnTriggerEnter2D(Collider2D col)
+    {
+        if (col.tag == "Ground" || col.tag == "Knight")
+        {
+            BoomStart();
+        }
+    }
+
+    void BoomStart()
+    {
+        GameObject Boomeff = Resources.Load("Prefabs/Boss/BoomEff2") as GameObject;
+        Vector3 bum_vc = transform.position;
+        bum_vc.y -= 0.05f;
+        GameObject Boomobj = Instantiate(Boomeff, bum_vc, transform.rotation) as GameObject;
+        Boomobj.transform.parent = GameObject.Find("CharacterPanel").transform;
+        Destroy(gameObject);
+    }
+}

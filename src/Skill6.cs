@@ -1,0 +1,40 @@
+using UnityEngine;
+
+public class Skill6 : MonoBehaviour {
+	bool rightFire=true;
+	void Start(){
+		GameObject.Find ("Knight").transform.FindChild("Wing").gameObject.SetActive (true);
+		SkillsDataList dataList = new SkillsDataList("Data/skills");
+		dataList.Load();
+		int skill_id = PlayerPrefs.GetInt("skill_id", 1);
+		SkillsData data;  
+		dataList.GetSkillsData(skill_id, out data);
+
+		Vector3 pos = transform.position;
+		pos.y = GameObject.Find ("FirePoint").transform.position.y + data.fire_position;
+		Vector3 scale = transform.localScale;
+		scale.y = 100.0f;
+		if (GameObject.Find ("Knight").transform.localScale.x == -1) {
+			pos.x -= 1.8f;
+			scale.x = -100.0f;
+		} else {
+			pos.x += 1.8f;
+			scale.x = 100.0f;
+		}
+		transform.position = pos;
+		transform.localScale = scale;
+		if (GameObject.Find ("Knight").transform.localScale.x < 0) {		
+			rightFire = false;
+		}
+	}
+	public void SkillOff(){
+		if (GameObject.Find("SceneManager").GetComponent<StageManger>() != null) {
+			GameObject.Find("SceneManager").GetComponent<StageManger>().attack_flag = false;
+		}
+		else if (GameObject.Find("SceneManager").GetComponent<StageBossManger>() != null) {
+			GameObject.Find("SceneManager").GetComponent<StageBossManger>().attack_flag = false;
+		}
+		GameObject.Find ("Knight").transform.FindChild("Wing").gameObject.SetActive (false);
+		Destroy(gameObject);
+	}
+}

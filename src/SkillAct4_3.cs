@@ -1,0 +1,55 @@
+using UnityEngine;
+
+public class SkillAct4_3 : MonoBehaviour {
+	
+	bool rightFire = true;
+	float speed = 0.04f;
+	
+	void Start () {
+		var tableData = new SkillsDataList("Data/skills");
+		tableData.Load();
+		
+		SkillsData skillsData;
+		tableData.GetSkillsData(PlayerPrefs.GetInt("skill_id",1),out skillsData);
+		
+		Vector3 screenPos = this.transform.position;
+		screenPos.y = GameObject.Find ("FirePoint").transform.position.y + skillsData.fire_position;
+		
+		Vector3 scale = this.transform.localScale;
+		scale.y = 100;
+		if ( GameObject.Find ("Skill4_2(Clone)").transform.localScale.x == -100 )
+		{
+			//左
+			screenPos.x -= 1.5f;
+			scale.x = -100;
+			
+		} else {
+			//右
+			screenPos.x += 1.5f;
+			scale.x = 100;
+			
+		}
+		this.transform.position = screenPos;	
+		this.transform.localScale = scale;
+		
+		if ( GameObject.Find("Knight").transform.localScale.x < 0 )
+		{
+			rightFire = false;
+		}
+	}
+	
+	void MakeSkill3_2()
+	{
+	}
+	
+	//スプライトアニメーション終了時に呼び出し
+	public void SkillOff()
+	{
+		if(GameObject.Find ("SceneManager").GetComponent<StageManger>() != null ) {
+			GameObject.Find ("SceneManager").GetComponent<StageManger> ().attack_flag = false;
+		} else if(GameObject.Find ("SceneManager").GetComponent<StageBossManger>() != null ) {
+			GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().attack_flag = false;
+		}
+		Destroy (gameObject);
+	}
+}
