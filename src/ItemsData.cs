@@ -3,7 +3,6 @@
  * Load must run before GetItemsData, because the map starts empty.
  */
 using System.Collections.Generic;
-using SgLib;
 
 
 public class ItemsData

@@ -1,0 +1,316 @@
+// Stand-in for the Unity player loop: the scene, the scripts' messages in Unity's order,
+// coroutines by name, Destroy at the end of a frame, Instantiate and scene unloading.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+
+namespace UnityEngine
+{
+	internal static class Engine
+	{
+		internal static readonly List<GameObject> roots = new List<GameObject>();
+		internal static readonly List<Object> destroyQueue = new List<Object>();
+		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
+		internal static string pendingLevel;
+		internal static List<Component> loading;
+		internal static int frame;
+		static float fixedLeft;
+		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+
+		internal static IEnumerable<GameObject> Walk(GameObject go)
+		{
+			yield return go;
+			foreach (Transform child in go.transform.children.ToArray())
+				foreach (GameObject g in Walk(child.gameObject))
+					yield return g;
+		}
+
+		internal static List<GameObject> SceneObjects()
+		{
+			var list = new List<GameObject>();
+			foreach (GameObject root in roots.ToArray())
+				if (!root.asset && !root.destroyed)
+					foreach (GameObject go in Walk(root))
+						if (!go.destroyed) list.Add(go);
+			return list;
+		}
+
+		internal static List<MonoBehaviour> Running()
+		{
+			var list = new List<MonoBehaviour>();
+			foreach (GameObject go in SceneObjects())
+				if (go.activeInHierarchy)
+					foreach (Component c in go.components.ToArray())
+						if (c is MonoBehaviour m && m.enabled && m.awake && !m.destroyed) list.Add(m);
+			return list;
+		}
+
+		internal static MethodInfo Method(Type type, string name)
+		{
+			if (methods.TryGetValue((type, name), out MethodInfo found)) return found;
+			for (Type t = type; t != null && t != typeof(MonoBehaviour) && found == null; t = t.BaseType)
+				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (m.Name == name) { found = m; break; }
+			methods[(type, name)] = found;
+			return found;
+		}
+
+		internal static object Send(Component c, string name, params object[] args)
+		{
+			MethodInfo m = Method(c.GetType(), name);
+			if (m == null) return null;
+			try
+			{
+				object result = m.Invoke(c, m.GetParameters().Length == 0 ? null : args);
+				if (result is IEnumerator routine && c is MonoBehaviour mb) Run(mb, routine);
+				return result;
+			}
+			catch (TargetInvocationException e)
+			{
+				ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+				throw;
+			}
+		}
+
+		internal static void Wake(Component c)
+		{
+			if (!(c is MonoBehaviour m)) return;
+			if (loading != null)
+			{
+				if (!loading.Contains(c)) loading.Add(c);
+				return;
+			}
+			if (!m.awake)
+			{
+				m.awake = true;
+				Send(m, "Awake");
+			}
+			if (m.enabled && !m.destroyed && m.gameObject.activeInHierarchy) Send(m, "OnEnable");
+		}
+
+		internal static void Activate(GameObject go)
+		{
+			foreach (GameObject g in Walk(go))
+				if (g.activeInHierarchy)
+					foreach (Component c in g.components.ToArray())
+						Wake(c);
+		}
+
+		internal static void Deactivate(GameObject go)
+		{
+			foreach (GameObject g in Walk(go))
+				if (g.activeSelf)
+					foreach (Component c in g.components.ToArray())
+						if (c is MonoBehaviour m && m.awake)
+						{
+							coroutines.RemoveAll(r => r.owner == m);
+							if (m.enabled) Send(m, "OnDisable");
+						}
+		}
+
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, string name)
+		{
+			MethodInfo m = Method(owner.GetType(), name);
+			if (m == null || !owner.gameObject.activeInHierarchy)
+			{
+				Debug.LogError("Coroutine '" + name + "' couldn't be started!");
+				return null;
+			}
+			try
+			{
+				return Run(owner, (IEnumerator)m.Invoke(owner, null));
+			}
+			catch (TargetInvocationException e)
+			{
+				ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+				throw;
+			}
+		}
+
+		static Coroutine Run(MonoBehaviour owner, IEnumerator routine)
+		{
+			var co = new Coroutine { owner = owner, routine = routine };
+			if (Step(co)) coroutines.Add(co);
+			return co;
+		}
+
+		static bool Step(Coroutine co)
+		{
+			if (!co.routine.MoveNext()) return false;
+			co.frame = frame + 1;
+			co.until = co.routine.Current is WaitForSeconds w ? Time.now + w.seconds : 0;
+			return true;
+		}
+
+		internal static void Frame(float dt)
+		{
+			frame++;
+			Time.unscaled += dt;
+			Time.unscaledDelta = dt;
+			float scaled = dt * Time.timeScale;
+			foreach (MonoBehaviour m in Running())
+				if (!m.started && !m.destroyed)
+				{
+					m.started = true;
+					Send(m, "Start");
+				}
+			Time.delta = Time.fixedDeltaTime;
+			for (fixedLeft += scaled; fixedLeft >= Time.fixedDeltaTime - 1e-6f; fixedLeft -= Time.fixedDeltaTime)
+				foreach (MonoBehaviour m in Running())
+					if (m.started) Send(m, "FixedUpdate");
+			Time.now += scaled;
+			Time.delta = scaled;
+			foreach (MonoBehaviour m in Running())
+				if (m.started) Send(m, "Update");
+			foreach (Coroutine co in coroutines.ToArray())
+			{
+				if (!coroutines.Contains(co) || co.frame > frame || Time.now < co.until - 1e-6) continue;
+				if (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy || !Step(co)) coroutines.Remove(co);
+			}
+			foreach (MonoBehaviour m in Running())
+				if (m.started) Send(m, "LateUpdate");
+			foreach (MonoBehaviour m in Running())
+				if (m.started) Send(m, "OnGUI");
+			GUILayout.pressed.Clear();
+			EndOfFrame();
+		}
+
+		internal static void EndOfFrame()
+		{
+			while (destroyQueue.Count > 0)
+			{
+				Object o = destroyQueue[0];
+				destroyQueue.RemoveAt(0);
+				if (o.destroyed) continue;
+				if (o is GameObject go) DestroyNow(go);
+				else if (o is Component c) DestroyComponent(c);
+				else o.destroyed = true;
+			}
+			if (pendingLevel != null)
+			{
+				foreach (GameObject root in roots.ToArray())
+					if (!root.asset && !root.keep) DestroyNow(root);
+				Application.level = pendingLevel;
+				pendingLevel = null;
+			}
+		}
+
+		static void DestroyComponent(Component c)
+		{
+			if (c is MonoBehaviour m && m.awake && c.gameObject.InScene)
+			{
+				if (m.enabled && c.gameObject.activeInHierarchy) Send(m, "OnDisable");
+				Send(m, "OnDestroy");
+			}
+			coroutines.RemoveAll(r => r.owner == c);
+			c.destroyed = true;
+			c.gameObject.components.Remove(c);
+		}
+
+		static void DestroyNow(GameObject go)
+		{
+			if (go.InScene && go.activeInHierarchy) Deactivate(go);
+			var all = new List<GameObject>(Walk(go));
+			foreach (GameObject g in all)
+				foreach (Component c in g.components.ToArray())
+				{
+					if (c is MonoBehaviour m && m.awake && go.InScene) Send(m, "OnDestroy");
+					coroutines.RemoveAll(r => r.owner == c);
+					c.destroyed = true;
+				}
+			if (go.transform.parentT != null) go.transform.parentT.children.Remove(go.transform);
+			roots.Remove(go);
+			foreach (GameObject g in all) g.destroyed = true;
+		}
+
+		internal static Object Clone(Object original)
+		{
+			if (original is Component oc)
+			{
+				GameObject copyGo = (GameObject)Clone(oc.gameObject);
+				return copyGo.components[oc.gameObject.components.IndexOf(oc)];
+			}
+			if (!(original is GameObject source)) return original;
+			var map = new Dictionary<Object, Object>();
+			GameObject copy = CloneTree(source, null, map);
+			copy.name = source.name + "(Clone)";
+			foreach (KeyValuePair<Object, Object> pair in map)
+				if (pair.Key is Component c && !(c is Transform)) Remap(c, (Component)pair.Value, map);
+			Activate(copy);
+			return copy;
+		}
+
+		static GameObject CloneTree(GameObject source, Transform parent, Dictionary<Object, Object> map)
+		{
+			var go = new GameObject(source.name) { tag = source.tag };
+			go.SetActive(source.activeSelf);
+			if (parent != null)
+			{
+				roots.Remove(go);
+				go.transform.parentT = parent;
+				parent.children.Add(go.transform);
+			}
+			go.transform.localPosition = source.transform.localPosition;
+			go.transform.localScale = source.transform.localScale;
+			map[source] = go;
+			map[source.transform] = go.transform;
+			foreach (Component c in source.components)
+			{
+				if (c is Transform) continue;
+				var copy = (Component)Activator.CreateInstance(c.GetType(), true);
+				copy.gameObject = go;
+				if (c is Behaviour b) ((Behaviour)copy).CopyEnabled(b);
+				go.components.Add(copy);
+				map[c] = copy;
+			}
+			foreach (Transform child in source.transform.children)
+				CloneTree(child.gameObject, go.transform, map);
+			return go;
+		}
+
+		static void Remap(Component source, Component copy, Dictionary<Object, Object> map)
+		{
+			for (Type t = copy.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (Serialized(f)) f.SetValue(copy, Copy(f.GetValue(source), map));
+		}
+
+		static bool Serialized(FieldInfo f)
+		{
+			if (f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
+			return f.IsPublic || f.IsDefined(typeof(SerializeField), false);
+		}
+
+		static object Copy(object value, Dictionary<Object, Object> map)
+		{
+			if (value is Object o) return o != null && map.TryGetValue(o, out Object mapped) ? mapped : value;
+			if (value is Array a)
+			{
+				var copy = (Array)a.Clone();
+				for (int i = 0; i < a.Length; i++) copy.SetValue(Copy(a.GetValue(i), map), i);
+				return copy;
+			}
+			if (value is IList list && value.GetType().IsGenericType)
+			{
+				var copy = (IList)Activator.CreateInstance(value.GetType());
+				foreach (object item in list) copy.Add(Copy(item, map));
+				return copy;
+			}
+			return value;
+		}
+
+		internal static void Reset()
+		{
+			foreach (GameObject root in roots.ToArray()) root.destroyed = true;
+			roots.Clear();
+			destroyQueue.Clear();
+			coroutines.Clear();
+			pendingLevel = null;
+			loading = null;
+			frame = 0;
+			fixedLeft = 0;
+		}
+	}
+}
