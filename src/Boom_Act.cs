@@ -8,7 +8,7 @@ using UnityEngine;
 public class Boom_Act : MonoBehaviour {
 	bool stop_flug = false;
 	float speed = 0.01f;
-	float hp = 10;
+	public float hp = 10;
 	float boom_time;
 	bool boom_start_flug;
 	// Use this for initialization

@@ -61,6 +61,16 @@ public class BossAct16 : MonoBehaviour
 		ori_hp = hp;
 	}
 
+	private IEnumerator trapStop()
+	{
+		yield return new WaitForSeconds(0.2f);
+		GameObject[] traps = GameObject.FindGameObjectsWithTag("Trap");
+		foreach (GameObject _trap in traps)
+		{
+			_trap.GetComponent<TrapAct>().TrapStop();
+		}
+	}
+
 	void FixedUpdate()
 	{
 		if (!GameObject.Find("SceneManager").GetComponent<StageBossManger>().pause)
@@ -484,7 +494,7 @@ public class BossAct16 : MonoBehaviour
 
         if (this.name == "Boss16(Clone)")
         {
-            bumb_obj.GetComponent<Boss_boom_act>().hp = 12900;
+            bumb_obj.GetComponent<Boom_Act>().hp = 12900;
         }
 	}
 

@@ -285,7 +285,7 @@ public class BossAct2 : MonoBehaviour {
         boomobj.transform.parent = GameObject.Find("CharacterPanel").transform;
 
         if (this.name == "Boss2(Clone)") {
-            boomobj.GetComponent<Boss_boom_act>().hp = 15;
+            boomobj.GetComponent<Boom_Act>().hp = 15;
         }
 
     }

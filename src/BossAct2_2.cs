@@ -388,7 +388,7 @@ public class BossAct2_2 : MonoBehaviour {
 		GameObject boom_prefab = Instantiate(bumb, boom_point.transform.position, boom_point.transform.rotation) as GameObject;
 		boom_prefab.transform.parent = GameObject.Find("CharacterPanel").transform;
 		if (name == "Boss6(Clone)") {
-			boom_prefab.GetComponent<Boss_boom_act> ().hp = 84f;
+			boom_prefab.GetComponent<Boom_Act> ().hp = 84f;
 		}
 	}
 

@@ -432,7 +432,7 @@ public class BossAct6 : MonoBehaviour {
 		_bumb.transform.parent = GameObject.Find ("CharacterPanel").transform;
 
 		if (this.name == "Boss12(Clone)") {
-			_bumb.GetComponent<Boss_boom_act> ().hp = 1440;
+			_bumb.GetComponent<Boom_Act> ().hp = 1440;
 		}
 	}
 

@@ -70,6 +70,7 @@ public class LobbyManager_first : MonoBehaviour {
 			}
 		}
 
+		knight_position = GameObject.Find (f_count.ToString ()).transform.parent.transform.parent.gameObject;
 		Knight_change ();
 		before_center = GameObject.Find ("House");
 	}

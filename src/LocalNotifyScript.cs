@@ -5,6 +5,7 @@ public class LocalNotifyScript : MonoBehaviour {
 	public GoogleAnalyticsV3 googleAnalytics;
 	
 	void Awake () {
+		cls = new AndroidJavaClass("net.raharu.localnotifyplugin.localNotification");
 		Instantiate (googleAnalytics);
 		googleAnalytics.StartSession ();
 	}
@@ -16,7 +17,6 @@ public class LocalNotifyScript : MonoBehaviour {
 
 	void Start () {
 		DontDestroyOnLoad (gameObject);
-		cls = new AndroidJavaClass("net.raharu.localnotifyplugin.localNotification");
 	}
 	void OnEnable ()
 	{
