@@ -100,14 +100,14 @@ namespace UnityEngine
 
 		internal static void Deactivate(GameObject go)
 		{
-			foreach (GameObject g in Walk(go))
-				if (g.activeSelf)
-					foreach (Component c in g.components.ToArray())
-						if (c is MonoBehaviour m && m.awake)
-						{
-							coroutines.RemoveAll(r => r.owner == m);
-							if (m.enabled) Send(m, "OnDisable");
-						}
+			foreach (Component c in go.components.ToArray())
+				if (c is MonoBehaviour m && m.awake)
+				{
+					coroutines.RemoveAll(r => r.owner == m);
+					if (m.enabled) Send(m, "OnDisable");
+				}
+			foreach (Transform child in go.transform.children.ToArray())
+				if (child.gameObject.activeSelf) Deactivate(child.gameObject);
 		}
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, string name)
