@@ -303,7 +303,12 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			foreach (GameObject root in roots.ToArray()) root.destroyed = true;
+			foreach (GameObject root in roots.ToArray())
+				foreach (GameObject go in Walk(root))
+				{
+					go.destroyed = true;
+					foreach (Component c in go.components) c.destroyed = true;
+				}
 			roots.Clear();
 			destroyQueue.Clear();
 			coroutines.Clear();
