@@ -19,32 +19,78 @@ namespace UnityEngine
 		static float fixedLeft;
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
-		internal static IEnumerable<GameObject> Walk(GameObject go)
-		{
-			yield return go;
-			foreach (Transform child in go.transform.children.ToArray())
-				foreach (GameObject g in Walk(child.gameObject))
-					yield return g;
-		}
-
-		internal static List<GameObject> SceneObjects()
+		internal static List<GameObject> Walk(GameObject go)
 		{
 			var list = new List<GameObject>();
-			foreach (GameObject root in roots.ToArray())
-				if (!root.asset && !root.destroyed)
-					foreach (GameObject go in Walk(root))
-						if (!go.destroyed) list.Add(go);
+			Walk(go, list, false);
 			return list;
+		}
+
+		static void Walk(GameObject go, List<GameObject> list, bool activeOnly)
+		{
+			if (go.destroyed || activeOnly && !go.activeSelf) return;
+			list.Add(go);
+			foreach (Transform child in go.transform.children.ToArray())
+				Walk(child.gameObject, list, activeOnly);
+		}
+
+		// The scene's lists are made again only after a change to the hierarchy, the active
+		// states or the scripts (each such change counts up `changes`); callers never alter them.
+		internal static int changes;
+		static int listed = -1;
+		static List<GameObject> all, active;
+		static List<MonoBehaviour> running;
+		static readonly Dictionary<string, List<MonoBehaviour>> receivers = new Dictionary<string, List<MonoBehaviour>>();
+
+		static void List()
+		{
+			if (listed == changes) return;
+			all = new List<GameObject>();
+			active = new List<GameObject>();
+			running = new List<MonoBehaviour>();
+			receivers.Clear();
+			foreach (GameObject root in roots)
+				if (!root.asset)
+				{
+					Walk(root, all, false);
+					Walk(root, active, true);
+				}
+			foreach (GameObject go in active)
+				foreach (Component c in go.components)
+					if (c is MonoBehaviour m && m.enabled && m.awake && !m.destroyed) running.Add(m);
+			listed = changes;
+		}
+
+		internal static List<GameObject> SceneObjects(bool activeOnly = false)
+		{
+			List();
+			return activeOnly ? active : all;
 		}
 
 		internal static List<MonoBehaviour> Running()
 		{
-			var list = new List<MonoBehaviour>();
-			foreach (GameObject go in SceneObjects())
-				if (go.activeInHierarchy)
-					foreach (Component c in go.components.ToArray())
-						if (c is MonoBehaviour m && m.enabled && m.awake && !m.destroyed) list.Add(m);
+			List();
+			return running;
+		}
+
+		static bool Runs(MonoBehaviour m)
+		{
+			return m.enabled && !m.destroyed && m.gameObject.activeInHierarchy;
+		}
+
+		// The running scripts that have the message `name`.
+		static List<MonoBehaviour> Receivers(string name)
+		{
+			List();
+			if (!receivers.TryGetValue(name, out List<MonoBehaviour> list))
+				receivers[name] = list = running.FindAll(m => Method(m.GetType(), name) != null);
 			return list;
+		}
+
+		static void Call(List<MonoBehaviour> scripts, string name)
+		{
+			foreach (MonoBehaviour m in scripts)
+				if (m.started && Runs(m)) Send(m, name);
 		}
 
 		internal static MethodInfo Method(Type type, string name)
@@ -84,6 +130,7 @@ namespace UnityEngine
 			}
 			if (!m.awake)
 			{
+				changes++;
 				m.awake = true;
 				Send(m, "Awake");
 			}
@@ -151,28 +198,24 @@ namespace UnityEngine
 			Time.unscaledDelta = dt;
 			float scaled = dt * Time.timeScale;
 			foreach (MonoBehaviour m in Running())
-				if (!m.started && !m.destroyed)
+				if (!m.started && Runs(m))
 				{
 					m.started = true;
 					Send(m, "Start");
 				}
 			Time.delta = Time.fixedDeltaTime;
 			for (fixedLeft += scaled; fixedLeft >= Time.fixedDeltaTime - 1e-6f; fixedLeft -= Time.fixedDeltaTime)
-				foreach (MonoBehaviour m in Running())
-					if (m.started) Send(m, "FixedUpdate");
+				Call(Receivers("FixedUpdate"), "FixedUpdate");
 			Time.now += scaled;
 			Time.delta = scaled;
-			foreach (MonoBehaviour m in Running())
-				if (m.started) Send(m, "Update");
+			Call(Receivers("Update"), "Update");
 			foreach (Coroutine co in coroutines.ToArray())
 			{
 				if (!coroutines.Contains(co) || co.frame > frame || Time.now < co.until - 1e-6) continue;
 				if (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy || !Step(co)) coroutines.Remove(co);
 			}
-			foreach (MonoBehaviour m in Running())
-				if (m.started) Send(m, "LateUpdate");
-			foreach (MonoBehaviour m in Running())
-				if (m.started) Send(m, "OnGUI");
+			Call(Receivers("LateUpdate"), "LateUpdate");
+			Call(Receivers("OnGUI"), "OnGUI");
 			GUILayout.pressed.Clear();
 			EndOfFrame();
 		}
@@ -199,6 +242,7 @@ namespace UnityEngine
 
 		static void DestroyComponent(Component c)
 		{
+			changes++;
 			if (c is MonoBehaviour m && m.awake && c.gameObject.InScene)
 			{
 				if (m.enabled && c.gameObject.activeInHierarchy) Send(m, "OnDisable");
@@ -211,9 +255,10 @@ namespace UnityEngine
 
 		static void DestroyNow(GameObject go)
 		{
+			changes++;
 			if (go.InScene && go.activeInHierarchy) Deactivate(go);
-			var all = new List<GameObject>(Walk(go));
-			foreach (GameObject g in all)
+			List<GameObject> tree = Walk(go);
+			foreach (GameObject g in tree)
 				foreach (Component c in g.components.ToArray())
 				{
 					if (c is MonoBehaviour m && m.awake && go.InScene) Send(m, "OnDestroy");
@@ -222,7 +267,7 @@ namespace UnityEngine
 				}
 			if (go.transform.parentT != null) go.transform.parentT.children.Remove(go.transform);
 			roots.Remove(go);
-			foreach (GameObject g in all) g.destroyed = true;
+			foreach (GameObject g in tree) g.destroyed = true;
 		}
 
 		internal static Object Clone(Object original)
@@ -310,6 +355,7 @@ namespace UnityEngine
 					foreach (Component c in go.components) c.destroyed = true;
 				}
 			roots.Clear();
+			changes++;
 			destroyQueue.Clear();
 			coroutines.Clear();
 			pendingLevel = null;

@@ -65,6 +65,7 @@ namespace UnityEngine
 			{
 				go.asset = true;
 				Engine.roots.Remove(go);
+				Engine.changes++;
 			}
 			Resources.assets[path] = asset;
 		}

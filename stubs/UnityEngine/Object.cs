@@ -88,6 +88,7 @@ namespace UnityEngine
 			transform.gameObject = this;
 			components.Add(transform);
 			Engine.roots.Add(this);
+			Engine.changes++;
 		}
 
 		public GameObject gameObject => this;
@@ -102,6 +103,7 @@ namespace UnityEngine
 			if (active == value) return;
 			bool was = activeInHierarchy;
 			active = value;
+			Engine.changes++;
 			if (!InScene) return;
 			if (!was && activeInHierarchy) Engine.Activate(this);
 			else if (was && !activeInHierarchy) Engine.Deactivate(this);
@@ -117,6 +119,7 @@ namespace UnityEngine
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.gameObject = this;
 			components.Add(c);
+			Engine.changes++;
 			if (InScene && activeInHierarchy) Engine.Wake(c);
 			return c;
 		}
@@ -147,9 +150,8 @@ namespace UnityEngine
 		public static GameObject Find(string name)
 		{
 			string[] path = name.TrimStart('/').Split('/');
-			foreach (GameObject go in Engine.SceneObjects())
+			foreach (GameObject go in Engine.SceneObjects(true))
 			{
-				if (!go.activeInHierarchy) continue;
 				Transform t = go.transform;
 				int i = path.Length - 1;
 				while (i >= 0 && t != null && t.gameObject.name == path[i])
@@ -165,8 +167,8 @@ namespace UnityEngine
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			var list = new List<GameObject>();
-			foreach (GameObject go in Engine.SceneObjects())
-				if (go.activeInHierarchy && go.tag == tag) list.Add(go);
+			foreach (GameObject go in Engine.SceneObjects(true))
+				if (go.tag == tag) list.Add(go);
 			return list.ToArray();
 		}
 
@@ -213,6 +215,7 @@ namespace UnityEngine
 			{
 				if (on == value) return;
 				on = value;
+				Engine.changes++;
 				if (this is MonoBehaviour m && m.awake && go.InScene && go.activeInHierarchy)
 					Engine.Send(this, value ? "OnEnable" : "OnDisable");
 			}

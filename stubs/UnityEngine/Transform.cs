@@ -34,6 +34,7 @@ namespace UnityEngine
 				if (parentT != null) parentT.children.Remove(this);
 				else Engine.roots.Remove(gameObject);
 				parentT = value;
+				Engine.changes++;
 				if (value != null) value.children.Add(this);
 				else Engine.roots.Add(gameObject);
 				localScale = value == null ? scale : Vector3.Unscale(scale, value.lossyScale);
