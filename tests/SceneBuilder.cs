@@ -27,6 +27,7 @@ public static class SceneBuilder
 	public static GameObject Prefab(string path, params string[] specs)
 	{
 		GameObject root = Build(null, specs[0]);
+		roots.Remove(root.name); // an asset is no scene root: the next spec or prefab of that name is a new object
 		Host.RegisterAsset(path, root);
 		foreach (string spec in specs.Skip(1)) Build(root.transform, spec);
 		return root;
