@@ -2354,11 +2354,11 @@ public class StageManger : MonoBehaviour
         //コールバック対策
         if (GameObject.Find("Lose") != null)
         {
-            GameObject.Find("Lose/root").gameObject.SetActive(true);
+            GameObject.Find("Lose").transform.Find("root").gameObject.SetActive(true);
         }
         if (GameObject.Find("Clear") != null)
         {
-            GameObject.Find("Clear/root").gameObject.SetActive(true);
+            GameObject.Find("Clear").transform.Find("root").gameObject.SetActive(true);
         }
 
         if (GameObject.Find("UIRoot2/Lose") != null && GameObject.Find("UIRoot2/Lose").gameObject.activeSelf)

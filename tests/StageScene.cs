@@ -72,7 +72,7 @@ public static class StageScene
 		"UIRoot2/FlowPanel-",
 	}
 	.Concat(Enumerable.Range(1, 3).SelectMany(i => new[] { "UIRoot2/Hearts/Heart" + i + "/Heart_fill:UISprite", "UIRoot2/Hearts/Heart" + i + "-" }))
-	.Concat(Enumerable.Range(1, 2).SelectMany(i => new[] { "UIRoot2/SkillGauge/Gball_" + i + "/Power:UISprite", "UIRoot2/SkillGauge/Gball_" + i + "-" }))
+	.Concat(Enumerable.Range(1, 2).SelectMany(i => new[] { "UIRoot2/SkillGauge/Gball_" + i + "/Power:UISprite", "UIRoot2/SkillGauge/Gball_" + i + ":UISprite-" }))
 	.Concat(Enumerable.Range(1, 6).Select(i => "UIRoot2/waveControl/wave" + i + ":UISprite-"))
 	.Concat(new[] { "UIRoot2/waveControl/BossWave:UISprite-" })
 	.Concat(Enumerable.Range(1, 4).Select(i => "SoundBox" + i + ":AudioSource"))
@@ -91,7 +91,7 @@ public static class StageScene
 		"StageUI/Bg01#Bg01:UISprite", "StageUI/Bg02#Bg02:UISprite", "StageUI/Bg03#Bg03:UISprite", "StageUI/Bg04#Bg04:SpriteRenderer",
 		"SceneManager:StageManger",
 	}
-	.Concat(Enumerable.Range(1, 3).Select(i => "CharacterPanel/TrapObj/Traps_0" + i + "#Trap:TrapAct,Animator-"))
+	.Concat(Enumerable.Range(1, 3).Select(i => "CharacterPanel/TrapObj/Traps_0" + i + "#Trap:TrapAct,Animator,BoxCollider2D-"))
 	.Concat(flowcharts.Select(f => "FlowObj/Flowchart" + f + ":Flowchart"))
 	.ToArray();
 
@@ -105,6 +105,11 @@ public static class StageScene
 	public static StageManger Load(int stageId)
 	{
 		PlayerPrefs.SetInt("stage_id", stageId);
+		if (GameObject.Find("SceneManager") != null)
+		{
+			Application.LoadLevel("Stage"); // unloads the scene that is up, as the loading scene does
+			Host.Frame();
+		}
 		RegisterPrefabs();
 		bool kept = GameObject.Find("LocalNotifyObj") != null;
 		SceneBuilder.Load("Stage", Knight.Concat(UI).Concat(Field).Concat(kept ? new string[0] : Notifier).ToArray(), Inspector);

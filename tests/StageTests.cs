@@ -65,6 +65,11 @@ public class StageTests : GameTest
 		Assert.Equal("Mob_01(Clone)", mob.name);
 		Assert.Equal(1, mob.GetComponent<MobAct>().mob_id);
 		Assert.Equal(SceneBuilder.Get("CharacterPanel").transform, mob.transform.parent);
+
+		// A stage id never set is the first stage.
+		StageScene.Load(0);
+		Host.Run(0.35f);
+		Assert.Equal("스테이지 1-1", SceneBuilder.Get<UILabel>("UIRoot2/StartPanel/Name").text);
 	}
 
 	[Fact]
@@ -258,5 +263,478 @@ public class StageTests : GameTest
 		PlayerPrefs.SetInt("magic_id", 5);
 		Begin(11).fireAttack();
 		Assert.Equal("Fire2(Clone)", Assert.Single(Tagged("Fire")).name);
+	}
+
+	// Plays a stage up to its second wave, whose last mob is the one a test looks at.
+	static GameObject Wave2(int stageId, string mob)
+	{
+		Host.Reset();
+		Begin(stageId);
+		ClearWave(1);
+		Host.Run(1.65f);
+		return GameObject.Find(mob);
+	}
+
+	// The coins and items that a hit leaves on the field.
+	static int[] Drops(GameObject mob, Collider2D by)
+	{
+		GameObject[] before = Tagged("Coin");
+		Hit(mob, by);
+		Host.Run(0.05f);
+		Assert.True(mob == null);
+		return Tagged("Coin").Except(before).Select(c => c.GetComponent<CoinAct>().coin_plus).OrderBy(v => v).ToArray();
+	}
+
+	static int Count(string name) => SceneBuilder.Get("CharacterPanel").GetComponentsInChildren<Transform>().Count(t => t.name == name);
+
+	[Fact]
+	public void MobsTakeTheKnightsDamageShowTheHitAndDropTheirCoinsAndItems()
+	{
+		GameObject mob = Wave2(21, "Mob_01(Clone)");
+		StageManger sm = StageScene.Manager;
+		Hit(mob, SceneBuilder.Get<BoxCollider2D>("CharacterPanel/TrapObj/Traps_01"));
+		Assert.Equal(0, Count("Ray(Clone)"));
+		GameObject fire = Object.Instantiate(Resources.Load("Prefabs/Fire/Fire1")) as GameObject;
+		Hit(mob, fire.GetComponent<Collider2D>());
+		Assert.Equal(1, Count("Ray(Clone)"));
+		Host.Run(0.35f);
+		Assert.True(mob != null);
+		Assert.Equal(new[] { 1, 1 }, Drops(mob, SwordCol));
+		Assert.Equal(1, Count("MobDead(Clone)"));
+
+		// A critical hit multiplies the damage, shows the critical and shakes the camera, which comes back to rest.
+		GameObject second = Tagged("Mob").Single();
+		Transform camera = SceneBuilder.Get("CharacterPanel/Knight/Camera").transform;
+		Vector3 rest = camera.localPosition;
+		sm.point_c = 10000;
+		Hit(second, fire.GetComponent<Collider2D>());
+		Assert.Equal(1, Count("Critical(Clone)"));
+		Assert.Equal(0.5f, camera.GetComponent<CameraShake>().shake);
+		Host.Frame();
+		Assert.NotEqual(rest, camera.localPosition);
+		Host.Run(0.6f);
+		Assert.Equal(rest, camera.localPosition);
+		Assert.Equal(0, camera.GetComponent<CameraShake>().shake);
+		Assert.True(second == null);
+		Host.Run(1);
+		Assert.Equal(0, Count("Ray(Clone)") + Count("Critical(Clone)") + Count("MobDead(Clone)"));
+
+		// Mob 13 explodes on the knight and leaves nothing; killed by the sword it drops coins and item3.
+		GameObject bomb = Wave2(52, "Mob_13(Clone)");
+		Assert.Equal(13, bomb.GetComponent<MobAct_13>().mob_id);
+		Assert.Empty(Drops(bomb, KnightCol));
+		Assert.Equal(1, Count("BoomEff(Clone)"));
+		Host.Run(0.6f);
+		Assert.Equal(0, Count("BoomEff(Clone)"));
+		bomb = Wave2(52, "Mob_13(Clone)");
+		GameObject skill = Object.Instantiate(Resources.Load("Prefabs/Skill/Skill1")) as GameObject;
+		Assert.Equal(new[] { 2, 2, StageScene.ItemWorth[2] }, Drops(bomb, skill.GetComponent<Collider2D>()));
+		Assert.Equal("item3(Clone)", Tagged("Coin").Single(c => c.GetComponent<ItemAct>() != null).name);
+
+		// Mob 5 guards 2 s after 4 s of walking: hits then only show the grey spark.
+		GameObject guard = Wave2(22, "Mob_05(Clone)");
+		Animator animator = guard.GetComponentInChildren<Animator>();
+		Host.SetState(animator, "Move");
+		Host.Run(4.1f);
+		Assert.Contains("Defence", Host.Triggers(animator));
+		Hit(guard, KnightCol);
+		Assert.Equal(0, Count("Ray(Clone)"));
+		Assert.Equal(1, Count("Ray_grey(Clone)"));
+		Host.Run(0.35f);
+		Assert.True(guard != null);
+		Host.SetState(animator, "Defence");
+		Host.Run(2);
+		Assert.Contains("Defence2", Host.Triggers(animator));
+		Assert.Equal(new[] { 1, 1, 1, StageScene.ItemWorth[1] }, Drops(guard, KnightCol));
+		GameObject item = Tagged("Coin").Single(c => c.GetComponent<ItemAct>() != null);
+		int coin = StageScene.Manager.coin;
+		Host.Run(6);
+		Assert.True(item == null);
+		Assert.Equal(coin, StageScene.Manager.coin);
+	}
+
+	[Fact]
+	public void SpawningMobsLeaveTheirFollowerAndTheHiddenWalkerVanishesPastTheKnight()
+	{
+		GameObject walker = Wave2(32, "Mob_08(Clone)");
+		MobAct_08 act = walker.GetComponent<MobAct_08>();
+		Assert.Equal(8, act.mob_id);
+		float x = walker.transform.position.x;
+		act.Move_On();
+		Assert.False(walker.GetComponent<BoxCollider2D>().enabled);
+		Host.Run(0.5f);
+		Assert.NotEqual(x, walker.transform.position.x);
+		act.Move_Off();
+		Assert.True(walker.GetComponent<BoxCollider2D>().enabled);
+		x = walker.transform.position.x;
+		Host.Run(0.5f);
+		Assert.Equal(x, walker.transform.position.x);
+		int coins = Tagged("Coin").Length;
+		walker.transform.position = StageScene.KnightObject.transform.position - new Vector3(2 * walker.transform.localScale.x, 0, 0);
+		Host.Frame();
+		Assert.True(walker == null);
+		Assert.Equal(coins, Tagged("Coin").Length);
+
+		Assert.Empty(Drops(Wave2(42, "Mob_11(Clone)"), KnightCol));
+		Assert.Equal(211, GameObject.Find("Mob_211(Clone)").GetComponent<MobAct>().mob_id);
+
+		GameObject big = Wave2(72, "Mob_226(Clone)");
+		Assert.Equal(226, big.GetComponent<MobAct_226>().mob_id);
+		Assert.Empty(Drops(big, KnightCol));
+		Assert.Equal(326, GameObject.Find("Mob_326(Clone)").GetComponent<MobAct>().mob_id);
+
+		Assert.Empty(Drops(Wave2(62, "Mob_26(Clone)"), KnightCol));
+		GameObject follower = GameObject.Find("Mob_226(Clone)");
+		Assert.Equal(26, follower.GetComponent<MobAct_226>().mob_id);
+		Assert.Empty(Drops(follower, KnightCol));
+		Assert.Equal(new[] { 1, 1 }, Drops(GameObject.Find("Mob_326(Clone)"), KnightCol));
+	}
+
+	[Fact]
+	public void CoinsAndItemsPickedByTheKnightReachTheStageCoin()
+	{
+		Assert.Equal(new[] { 2, 2, StageScene.ItemWorth[2] }, Drops(Wave2(52, "Mob_13(Clone)"), SwordCol));
+		StageManger sm = StageScene.Manager;
+		GameObject[] drops = Tagged("Coin").Where(c => c.GetComponent<CoinAct>().coin_plus != 1).ToArray();
+		GameObject item = drops.Single(c => c.GetComponent<ItemAct>() != null);
+		GameObject[] coins = drops.Where(c => c != item).ToArray();
+		Hit(coins[0], KnightCol);
+		Hit(coins[1], SwordCol);
+		Hit(item, KnightCol);
+		Host.Frame();
+		Assert.Equal(2 + StageScene.ItemWorth[2], sm.coin);
+		Assert.Equal((2 + StageScene.ItemWorth[2]).ToString(), SceneBuilder.Get<UILabel>("UIRoot2/CoinLabel").text);
+		Assert.True(coins[0] == null);
+		Assert.True(item == null);
+		Assert.True(coins[1] != null);
+	}
+
+	[Fact]
+	public void TheKnightLosesHeartsByTheMobsBodyAndItsDefenceUnlessInSuperMode()
+	{
+		StageManger sm = Begin(33);
+		Host.Run(0.85f);
+		GameObject mob = Tagged("Mob").Single();
+		Transform knight = StageScene.KnightObject.transform;
+		float x = knight.position.x;
+		Hit(knight.gameObject, mob.GetComponent<Collider2D>());
+		Assert.Equal(mob.transform.position.x > x ? 0 : 1, sm.lrchecker);
+		Assert.Equal(2, sm.hp);
+		Assert.Equal(0, SceneBuilder.Get<UISprite>("UIRoot2/Hearts/Heart3/Heart_fill").fillAmount);
+		Host.Frame();
+		Assert.True(mob.transform.position.x > x ? knight.position.x < x : knight.position.x > x);
+
+		// Defence (equipment and the story's once-only bonus) takes a share of the blow; traps hit for 1.
+		PlayerPrefs.SetInt("point_d", 4500);
+		sm.Defence_Once(100);
+		Hit(knight.gameObject, SceneBuilder.Get<Collider2D>("CharacterPanel/TrapObj/Traps_01"));
+		Assert.Equal(1.5f, sm.hp, 3);
+		Assert.Equal(0.5f, SceneBuilder.Get<UISprite>("UIRoot2/Hearts/Heart2/Heart_fill").fillAmount, 3);
+
+		SceneBuilder.Get("UIRoot2/SuperMode_btn").SetActive(true);
+		sm.SuperMode_Click();
+		Assert.Equal("S Mode(on)", SceneBuilder.Get<UILabel>("UIRoot2/SuperMode_btn/Label").text);
+		Hit(knight.gameObject, mob.GetComponent<Collider2D>());
+		Assert.Equal(1.5f, sm.hp, 3);
+		sm.SuperMode_Click();
+		Assert.False(sm.supermode);
+	}
+
+	[Fact]
+	public void TheKnightDiesShowsTheGameOverAndRevivesWithTwoHeartsAtTheSameWave()
+	{
+		StageManger sm = Begin(11);
+		Host.Run(0.85f);
+		GameObject mob = Tagged("Mob").Single();
+		for (int i = 0; i < 3; i++) Hit(StageScene.KnightObject, mob.GetComponent<Collider2D>());
+		Assert.True(sm.hp <= 0);
+		Animator animator = StageScene.KnightObject.GetComponent<Animator>();
+		Assert.Contains("Dead", Host.Triggers(animator));
+		Assert.False(KnightCol.enabled);
+		Assert.Equal(0.1f, Time.timeScale, 3);
+		float scale = StageScene.KnightObject.transform.localScale.x;
+		sm.GoLeft();
+		Assert.Equal(scale, StageScene.KnightObject.transform.localScale.x);
+		Host.Run(2.05f);
+		Assert.Equal(1, Time.timeScale);
+		Host.Run(1);
+		Assert.True(Active("UIRoot2/Lose"));
+		Assert.True(Active("UIRoot2/WhitePanel"));
+		Host.Run(3.05f);
+		Assert.True(Active("UIRoot2/GameOver"));
+		Assert.False(SceneBuilder.Get<UIButton>("UIRoot2/GameOver/Revival").enabled);
+		Assert.False(Active("UIRoot2/Lose"));
+		Assert.False(Active("UIRoot2/WhitePanel"));
+
+		sm.Revival();
+		Assert.Equal(0, StageScene.KnightObject.transform.localPosition.x);
+		Assert.Equal(2, sm.hp);
+		Assert.Equal(1, SceneBuilder.Get<UISprite>("UIRoot2/Hearts/Heart2/Heart_fill").fillAmount);
+		Assert.True(KnightCol.enabled);
+		Assert.Contains("Revival", Host.Triggers(animator));
+		Assert.Equal(1, Count("R_buff(Clone)"));
+		Host.Frame();
+		Assert.True(mob == null);
+		Host.Run(0.85f);
+		Assert.Single(Tagged("Mob"));
+		Assert.Equal("1", SceneBuilder.Get<UILabel>("UIRoot2/Wave/Wave_num").text);
+	}
+
+	[Fact]
+	public void PauseStopsTimeAndResumeGivesItBack()
+	{
+		StageManger sm = Begin(11);
+		SceneBuilder.Get("UIRoot2/Clear").SetActive(true);
+		sm.ShowPausePanel();
+		Assert.Equal(0, Time.timeScale);
+		Assert.True(Active("UIRoot2/PausePanel"));
+		Assert.Equal(1000, SceneBuilder.Get("UIRoot2/Clear").transform.localPosition.y);
+		Assert.Equal("Button_SoundOn", SceneBuilder.Get<UISprite>("UIRoot2/PausePanel/Sound").spriteName);
+		Host.Run(2);
+		Assert.Empty(Tagged("Mob"));
+		sm.Resume_click();
+		Assert.Equal(1, Time.timeScale);
+		Assert.False(sm.pause);
+		Assert.False(Active("UIRoot2/PausePanel"));
+		Assert.Equal(136.9f, SceneBuilder.Get("UIRoot2/Clear").transform.localPosition.y, 3);
+		Host.Run(0.85f);
+		Assert.Single(Tagged("Mob"));
+
+		// Going to the background pauses the stage when the player comes back.
+		PlayerPrefs.SetInt("set_mute", 1);
+		Host.SendAll("OnApplicationPause", true);
+		Assert.False(Active("UIRoot2/PausePanel"));
+		Host.SendAll("OnApplicationPause", false);
+		Assert.True(Active("UIRoot2/PausePanel"));
+		Assert.Equal("Button_SoundOff", SceneBuilder.Get<UISprite>("UIRoot2/PausePanel/Sound").spriteName);
+		Assert.True(sm.pause);
+		Assert.False(Active("UIRoot2/Clear/root"));
+		sm.Resume_click();
+		Assert.True(Active("UIRoot2/Clear/root"));
+		Assert.False(Active("UIRoot2/PausePanel"));
+
+		// The exit dialog's cancel gives the stage back too.
+		SceneBuilder.Get("UIRoot2/ExitPanel").SetActive(true);
+		sm.pause = true;
+		Time.timeScale = 0;
+		SceneBuilder.Get<ExitAct>("UIRoot2/ExitPanel").Cencle();
+		Assert.Equal(1, Time.timeScale);
+		Assert.False(sm.pause);
+		Assert.False(Active("UIRoot2/ExitPanel"));
+	}
+
+	[Fact]
+	public void AMidBossStageStopsTheTrapsForItsStoryThenTheBossComesAndItsDeathClearsTheStage()
+	{
+		StageManger sm = Begin(35);
+		ClearWave(1);
+		ClearWave(2);
+		ClearWave(3);
+		Assert.Equal("Wave3", SceneBuilder.Get<UISprite>("UIRoot2/waveControl/BossWave").spriteName);
+		Assert.True(sm.pause);
+		Host.Run(1.05f);
+		Assert.Equal(new[] { "Start" }, SceneBuilder.Get<Fungus.Flowchart>("FlowObj/Flowchart3").executed);
+		Assert.True(Active("UIRoot2/BlockPanel"));
+		Assert.False(KnightCol.enabled);
+		Animator trap = SceneBuilder.Get<Animator>("CharacterPanel/TrapObj/Traps_01");
+		Assert.Equal(0, trap.speed);
+
+		sm.boss_start();
+		Assert.False(Active("UIRoot2/BlockPanel"));
+		Assert.True(KnightCol.enabled);
+		Assert.True(Active("UIRoot2/WarningPanel"));
+		GameObject boss = GameObject.Find("Boss3(Clone)");
+		Assert.NotNull(boss.GetComponent<BossAct>());
+		Assert.Equal(7.5f, boss.transform.position.x, 3);
+		Assert.True(boss.transform.Find("ind").gameObject.activeSelf);
+		Host.Run(3.05f);
+		Assert.False(Active("UIRoot2/WarningPanel"));
+		Assert.Equal("boss", SceneBuilder.Get<AudioSource>("UIRoot2/Camera").clip.name);
+		Assert.Equal(1, trap.speed);
+		Assert.Equal(2, Tagged("Mob").Length);
+
+		Hit(boss, SwordCol);
+		Host.Run(0.2f);
+		Assert.True(boss != null);
+		Hit(boss, SwordCol);
+		Host.Run(0.2f);
+		Assert.True(boss == null);
+		Assert.Equal(1, Count("MobDead_big(Clone)"));
+		Assert.Empty(Tagged("Mob"));
+		Assert.Equal(3, Tagged("Coin").Count(c => c.GetComponent<CoinAct>().coin_plus == 10));
+		int expected = sm.coin + Tagged("Coin").Sum(c => c.GetComponent<CoinAct>().coin_plus) + 200;
+		Host.Run(1.5f);
+		Assert.True(Active("UIRoot2/Clear"));
+		Assert.Empty(Tagged("Coin"));
+		Assert.Empty(Tagged("Trap"));
+		Assert.Equal(expected, sm.coin);
+
+		// Without a story the boss comes at once.
+		Host.Reset();
+		Begin(95);
+		ClearWave(1);
+		ClearWave(2);
+		ClearWave(3);
+		Host.Run(1.05f);
+		Assert.True(Active("UIRoot2/WarningPanel"));
+		Assert.Equal(-340, GameObject.Find("Boss9(Clone)").transform.localPosition.y);
+	}
+
+	[Fact]
+	public void ABossStageCollectsTheCoinsKeepsCoinHeartsAndGaugeAndOpensStageBoss()
+	{
+		StageManger sm = Begin(25);
+		ClearWave(1);
+		ClearWave(2);
+		Host.Run(2.45f);
+		Hit(StageScene.KnightObject, Tagged("Mob")[0].GetComponent<Collider2D>());
+		SceneBuilder.Get<UISprite>("UIRoot2/Gauge").fillAmount = 0.4f;
+		foreach (GameObject mob in Tagged("Mob")) Hit(mob, KnightCol);
+		Host.Frame();
+		int expected = Tagged("Coin").Sum(c => c.GetComponent<CoinAct>().coin_plus);
+		Host.Run(0.05f);
+		Assert.Empty(Tagged("Coin"));
+		Assert.Equal(expected, sm.coin);
+		Assert.False(SceneBuilder.Get<CameraShake>("CharacterPanel/Knight/Camera").enabled);
+		Assert.False(KnightCol.enabled);
+
+		Host.Run(1);
+		Assert.Equal(SceneBuilder.Get("CharacterPanel").transform, GameObject.Find("Camera").transform.parent);
+		Assert.Equal(expected, PlayerPrefs.GetInt("boss_coin", 0));
+		Assert.Equal(0.4f, PlayerPrefs.GetFloat("Gauge", 0), 3);
+		float x = StageScene.KnightObject.transform.position.x;
+		Host.Run(2.9f);
+		Assert.True(StageScene.KnightObject.transform.position.x > x);
+		Assert.Equal("Stage", Application.loadedLevelName);
+		Host.Run(0.2f);
+		Assert.Equal("Stage_boss", Application.loadedLevelName);
+		Assert.Equal(2, PlayerPrefs.GetFloat("k_heart", 0));
+	}
+
+	static string[] Asked(string flowchart) => SceneBuilder.Get<Fungus.Flowchart>("FlowObj/Flowchart" + flowchart).executed.ToArray();
+	static bool On(string path) => SceneBuilder.Get<BoxCollider>(path).enabled;
+
+	[Fact]
+	public void TheTutorialBattleLeadsThroughAttackGaugeAndFireToItsSuccess()
+	{
+		PlayerPrefs.SetInt("tutorial", 1);
+		StageManger sm = StageScene.Load(11);
+		Host.Frame();
+		Assert.True(sm.pause);
+		Assert.True(Active("UIRoot2/BlockPanel"));
+		Assert.False(KnightCol.enabled);
+		Assert.Equal(2, PlayerPrefs.GetInt("tutorial", 0));
+		Host.Run(1);
+		Assert.Equal(new[] { "Start" }, Asked("0"));
+		Assert.False(Active("UIRoot2/StartPanel"));
+		Assert.Empty(Tagged("Mob"));
+
+		string[] steps = { "0_1", "0_2", "0_3" };
+		for (int i = 0; i < 3; i++)
+		{
+			if (i == 0) sm.Tuto_Attack(); else if (i == 1) sm.Tuto_Attack2(); else sm.Tuto_Attack3();
+			Assert.True(Active("UIRoot2/Attack_btn/tuto_attack"));
+			Assert.True(On("UIRoot2/Attack_btn"));
+			Assert.False(On("UIRoot2/LeftBtn"));
+			sm.swordAttack();
+			Assert.Equal(i + 2, PlayerPrefs.GetInt("tuto_attack", 0));
+			Assert.False(On("UIRoot2/Attack_btn"));
+			Host.Run(1.05f);
+			Assert.Equal(new[] { "Start" }, Asked(steps[i]));
+			StageScene.KnightObject.GetComponent<KnightBodyAct>().SwordOn();
+		}
+		sm.Tuto_Gauge();
+		Assert.True(Active("UIRoot2/Gauge/tuto_gauge"));
+		sm.Tuto_Gauge_off();
+		Assert.False(Active("UIRoot2/Gauge/tuto_gauge"));
+
+		sm.Tuto_Fire();
+		sm.fireAttack();
+		Assert.Equal(2, PlayerPrefs.GetInt("tuto_fire", 0));
+		Assert.Single(Tagged("Fire"));
+		Host.Run(1.05f);
+		Assert.Equal(new[] { "Start" }, Asked("0_4"));
+		sm.Tuto_Fire2();
+		sm.fireAttack();
+		Assert.Single(Tagged("Fire"));
+		sm.fireAttack_Pressed();
+		Assert.False(Active("UIRoot2/Fire_btn/tuto_fire"));
+		Host.Run(0.95f);
+		sm.fireAttack_Release();
+		Assert.Equal(3, PlayerPrefs.GetInt("tuto_fire", 0));
+		Assert.Equal(new[] { "Start" }, Asked("0_5"));
+
+		sm.first_attack_start();
+		Assert.False(sm.pause);
+		Assert.True(KnightCol.enabled);
+		Assert.True(On("UIRoot2/LeftBtn") && On("UIRoot2/Fire_btn") && On("UIRoot2/Pause/Container"));
+		Assert.Equal("SkillGauge_3", SceneBuilder.Get<UISprite>("UIRoot2/SkillGauge/Gball_2/Power").spriteName);
+		Assert.True(SceneBuilder.Get<AudioSource>("UIRoot2/Camera").isPlaying);
+		Host.Run(3);
+		Assert.Empty(Tagged("Mob"));
+		ClearWave(1);
+		ClearWave(2);
+		Assert.Equal(3, PlayerPrefs.GetInt("tutorial", 0));
+		Assert.True(sm.pause);
+		Assert.False(Active("UIRoot2/Clear"));
+		Host.Run(2);
+		Assert.Equal(new[] { "Start" }, Asked("0_end"));
+
+		sm.GameSuccess();
+		sm.GameSuccess_motion();
+		Assert.True(Active("UIRoot2/ResultPanel/tuto"));
+		Assert.False(On("UIRoot2/ResultPanel/Retry") || On("UIRoot2/ResultPanel/Exit") || On("UIRoot2/ResultPanel/Goldx2"));
+		Assert.Equal(12, PlayerPrefs.GetInt("c_stage_id", 0));
+	}
+
+	[Fact]
+	public void StoryFlowchartsPauseTheirWaveGiveTheirRewardsOnceAndHoldTheirBonusesForTheStage()
+	{
+		foreach (int id in new[] { 71, 91, 111, 131, 151, 171, 191 })
+		{
+			Host.Reset();
+			Begin(id);
+			Host.Run(1.05f);
+			Assert.Equal(new[] { "Start" }, Asked(id / 10 + "_start"));
+		}
+		Host.Reset();
+		PlayerPrefs.SetInt("point_c", 5000);
+		StageManger sm = Begin(61);
+		Assert.True(sm.pause);
+		Assert.False(KnightCol.enabled);
+		Host.Run(1.05f);
+		Assert.Equal(new[] { "Start" }, Asked("6_start"));
+		Assert.False(SceneBuilder.Get<AudioSource>("UIRoot2/Camera").isPlaying);
+		Assert.Empty(Tagged("Mob"));
+
+		sm.FlowPanelShow("Coin 1", 100, "flow61");
+		Assert.True(Active("UIRoot2/FlowPanel/Box/Item"));
+		Assert.Equal("골드 100을(를) 획득!", SceneBuilder.Get<UILabel>("UIRoot2/FlowPanel/Box/FlowLabel").text);
+		sm.FlowPanelShow("Coin 1", 100, "flow61");
+		Assert.Equal(110, sm.coin);
+		sm.FlowPanelShow("Candy", 1, "");
+		Assert.True(Active("UIRoot2/FlowPanel/Box/Candy"));
+		Assert.False(Active("UIRoot2/FlowPanel/Box/Item"));
+		Assert.Equal(1, PlayerPrefs.GetInt("Candy", 0));
+		sm.FlowPanelShow("Candy", 0, "");
+		Assert.Equal(0, PlayerPrefs.GetInt("Candy", 1));
+		sm.FlowPanelShow("Stone", 1, "");
+		Assert.Equal(1, PlayerPrefs.GetInt("Stone", 0));
+		sm.FlowPanelHide();
+		Host.Run(1.05f);
+		Assert.False(Active("UIRoot2/FlowPanel"));
+
+		// The story's critical bonus makes every hit of this stage a critical one.
+		sm.Critical_Once(100);
+		sm.Defence_Once(20);
+		sm.first_attack_start();
+		Host.Run(0.85f);
+		Hit(Tagged("Mob").Single(), SwordCol);
+		Assert.Equal(1, Count("Critical(Clone)"));
+
+		StageScene.Load(61);
+		Host.Frame();
+		Assert.Equal(0, PlayerPrefs.GetInt("cri_plus", -1));
+		Assert.Equal(0, PlayerPrefs.GetInt("def_plus", -1));
 	}
 }
