@@ -20,7 +20,7 @@ public static class StageScene
 		"CharacterPanel/Knight/Wing-",
 	};
 
-	// UIRoot2: the stage's panels, hearts, gauges, wave markers, buttons and labels.
+	// UIRoot2 (the stage's panels, hearts, gauges, wave markers, buttons and labels) and the sound boxes.
 	public static readonly string[] UI = new[]
 	{
 		"UIRoot2/Camera:Camera,AudioSource",

@@ -583,7 +583,8 @@ public class StageTests : GameTest
 	[Fact]
 	public void ABossStageCollectsTheCoinsKeepsCoinHeartsAndGaugeAndOpensStageBoss()
 	{
-		StageManger sm = Begin(25);
+		StageManger sm = Begin(85);
+		Assert.Single(Tagged("Trap"));
 		ClearWave(1);
 		ClearWave(2);
 		Host.Run(2.45f);
@@ -599,6 +600,7 @@ public class StageTests : GameTest
 		Assert.False(KnightCol.enabled);
 
 		Host.Run(1);
+		Assert.Empty(Tagged("Trap"));
 		Assert.Equal(SceneBuilder.Get("CharacterPanel").transform, GameObject.Find("Camera").transform.parent);
 		Assert.Equal(expected, PlayerPrefs.GetInt("boss_coin", 0));
 		Assert.Equal(0.4f, PlayerPrefs.GetFloat("Gauge", 0), 3);
