@@ -26,7 +26,9 @@ public static class SceneBuilder
 
 	public static GameObject Prefab(string path, params string[] specs)
 	{
+		roots.Remove(specs[0].Split('#', ':')[0]); // a fresh asset, not one of an earlier test
 		GameObject root = Build(null, specs[0]);
+		roots.Remove(root.name);
 		Host.RegisterAsset(path, root);
 		foreach (string spec in specs.Skip(1)) Build(root.transform, spec);
 		return root;

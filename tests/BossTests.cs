@@ -1,0 +1,367 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class BossTests : GameTest
+{
+	static GameObject Ui(string path) => SceneBuilder.Get("UIRoot2/" + path);
+
+	[Fact]
+	public void BossStageTakesOverTheStageAndCallsTheBossThroughItsFlowchart()
+	{
+		PlayerPrefs.SetInt("boss_coin", 120);
+		PlayerPrefs.SetFloat("Gauge", 0.5f);
+		StageBossManger m = BossScene.Load(25, 2.5f);
+		Host.Frame();
+		Assert.Equal(120, m.coin);
+		Assert.Equal(2.5f, m.hp);
+		Assert.True(Ui("Hearts/Heart3").activeSelf);
+		Assert.Equal(0.5f, Ui("Hearts/Heart3/Heart_fill").GetComponent<UISprite>().fillAmount);
+		Assert.Equal(0.5f, Ui("Gauge").GetComponent<UISprite>().fillAmount);
+		Assert.True(Ui("SkillGauge/Gball_2").activeSelf);
+		Assert.False(Ui("SkillGauge/Gball_3").activeSelf);
+		Assert.Contains("event game/boss_start/stage_id/25", GoogleAnalyticsV3.hits);
+		Assert.Equal("2", SceneBuilder.Get<UISprite>("BackGround/Bg1").spriteName);
+
+		Host.Run(0.5f);
+		Assert.True(BossScene.Knight.transform.localPosition.x < -504);
+		Assert.Contains("Move", Host.Triggers(SceneBuilder.Get<Animator>("CharacterPanel/Knight/body")));
+		Host.Run(0.5f);
+		Assert.True(BossScene.Knight.transform.localPosition.x >= -504);
+		Assert.Equal("Wave3", Ui("waveControl/BossWave").GetComponent<UISprite>().spriteName);
+		Assert.True(Ui("waveControl/wave3").activeSelf);
+		Assert.False(Ui("waveControl/wave4").activeSelf);
+		Assert.Equal(115, Ui("waveControl/BossWave").transform.localPosition.x);
+
+		Host.Run(1.5f);
+		Assert.False(Ui("LoadingPanel").activeSelf);
+		Assert.Equal(new[] { "Start" }, SceneBuilder.Get<Fungus.Flowchart>("FlowObj/Flowchart2").executed);
+		Assert.True(m.pause);
+		Assert.True(Ui("BlockPanel").activeSelf);
+		Assert.False(BossScene.Knight.GetComponent<BoxCollider2D>().enabled);
+
+		m.boss_start();
+		Host.Frame();
+		GameObject boss = BossScene.Clones("Boss2").Single();
+		Assert.NotNull(boss.GetComponent<BossAct2>());
+		Assert.Equal(BossScene.Knight.transform.position.y, boss.transform.position.y);
+		Assert.False(m.pause);
+		Assert.True(BossScene.Knight.GetComponent<BoxCollider2D>().enabled);
+		Assert.True(Ui("WarningPanel").activeSelf);
+		Host.Run(3);
+		Assert.False(Ui("WarningPanel").activeSelf);
+		Assert.Equal("boss", Ui("Camera").GetComponent<AudioSource>().clip.name);
+		Assert.True(Ui("Camera").GetComponent<AudioSource>().isPlaying);
+		Assert.Empty(BossScene.Clones("Mob_01"));
+		Host.Run(5);
+		GameObject escort = BossScene.Clones("Mob_01").Single();
+		Assert.Equal(1, escort.GetComponent<MobAct>().mob_id);
+	}
+
+	// Fire, sword and skill hits, as every boss takes them: its 5 hp less 1, 3 and 3.
+	static void Kill(GameObject boss)
+	{
+		BossScene.Hit(boss, "Fire");
+		BossScene.Hit(boss, "Sword");
+		BossScene.Hit(boss, "Skill");
+	}
+
+	[Fact]
+	public void Boss2ThrowsBombsThatSwordsBreakAndEndsInItsFlowchart()
+	{
+		GameObject boss = BossScene.Boss(25);
+		BossAct2 act = boss.GetComponent<BossAct2>();
+		Animator anim = boss.GetComponent<Animator>();
+		Host.Run(1);
+		Assert.InRange(boss.transform.localPosition.x, 270, 285);
+		Assert.Contains("Attack", Host.Triggers(anim));
+		Host.SetState(anim, "Attack");
+		act.Bumb_act();
+		GameObject bomb = BossScene.Clones("Boom").Single();
+		Boom_Act boom = bomb.GetComponent<Boom_Act>();
+		Assert.Equal(15, boom.hp);
+		Host.Frame();
+		float x = bomb.transform.position.x;
+		BossScene.Hit(bomb, "Sword");
+		Assert.Equal(15, boom.hp);
+		Host.Frame();
+		Assert.True(bomb.transform.position.x < x);
+		BossScene.Hit(bomb, "Ground");
+		Assert.True(bomb.GetComponent<Rigidbody2D>().isKinematic);
+		for (int i = 0; i < 4; i++) BossScene.Hit(bomb, "Sword");
+		Assert.Equal(3, boom.hp);
+		Assert.True(SceneBuilder.Get<AudioSource>("SoundBox3").isPlaying);
+		Host.Frame();
+		Assert.True(bomb);
+		BossScene.Hit(bomb, "Sword");
+		Host.Frame();
+		Assert.False(bomb);
+		Assert.Single(BossScene.Clones("BoomEff"));
+
+		Host.SetState(anim, "Idle");
+		BossScene.Hit(boss, "Fire");
+		BossScene.Hit(boss, "Sword");
+		Host.Run(0.2f);
+		Assert.True(boss.transform.Find("DamageEff").gameObject.activeSelf);
+		Assert.Equal(2, anim.speed);
+		BossScene.Hit(boss, "Skill");
+		Host.Run(2.5f);
+		Assert.Contains("Dead", Host.Triggers(anim));
+		Assert.True(boss.GetComponent<AudioSource>().enabled);
+		Assert.Single(BossScene.Clones("Coin"));
+		Host.Run(2);
+		act.PlayFlow();
+		Host.Run(1.4f);
+		Assert.Empty(BossScene.Clones("Coin"));
+		Assert.Equal(1, BossScene.Manager.coin);
+		Assert.True(BossScene.Manager.pause);
+		Host.Run(2);
+		Assert.Equal(new[] { "Start" }, SceneBuilder.Get<Fungus.Flowchart>("FlowObj/Flowchart2_end").executed);
+	}
+
+	// After Kill: the boss walks to its death spot, drops its coin, then its Dead animation ends
+	// in PlayFlow (an animation event); returns once the slow motion is over.
+	static void Die(GameObject boss)
+	{
+		Host.Run(3);
+		Assert.Contains("Dead", Host.Triggers(boss.GetComponent<Animator>()));
+		Assert.True(boss.GetComponent<AudioSource>().enabled);
+		Assert.Single(BossScene.Clones("Coin"));
+		Host.Run(2);
+		Assert.Equal(1, Time.timeScale);
+	}
+
+	[Fact]
+	public void Boss6RaisesTheTrapsAsItBombsAndClearsTheStage()
+	{
+		GameObject boss = BossScene.Boss(65);
+		BossAct2_2 act = boss.GetComponent<BossAct2_2>();
+		Animator trap = SceneBuilder.Get<Animator>("StageUI/TrapObj/Trap_2");
+		Assert.True(SceneBuilder.Get("StageUI/TrapObj").activeSelf);
+		Host.Run(0.2f);
+		Assert.Equal(0, trap.speed);
+		Host.Run(0.8f);
+		Assert.Contains("Up", Host.Triggers(trap));
+		act.Bumb_act();
+		Assert.Equal(84, BossScene.Clones("Boom").Single().GetComponent<Boom_Act>().hp);
+		Kill(boss);
+		Die(boss);
+		Assert.Contains("Down", Host.Triggers(trap));
+		act.PlayFlow();
+		Host.Run(1.4f);
+		Assert.Empty(BossScene.Clones("Coin"));
+		Assert.Equal(1 + 350, BossScene.Manager.coin);
+		Assert.True(Ui("Clear").activeSelf);
+	}
+
+	[Fact]
+	public void Boss4FiresRocketsAtTheTargetsAndClearsTheStage()
+	{
+		GameObject boss = BossScene.Boss(45);
+		BossAct4 act = boss.GetComponent<BossAct4>();
+		Host.Run(1.5f);
+		Assert.InRange(boss.transform.localPosition.x, 170, 185);
+		Assert.Contains("Attack", Host.Triggers(boss.GetComponent<Animator>()));
+		act.Bumb_act();
+		GameObject rocket = BossScene.Clones("Rocket").Single(), fog = BossScene.Clones("RocketFog").Single();
+		float y = rocket.transform.position.y;
+		Host.Frame();
+		Assert.True(rocket.transform.position.y > y);
+		Host.Run(2);
+		Assert.False(rocket);
+		GameObject target = SceneBuilder.Get("CharacterPanel/Target_" + PlayerPrefs.GetInt("target_num", 0));
+		Assert.True(target.activeSelf);
+		Assert.Single(Enumerable.Range(1, 5).Where(i => SceneBuilder.Get("CharacterPanel/Target_" + i).activeSelf));
+		fog.GetComponent<RocketFogAct>().Deletefog();
+		BossScene.Hit(target.transform.Find("Rocket").gameObject, "Ground");
+		Host.Frame();
+		Assert.False(fog);
+		Assert.Null(target.transform.Find("Rocket"));
+		Assert.Single(BossScene.Clones("BoomEff2"));
+		act.Bumb_act2();
+		Assert.Single(BossScene.Clones("Rocket"));
+		Kill(boss);
+		Die(boss);
+		act.PlayFlow();
+		Host.Run(1.4f);
+		Assert.True(Ui("Clear").activeSelf);
+	}
+
+	[Fact]
+	public void Boss12BombsAndDrillsAndClearsTheStage()
+	{
+		GameObject boss = BossScene.Boss(125);
+		BossAct6 act = boss.GetComponent<BossAct6>();
+		Animator trap = SceneBuilder.Get<Animator>("StageUI/TrapObj/Trap_1");
+		BoxCollider2D drill = boss.transform.Find("Drill").GetComponent<BoxCollider2D>();
+		Host.Run(1);
+		Assert.Equal(0, trap.speed);
+		Assert.Contains("Up", Host.Triggers(trap));
+		act.Bumb_act();
+		Assert.Equal(1440, BossScene.Clones("Boom").Single().GetComponent<Boom_Act>().hp);
+		for (int i = 0; i < 3; i++) act.Change_attack_flug();
+		Assert.False(drill.enabled);
+		Host.Run(8);
+		Assert.Contains("Down", Host.Triggers(trap));
+		Assert.InRange(boss.transform.localPosition.x, -145, -115);
+		Assert.Contains("Attack2", Host.Triggers(boss.GetComponent<Animator>()));
+		Assert.True(drill.enabled);
+		for (int i = 0; i < 3; i++) act.Change_attack_flug();
+		Assert.False(drill.enabled);
+		Kill(boss);
+		Die(boss);
+		act.PlayFlow();
+		Host.Run(1.4f);
+		Assert.True(Ui("Clear").activeSelf);
+	}
+
+	[Fact]
+	public void Boss10ShootsAndItsDeathEndsAreaOne()
+	{
+		PlayerPrefs.SetInt("tutorial", 4);
+		PlayerPrefs.SetInt("c_stage_id", 105);
+		PlayerPrefs.SetString("coin", "1000");
+		GameObject boss = BossScene.Boss(105);
+		BossAct10 act = boss.GetComponent<BossAct10>();
+		Assert.Equal(BossScene.Knight.transform.position.y - 0.07f, boss.transform.position.y, 4);
+		Host.Run(2);
+		Assert.True(boss.transform.localPosition.x <= 180);
+		Assert.Contains("Attack1", Host.Triggers(boss.GetComponent<Animator>()));
+		act.Shoot1Act();
+		GameObject shot = BossScene.Clones("Shoot1").Single();
+		Assert.Equal(480, shot.GetComponent<BossShoot_1_Act>().hp);
+		float x = shot.transform.position.x;
+		Host.Frame();
+		Assert.True(shot.transform.position.x < x);
+		BossScene.Hit(shot, "Sword");
+		Assert.Equal(477, shot.GetComponent<BossShoot_1_Act>().hp);
+		BossScene.Hit(shot, "Knight");
+		Host.Frame();
+		Assert.False(shot);
+		Assert.Single(BossScene.Clones("BoomEff2"));
+		act.Shoot1Act();
+		act.Shoot2Act();
+		Assert.Single(BossScene.Clones("Shoot2"));
+		Kill(boss);
+		Host.Frame();
+		Assert.Empty(BossScene.Clones("Shoot1").Concat(BossScene.Clones("Shoot2")));
+		Assert.Single(BossScene.Clones("Coin"));
+		Assert.False(boss.GetComponent<BoxCollider2D>().enabled);
+		Host.Run(0.4f);
+		Assert.Equal("1001", PlayerPrefs.GetString("coin", ""));
+		Host.Run(3);
+		Assert.Equal(new[] { "Start" }, SceneBuilder.Get<Fungus.Flowchart>("FlowObj/Flowchart10_end").executed);
+
+		StageBossManger m = BossScene.Manager;
+		m.FinalBossClear();
+		Assert.True(Ui("BossEndPanel").activeSelf);
+		m.FinalBossClear2();
+		Host.Frame();
+		Assert.Equal("Loading_Lobby", Application.loadedLevelName);
+		Assert.Equal(111, PlayerPrefs.GetInt("c_stage_id", 0));
+		Assert.Equal(111, PlayerPrefs.GetInt("n_stage_id", 0));
+		Assert.Equal(1, PlayerPrefs.GetInt("lobby2_flug", 0));
+		Assert.Equal(0, PlayerPrefs.GetInt("lock_clear", 0));
+		Assert.Equal("Lobby2_first", Route());
+	}
+
+	static string Route()
+	{
+		SceneBuilder.Load("Loading_Lobby", "Loader:LoadingAct_Lobby");
+		Host.Frame();
+		Host.Frame();
+		return Application.loadedLevelName;
+	}
+
+	[Fact]
+	public void Boss16FreezesTheTrapsBombsAndEndsInGameSuccessOrItsFlowchart()
+	{
+		GameObject boss = BossScene.Boss(165);
+		BossAct16 act = boss.GetComponent<BossAct16>();
+		Animator trap = SceneBuilder.Get<Animator>("StageUI/TrapObj/Trap_1");
+		Host.Run(1);
+		Assert.Equal(0, trap.speed);
+		Assert.Contains("Up", Host.Triggers(trap));
+		act.Bumb_act();
+		Assert.Equal(12900, BossScene.Clones("Boom").Single().GetComponent<Boom_Act>().hp);
+		Kill(boss);
+		Die(boss);
+		Assert.Contains("Down", Host.Triggers(trap));
+		act.PlayFlow();
+		Host.Run(1.4f);
+		Assert.True(Ui("Clear").activeSelf);
+		Assert.Empty(SceneBuilder.Get<Fungus.Flowchart>("FlowObj/Flowchart16_end").executed);
+
+		BossScene.Manager.SetBoss16Flug();
+		act.PlayFlow();
+		Host.Run(3.4f);
+		Assert.Equal(new[] { "Start" }, SceneBuilder.Get<Fungus.Flowchart>("FlowObj/Flowchart16_end").executed);
+	}
+
+	[Fact]
+	public void Boss18BombsDivesAtTheKnightAndACriticalHitShakesTheCamera()
+	{
+		PlayerPrefs.SetInt("point_c", 10000);
+		GameObject boss = BossScene.Boss(185);
+		BossAct18 act = boss.GetComponent<BossAct18>();
+		Animator anim = boss.GetComponent<Animator>();
+		Host.Run(2);
+		Assert.InRange(boss.transform.localPosition.x, 170, 185);
+		Assert.Contains("Attack", Host.Triggers(anim));
+		act.Bumb_act();
+		act.Bumb_act2();
+		Assert.Equal(2, BossScene.Clones("Rocket").Length);
+		Assert.Equal(2, BossScene.Clones("RocketFog").Length);
+		act.Change_attack_flug();
+		Host.Run(8.1f);
+		Assert.Contains("High", Host.Triggers(anim));
+		act.Attack_flug_change_4();
+		Host.Run(3);
+		Assert.Contains("Down", Host.Triggers(anim));
+		Assert.InRange(boss.transform.localPosition.x, BossScene.Knight.transform.localPosition.x - 5, BossScene.Knight.transform.localPosition.x + 5);
+		act.Attack2_end();
+		Host.Run(3);
+		Assert.Contains("Attack2", Host.Triggers(anim));
+		Assert.True(boss.transform.localPosition.x >= 180);
+
+		Transform cam = SceneBuilder.Get("CharacterPanel/Knight/Camera").transform;
+		Vector3 rest = cam.localPosition;
+		BossScene.Hit(boss, "Fire");
+		Assert.Equal(0.5f, cam.GetComponent<CameraShake>().shake);
+		Assert.Single(BossScene.Clones("Critical"));
+		Host.Frame();
+		Assert.NotEqual(rest, cam.localPosition);
+		Die(boss);
+		Assert.Equal(rest, cam.localPosition);
+		act.PlayFlow();
+		Host.Run(3.4f);
+		Assert.Equal(new[] { "Start" }, SceneBuilder.Get<Fungus.Flowchart>("FlowObj/Flowchart18_end").executed);
+	}
+
+	[Fact]
+	public void Boss20ShootsOpensThePortalAndItsDeathLeadsToTheEnding()
+	{
+		PlayerPrefs.SetInt("tutorial", 4);
+		PlayerPrefs.SetString("coin", "1000");
+		GameObject boss = BossScene.Boss(205);
+		BossAct20 act = boss.GetComponent<BossAct20>();
+		Host.Run(2);
+		Assert.Contains("Attack1", Host.Triggers(boss.GetComponent<Animator>()));
+		act.Shoot1Act();
+		Assert.Equal(93000, BossScene.Clones("Shoot1").Single().GetComponent<BossShoot_1_Act>().hp);
+		act.Shoot3Act();
+		Assert.True(SceneBuilder.Get("CharacterPanel/BossShoot3_" + PlayerPrefs.GetInt("boss_target_num", 0)).activeSelf);
+		Kill(boss);
+		Host.Frame();
+		Assert.Empty(BossScene.Clones("Shoot1"));
+		Assert.Single(BossScene.Clones("Coin"));
+		Assert.Equal(1, BossScene.Manager.coin);
+		Assert.Equal(1, PlayerPrefs.GetInt("Portal", 0));
+		Host.Run(0.4f);
+		Assert.Equal("1002", PlayerPrefs.GetString("coin", ""));
+		Host.Run(1);
+		Assert.Equal(1, PlayerPrefs.GetInt("Ending", 0));
+		Assert.Equal("Loading_Lobby", Application.loadedLevelName);
+		Assert.Equal("Ending", Route());
+	}
+}
