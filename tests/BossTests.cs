@@ -364,4 +364,174 @@ public class BossTests : GameTest
 		Assert.Equal("Loading_Lobby", Application.loadedLevelName);
 		Assert.Equal("Ending", Route());
 	}
+
+	[Fact]
+	public void KnightMovesFightsDiesRevivesAndPausesInTheBossStage()
+	{
+		GameObject boss = BossScene.Boss(25), knight = BossScene.Knight;
+		StageBossManger m = BossScene.Manager;
+		Animator anim = SceneBuilder.Get<Animator>("CharacterPanel/Knight/body");
+		KnightBodyAct body = anim.GetComponent<KnightBodyAct>();
+		float x = knight.transform.localPosition.x;
+		m.GoRight();
+		Host.Run(0.5f);
+		Assert.True(knight.transform.localPosition.x > x);
+		Assert.True(Host.Float(anim, "Speed") > 0);
+		m.GoRight_Release();
+		m.GoLeft();
+		Assert.Equal(-1, knight.transform.localScale.x);
+		x = knight.transform.localPosition.x;
+		Host.Run(1.5f);
+		Assert.True(knight.transform.localPosition.x < x);
+		m.GoLeft_Release();
+
+		m.swordAttack();
+		Assert.Contains("Attack", Host.Triggers(anim));
+		Assert.True(m.attack_flag);
+		Assert.True(SceneBuilder.Get<AudioSource>("SoundBox2").isPlaying);
+		body.SwordOn();
+		Assert.True(SceneBuilder.Get<BoxCollider2D>("CharacterPanel/Knight/body/Sword").enabled);
+		Assert.False(m.attack_flag);
+		body.SwordOff();
+		Assert.False(SceneBuilder.Get<BoxCollider2D>("CharacterPanel/Knight/body/Sword").enabled);
+		Ui("Gauge").GetComponent<UISprite>().fillAmount = 1;
+		m.swordAttack();
+		Assert.Contains("Skill1", Host.Triggers(anim));
+		Assert.Equal(0, Ui("Gauge").GetComponent<UISprite>().fillAmount);
+		body.SkillOn();
+		Assert.Single(BossScene.Clones("Skill1"));
+		Host.Run(0.4f);
+		Assert.Empty(BossScene.Clones("Skill1"));
+		Assert.False(m.attack_flag);
+
+		m.fireAttack();
+		m.fireAttack();
+		Assert.Single(BossScene.Clones("Fire1"));
+		Host.Run(0.3f);
+		m.fireAttack();
+		m.fireAttack_Pressed();
+		Host.Run(0.3f);
+		m.fireAttack_Release();
+		Assert.Equal(3, BossScene.Clones("Fire1").Length);
+
+		Host.Send(knight, "OnTriggerEnter2D", boss.GetComponent<BoxCollider2D>());
+		Assert.Equal(2, m.hp);
+		Assert.Equal(0, m.lrchecker);
+		Assert.Equal(0, Ui("Hearts/Heart3/Heart_fill").GetComponent<UISprite>().fillAmount);
+		Host.Send(knight, "OnTriggerEnter2D", boss.GetComponent<BoxCollider2D>());
+		Host.Send(knight, "OnTriggerEnter2D", boss.GetComponent<BoxCollider2D>());
+		Assert.Contains("Dead", Host.Triggers(anim));
+		Assert.False(knight.GetComponent<BoxCollider2D>().enabled);
+		Assert.Equal(0.1f, Time.timeScale);
+		Host.Run(3.1f);
+		Assert.Equal(1, Time.timeScale);
+		Assert.True(Ui("WhitePanel").activeSelf);
+		Assert.True(Ui("Lose").activeSelf);
+		Host.Run(3);
+		Assert.False(Ui("Lose").activeSelf);
+		Assert.False(Ui("WhitePanel").activeSelf);
+		Assert.True(Ui("GameOver").activeSelf);
+		Assert.False(Ui("GameOver/Revival").GetComponent<UIButton>().enabled);
+		Assert.Equal("Button_AdOff", Ui("GameOver/Revival").GetComponent<UISprite>().spriteName);
+
+		m.Revival();
+		Host.Frame();
+		Assert.Equal(-437, knight.transform.localPosition.x);
+		Assert.Equal(2, m.hp);
+		Assert.Equal(1, Ui("Hearts/Heart2/Heart_fill").GetComponent<UISprite>().fillAmount);
+		Assert.True(knight.GetComponent<BoxCollider2D>().enabled);
+		Assert.Contains("Revival", Host.Triggers(anim));
+		Assert.Single(BossScene.Clones("R_buff"));
+		Assert.False(boss);
+		Assert.Single(BossScene.Clones("Boss2"));
+
+		m.ShowPausePanel();
+		Assert.Equal(0, Time.timeScale);
+		Assert.True(Ui("PausePanel").activeSelf);
+		Assert.Equal("Button_SoundOn", Ui("PausePanel/Sound").GetComponent<UISprite>().spriteName);
+		m.Resume_click();
+		Assert.Equal(1, Time.timeScale);
+		Assert.False(Ui("PausePanel").activeSelf);
+		Host.SendAll("OnApplicationPause", true);
+		Host.SendAll("OnApplicationPause", false);
+		Assert.True(Ui("PausePanel").activeSelf);
+		m.Resume_click();
+		Host.SetPlatform(RuntimePlatform.Android);
+		Host.Key(KeyCode.Escape, true);
+		Host.Frame();
+		Host.Key(KeyCode.Escape, false);
+		Assert.True(m.pause);
+		Assert.Equal(0, Time.timeScale);
+		SceneBuilder.Get<ExitAct>("UIRoot2/ExitPanel").Cencle();
+		Assert.False(m.pause);
+		Assert.Equal(1, Time.timeScale);
+		Assert.False(Ui("ExitPanel").activeSelf);
+	}
+
+	[Fact]
+	public void ClearingABossStageSavesTheGoldMovesTheStagesOnAndGoesBackToTheLobby()
+	{
+		PlayerPrefs.SetInt("tutorial", 4);
+		PlayerPrefs.SetInt("c_stage_id", 45);
+		PlayerPrefs.SetInt("boss_coin", 200);
+		PlayerPrefs.SetString("coin", "1000");
+		BossScene.Boss(45);
+		Host.Run(8);
+		GameObject escort = BossScene.Clones("Mob_01").Single();
+		StageBossManger m = BossScene.Manager;
+		m.GameSuccess();
+		Assert.Equal(200 + 2 + 250, m.coin);
+		Assert.True(Ui("WhitePanel").activeSelf);
+		Assert.True(Ui("Clear").activeSelf);
+		Assert.Equal("win", SceneBuilder.Get<AudioSource>("SoundBox4").clip.name);
+		Assert.True(SceneBuilder.Get<AudioSource>("SoundBox4").isPlaying);
+		Host.Frame();
+		Assert.False(escort);
+		Assert.Empty(BossScene.Clones("Coin"));
+
+		m.GameSuccess_motion();
+		Assert.Equal(51, PlayerPrefs.GetInt("c_stage_id", 0));
+		Assert.Equal(51, PlayerPrefs.GetInt("n_stage_id", 0));
+		Assert.Equal(1, PlayerPrefs.GetInt("lock_clear", 0));
+		Assert.True(Ui("ResultPanel").activeSelf);
+		Assert.Equal("x 452", Ui("ResultPanel/CoinResult").GetComponent<UILabel>().text);
+		Assert.Equal("(BONUS: 250)", Ui("ResultPanel/CoinResult2").GetComponent<UILabel>().text);
+		Assert.False(Ui("ResultPanel/Goldx2").GetComponent<UIButton>().enabled);
+		Assert.Equal("1452", PlayerPrefs.GetString("coin", ""));
+		m.GoLobby();
+		Host.Frame();
+		Assert.Equal(0, PlayerPrefs.GetInt("LobbyFlug", -1));
+		Assert.Equal("Lobby", Route());
+	}
+
+	[Fact]
+	public void ReplayingAnOldBossStageMovesOnlyTheNextStageAndAReadyAdKeepsGoldX2()
+	{
+		PlayerPrefs.SetInt("c_stage_id", 111);
+		UnityEngine.Advertisements.Advertisement.Initialize("game");
+		StageBossManger m = BossScene.Load(45);
+		Host.Frame();
+		m.GameSuccess_motion();
+		Assert.Equal(111, PlayerPrefs.GetInt("c_stage_id", 0));
+		Assert.Equal(51, PlayerPrefs.GetInt("n_stage_id", 0));
+		Assert.Equal(0, PlayerPrefs.GetInt("lock_clear", 0));
+		Assert.True(Ui("ResultPanel/Goldx2").GetComponent<UIButton>().enabled);
+	}
+
+	[Fact]
+	public void TheBossBuffRaisesItsHpAndCoinsAndArmourCutsTheKnightsLoss()
+	{
+		PlayerPrefs.SetInt("point_d", 1800);
+		StageBossManger m = BossScene.Load(25);
+		Host.Run(2.5f);
+		m.Boss_Plus(100, 100);
+		m.boss_start();
+		Host.Frame();
+		BossAct2 boss = BossScene.Clones("Boss2").Single().GetComponent<BossAct2>();
+		Assert.Equal(10, boss.hp);
+		Assert.Equal(2, boss.coin_count);
+		Host.Send(BossScene.Knight, "OnTriggerEnter2D", boss.GetComponent<BoxCollider2D>());
+		Assert.Equal(2.1f, m.hp, 4);
+		Assert.Equal(0.2f, Ui("Hearts/Heart3/Heart_fill").GetComponent<UISprite>().fillAmount);
+	}
 }
