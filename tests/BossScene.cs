@@ -98,9 +98,9 @@ public static class BossScene
 
 	// Loads the stage, lets the knight walk in and the stage's flowchart start, then calls
 	// boss_start as the flowchart does; returns the boss once its Start has run.
-	public static GameObject Boss(int stage, float heart = 3)
+	public static GameObject Boss(int stage)
 	{
-		Load(stage, heart);
+		Load(stage);
 		Host.Run(2.5f);
 		Manager.boss_start();
 		Host.Frame();

@@ -6,6 +6,15 @@ public class BossTests : GameTest
 {
 	static GameObject Ui(string path) => SceneBuilder.Get("UIRoot2/" + path);
 
+	// Loading_Lobby's routing, the scene that every way out of the boss stage opens.
+	static string Route()
+	{
+		SceneBuilder.Load("Loading_Lobby", "Loader:LoadingAct_Lobby");
+		Host.Frame();
+		Host.Frame();
+		return Application.loadedLevelName;
+	}
+
 	[Fact]
 	public void BossStageTakesOverTheStageAndCallsTheBossThroughItsFlowchart()
 	{
@@ -66,6 +75,18 @@ public class BossTests : GameTest
 		BossScene.Hit(boss, "Skill");
 	}
 
+	// After Kill: the boss walks to its death spot, drops its coin, then its Dead animation ends
+	// in PlayFlow (an animation event); returns once the slow motion is over.
+	static void Die(GameObject boss)
+	{
+		Host.Run(3);
+		Assert.Contains("Dead", Host.Triggers(boss.GetComponent<Animator>()));
+		Assert.True(boss.GetComponent<AudioSource>().enabled);
+		Assert.Single(BossScene.Clones("Coin"));
+		Host.Run(2);
+		Assert.Equal(1, Time.timeScale);
+	}
+
 	[Fact]
 	public void Boss2ThrowsBombsThatSwordsBreakAndEndsInItsFlowchart()
 	{
@@ -105,11 +126,7 @@ public class BossTests : GameTest
 		Assert.True(boss.transform.Find("DamageEff").gameObject.activeSelf);
 		Assert.Equal(2, anim.speed);
 		BossScene.Hit(boss, "Skill");
-		Host.Run(2.5f);
-		Assert.Contains("Dead", Host.Triggers(anim));
-		Assert.True(boss.GetComponent<AudioSource>().enabled);
-		Assert.Single(BossScene.Clones("Coin"));
-		Host.Run(2);
+		Die(boss);
 		act.PlayFlow();
 		Host.Run(1.4f);
 		Assert.Empty(BossScene.Clones("Coin"));
@@ -117,18 +134,6 @@ public class BossTests : GameTest
 		Assert.True(BossScene.Manager.pause);
 		Host.Run(2);
 		Assert.Equal(new[] { "Start" }, SceneBuilder.Get<Fungus.Flowchart>("FlowObj/Flowchart2_end").executed);
-	}
-
-	// After Kill: the boss walks to its death spot, drops its coin, then its Dead animation ends
-	// in PlayFlow (an animation event); returns once the slow motion is over.
-	static void Die(GameObject boss)
-	{
-		Host.Run(3);
-		Assert.Contains("Dead", Host.Triggers(boss.GetComponent<Animator>()));
-		Assert.True(boss.GetComponent<AudioSource>().enabled);
-		Assert.Single(BossScene.Clones("Coin"));
-		Host.Run(2);
-		Assert.Equal(1, Time.timeScale);
 	}
 
 	[Fact]
@@ -263,14 +268,6 @@ public class BossTests : GameTest
 		Assert.Equal(1, PlayerPrefs.GetInt("lobby2_flug", 0));
 		Assert.Equal(0, PlayerPrefs.GetInt("lock_clear", 0));
 		Assert.Equal("Lobby2_first", Route());
-	}
-
-	static string Route()
-	{
-		SceneBuilder.Load("Loading_Lobby", "Loader:LoadingAct_Lobby");
-		Host.Frame();
-		Host.Frame();
-		return Application.loadedLevelName;
 	}
 
 	[Fact]
