@@ -26,6 +26,7 @@ public static class SceneBuilder
 
 	public static GameObject Prefab(string path, params string[] specs)
 	{
+		roots.Remove(specs[0].Split('#', ':')[0]);
 		GameObject root = Build(null, specs[0]);
 		roots.Remove(root.name); // an asset is no scene root: the next spec or prefab of that name is a new object
 		Host.RegisterAsset(path, root);
