@@ -1344,10 +1344,10 @@ public class StageBossManger : MonoBehaviour
 		GameObject.Find("UIRoot2").transform.Find("BlockPanel").gameObject.SetActive(false);
 		
 		if(GameObject.Find("Lose") != null) {
-			GameObject.Find("Lose/root").gameObject.SetActive(true);
+			GameObject.Find("Lose").transform.Find("root").gameObject.SetActive(true);
 		}
 		if(GameObject.Find("Clear") != null) {
-			GameObject.Find("Clear/root").gameObject.SetActive(true);
+			GameObject.Find("Clear").transform.Find("root").gameObject.SetActive(true);
 		}
 		
 		//원래 위치로 이동

@@ -480,6 +480,11 @@ public class BossTests : GameTest
 		Assert.Equal(200 + 2 + 250, m.coin);
 		Assert.True(Ui("WhitePanel").activeSelf);
 		Assert.True(Ui("Clear").activeSelf);
+		Host.SendAll("OnApplicationPause", true);
+		Host.SendAll("OnApplicationPause", false);
+		Assert.False(Ui("Clear/root").activeSelf);
+		m.Resume_click();
+		Assert.True(Ui("Clear/root").activeSelf);
 		Assert.Equal("win", SceneBuilder.Get<AudioSource>("SoundBox4").clip.name);
 		Assert.True(SceneBuilder.Get<AudioSource>("SoundBox4").isPlaying);
 		Host.Frame();
