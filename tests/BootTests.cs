@@ -48,7 +48,8 @@ public class BootTests : GameTest
 		Assert.Equal(0, PlayerPrefs.GetInt("lock_clear", 0));
 	}
 
-	static string Route()
+	// Loading_Lobby's routing, the scene that every way back to a lobby opens.
+	internal static string Route()
 	{
 		SceneBuilder.Load("Loading_Lobby", "Loader:LoadingAct_Lobby");
 		Host.Frame();

@@ -6,14 +6,7 @@ public class BossTests : GameTest
 {
 	static GameObject Ui(string path) => SceneBuilder.Get("UIRoot2/" + path);
 
-	// Loading_Lobby's routing, the scene that every way out of the boss stage opens.
-	static string Route()
-	{
-		SceneBuilder.Load("Loading_Lobby", "Loader:LoadingAct_Lobby");
-		Host.Frame();
-		Host.Frame();
-		return Application.loadedLevelName;
-	}
+	static string Route() => BootTests.Route();
 
 	[Fact]
 	public void BossStageTakesOverTheStageAndCallsTheBossThroughItsFlowchart()
