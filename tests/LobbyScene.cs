@@ -6,6 +6,8 @@ using UnityEngine;
 // Lobby_title_first, Lobby2_first, Lobby2_ending): the same objects with another manager on
 // "SceneManager". Area 1 scenes hold Dungeon01..10 (stages 11..105), the "2" scenes Dungeon11..20
 // (111..205). Kept objects from the Logo (LocalNotifyObj, PuchaseWindow) are part of the list.
+// The story lobbies also use the "tuto" pointers, the colliders of the buttons that a tutorial
+// locks, the flowcharts under FlowObj and UIPanel/WhitePanel (Lobby2_first, Lobby2_ending).
 public static class LobbyScene
 {
 	public const string Grid = "UIRoot/ScrollView/Grid/";
@@ -35,10 +37,11 @@ public static class LobbyScene
 			"UIRoot/ScrollView:UIScrollView", Grid.TrimEnd('/') + ":UICenterOnChild",
 			Chars + "Knight_lobby:Animator", Chars + "Knight_lobby/Head#Head:MeshRenderer", Chars + "Knight_lobby/Body#Body:MeshRenderer",
 			Chars + "Knight_lobby/Sword#Sword:MeshRenderer", Chars + "Knight_lobby/Shild#Shild:MeshRenderer",
-			Chars + "Fairy/F_Pick-", Chars + "Portal:Animator,Portalact-", House + "Shop:TweenPosition", House + "Shop/Seller:Animator",
+			Chars + "Fairy/F_Pick-", Chars + "Portal:Animator,Portalact-", Chars + "Portal/tuto-", House + "Shop:TweenPosition", House + "Shop/Seller:Animator",
 			title ? "UIRoot/UIPanel-" : "UIRoot/UIPanel",
 			UI + "BlockPanel-", UI + "BlockPanel2-", UI + "Debug_reset-", UI + "ExitPanel:ExitAct-",
-			UI + "GoHouse:UIButton", UI + "GoDown:UIButton", UI + "GoSetting:UIButton", UI + "GoShop/SellMark-", UI + "GoKnight/SellMark-", UI + "FreeGold/FGlight-",
+			UI + "GoHouse:UIButton,BoxCollider", UI + "GoDown:UIButton,BoxCollider", UI + "GoSetting:UIButton,BoxCollider", UI + "GoShop:BoxCollider", UI + "GoShop/SellMark-",
+			UI + "GoKnight:BoxCollider", UI + "GoKnight/SellMark-", UI + "GoKnight/tuto-", UI + "FreeGold/FGlight-", UI + "WhitePanel-",
 			UI + "FairyPanel-", UI + "FairyPanel/FairyLabel:UILabel",
 			UI + "FreeGoldPanel-", UI + "FreeGoldPanel/VidoeBtn:UIButton", UI + "FreeGoldPanel/VidoeBtn/Label:UILabel", UI + "FreeGoldPanel/FaceBookBtn/Label:UILabel",
 			UI + "SettingPanel:SettingAct-", UI + "SettingPanel/Sound:UISprite", UI + "SettingPanel/Gamecenter:UISprite",
@@ -46,10 +49,10 @@ public static class LobbyScene
 			UI + "ShopPanel:ShopAct-", Shop + "Coin_All:UILabel", Shop + "Head_icon:UISprite", Shop + "Armor_icon:UISprite", Shop + "Sword_icon:UISprite",
 			Shop + "Shield_icon:UISprite", Shop + "Cash_icon:UISprite", Shop + "ShopScrollView:UIScrollView", Shop + "ShopScrollView/Grid:UIGrid",
 			Shop + "ConfirmPanel-", Shop + "ConfirmPanel/Box/Label:UILabel", Shop + "WarningPanel-", Shop + "NgPanel-",
-			UI + "KnightPanel:KnightPanelAct-", Knight + "Coin_All:UILabel", Knight + "WarningPanel-", Knight + "Exit:UIButton",
+			UI + "KnightPanel:KnightPanelAct-", Knight + "Coin_All:UILabel", Knight + "WarningPanel-", Knight + "Exit:UIButton,BoxCollider", Knight + "Exit/tuto-",
 			Knight + "state_info/point_d:UILabel", Knight + "state_info/point_a:UILabel", Knight + "state_info/point_m:UILabel", Knight + "state_info/point_c:UILabel",
 			Knight + "state_info/levelup_btn:UIButton,BoxCollider", Knight + "state_info/levelup_btn/levelup_coin:UILabel", Knight + "state_info/levelup_btn/tuto-",
-			Knight + "maginup_btn:UIButton", Knight + "maginup_btn/magicup_coin:UILabel", Knight + "skillup_btn:UIButton", Knight + "skillup_btn/skillup_coin:UILabel",
+			Knight + "maginup_btn:UIButton,BoxCollider", Knight + "maginup_btn/magicup_coin:UILabel", Knight + "skillup_btn:UIButton,BoxCollider", Knight + "skillup_btn/skillup_coin:UILabel",
 			Knight + "Knight_state/levelup_eff-", Knight + "CandyPanel/Candy-", Knight + "StonePanel/Stone-",
 		};
 		for (int i = 1; i <= 24; i++)
