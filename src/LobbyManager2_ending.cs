@@ -94,7 +94,7 @@ public class LobbyManager2_ending : MonoBehaviour {
 				go.GetComponent <UIButton> ().isEnabled = true;
 				if (int.Parse(go.name) < cs_id && cs_id != 11){
 					if (int.Parse(go.name) % 5 == 0){
-						if (go.name == "15" || go.name == "35" || go.name == "55" || go.name == "75" || go.name == "95"){
+						if (go.name == "15" || go.name == "35" || go.name == "55" || go.name == "75" || go.name == "95" || go.name == "115" || go.name == "135" || go.name == "155" || go.name == "175" || go.name == "195"){
 							go.GetComponent<UISprite>().spriteName = "MapStageClear_3";
 							go.GetComponent<UIButton>().normalSprite = "MapStageClear_3";
 							go.GetComponent<UIButton>().pressedSprite = "MapStageClear_3_1";

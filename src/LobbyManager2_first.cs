@@ -122,7 +122,7 @@ public class LobbyManager2_first : MonoBehaviour {
 					//동전,보석 등장
 					if(int.Parse (stage_btn.name) % 5 == 0)
 					{
-						if(stage_btn.name == "15" || stage_btn.name == "35" || stage_btn.name == "55" || stage_btn.name == "75" || stage_btn.name == "95")
+						if(stage_btn.name == "15" || stage_btn.name == "35" || stage_btn.name == "55" || stage_btn.name == "75" || stage_btn.name == "95" || stage_btn.name == "115" || stage_btn.name == "135" || stage_btn.name == "155" || stage_btn.name == "175" || stage_btn.name == "195")
 						{
 							stage_btn.GetComponent<UISprite>().spriteName = "MapStageClear_3";
 							stage_btn.GetComponent<UIButton>().normalSprite = "MapStageClear_3";

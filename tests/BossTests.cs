@@ -169,7 +169,7 @@ public class BossTests : GameTest
 		Assert.False(rocket);
 		GameObject target = SceneBuilder.Get("CharacterPanel/Target_" + PlayerPrefs.GetInt("target_num", 0));
 		Assert.True(target.activeSelf);
-		Assert.Single(Enumerable.Range(1, 5).Where(i => SceneBuilder.Get("CharacterPanel/Target_" + i).activeSelf));
+		Assert.Single(Enumerable.Range(1, 5), i => SceneBuilder.Get("CharacterPanel/Target_" + i).activeSelf);
 		fog.GetComponent<RocketFogAct>().Deletefog();
 		BossScene.Hit(target.transform.Find("Rocket").gameObject, "Ground");
 		Host.Frame();

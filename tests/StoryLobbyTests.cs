@@ -176,14 +176,15 @@ public class StoryLobbyTests : GameTest
 		Assert.Equal(new[] { "Start" }, Asked("Flowchart2"));
 		Assert.True(On(UI + "WhitePanel"));
 
-		// Without a Stone a later visit tells nothing.
+		// Without a Stone a later visit tells nothing; the cleared mid-boss stage has its own mark.
 		Host.Reset();
-		PlayerPrefs.SetInt("c_stage_id", 111);
+		PlayerPrefs.SetInt("c_stage_id", 121);
 		PlayerPrefs.SetInt("lobby2_flug_once", 1);
 		Open("LobbyManager2_first", "Lobby2_first");
 		Host.Run(2.1f);
 		Assert.Empty(Asked("Flowchart1"));
 		Assert.Empty(Asked("Flowchart2"));
+		Assert.Equal("MapStageClear_3", SceneBuilder.Get<UISprite>(Button(115)).spriteName);
 	}
 
 	[Fact]
@@ -196,6 +197,7 @@ public class StoryLobbyTests : GameTest
 		Assert.True(On(Button(205) + "/point"));
 		Assert.True(Enabled(205));
 		Assert.Equal("MapStageClear_1", SceneBuilder.Get<UISprite>(Button(204)).spriteName);
+		Assert.Equal("MapStageClear_3", SceneBuilder.Get<UISprite>(Button(195)).spriteName);
 		Assert.False(On(Dungeon(20) + "/Panel"));
 		Assert.True(On(Chars + "Portal"));
 		Host.Run(2.1f);
