@@ -17,6 +17,10 @@ public static class LobbyScene
 	public const string Shop = UI + "ShopPanel/";
 	public const string Knight = UI + "KnightPanel/";
 
+	public static GameObject Go(string path) => SceneBuilder.Get(path);
+	public static bool On(string path) => SceneBuilder.Get(path).activeInHierarchy;
+	public static string Text(string path) => SceneBuilder.Get<UILabel>(path).text;
+
 	public static int FirstDungeon(string level) => level.Contains("2") ? 11 : 1;
 
 	public static string Dungeon(int n) => Grid + "Dungeon" + n.ToString("00");

@@ -5,9 +5,6 @@ using static LobbyScene;
 
 public class LobbyTests : GameTest
 {
-	static GameObject Go(string path) => SceneBuilder.Get(path);
-	static bool On(string path) => SceneBuilder.Get(path).activeInHierarchy;
-	static string Text(string path) => SceneBuilder.Get<UILabel>(path).text;
 	static LobbyManager Manager => SceneBuilder.Get<LobbyManager>("SceneManager");
 	static long Coin => long.Parse(PlayerPrefs.GetString("coin", "0"));
 

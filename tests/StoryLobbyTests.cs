@@ -10,9 +10,6 @@ using static LobbyScene;
 // reads which flowchart under "FlowObj" was asked for.
 public class StoryLobbyTests : GameTest
 {
-	static GameObject Go(string path) => SceneBuilder.Get(path);
-	static bool On(string path) => SceneBuilder.Get(path).activeInHierarchy;
-	static string Text(string path) => SceneBuilder.Get<UILabel>(path).text;
 	static T Manager<T>() => SceneBuilder.Get<T>("SceneManager");
 	static List<string> Asked(string flowchart) => SceneBuilder.Get<Fungus.Flowchart>("FlowObj/" + flowchart).executed;
 	static bool Enabled(int stage) => SceneBuilder.Get<UIButton>(Button(stage)).isEnabled;
