@@ -44,7 +44,7 @@ public class LocalNotifyScript : MonoBehaviour {
 			if(Input.GetKey(KeyCode.Escape)) {
 
 				if(Application.loadedLevelName == "Lobby" || Application.loadedLevelName == "Lobby2" || Application.loadedLevelName == "Lobby2_ending" || 
-				   Application.loadedLevelName == "Lobby2_first" || Application.loadedLevelName == "Lobby_first" || Application.loadedLevelName == "Lobby_title" || 
+				   Application.loadedLevelName == "Lobby2_first" || Application.loadedLevelName == "Lobby_first" || Application.loadedLevelName == "Lobby_title" || Application.loadedLevelName == "Lobby_title2" || 
 				   Application.loadedLevelName == "Lobby_title_first" ) 
 				{
 					//로비일때

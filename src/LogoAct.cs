@@ -15,6 +15,7 @@ public class LogoAct : MonoBehaviour {
 		PlayerPrefs.SetFloat ("k_heart",0);
 		PlayerPrefs.SetFloat ("Gauge",0);
 		PlayerPrefs.SetInt ("Gball",0);
+		AudioListener.volume = PlayerPrefs.GetInt("set_mute", 0) == 1 ? 0 : 1;
 
 		if(PlayerPrefs.GetInt("lock_clear",0) == 1 && PlayerPrefs.GetInt("c_stage_id",11)%10 != 1)
 		{

@@ -33,4 +33,20 @@ public class SettingAct : MonoBehaviour {
         GameObject.Find("SettingPanel").transform.FindChild("ResetConfirmPanel").gameObject.SetActive(false);
         GameObject.Find("SettingPanel").transform.FindChild("ResetWarningPanel").gameObject.SetActive(false);
     }
+
+    public void Sound_click()
+    {
+        if (PlayerPrefs.GetInt("set_mute", 0) == 1)
+        {
+            PlayerPrefs.SetInt("set_mute", 0);
+            AudioListener.volume = 1;
+            GameObject.Find("Sound").GetComponent<UISprite>().spriteName = "Button_SoundOn";
+        }
+        else
+        {
+            PlayerPrefs.SetInt("set_mute", 1);
+            AudioListener.volume = 0;
+            GameObject.Find("Sound").GetComponent<UISprite>().spriteName = "Button_SoundOff";
+        }
+    }
 }

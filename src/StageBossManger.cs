@@ -643,6 +643,27 @@ public class StageBossManger : MonoBehaviour
 		PlayerPrefs.SetString("coin", tmpCoin.ToString());
 	}
 	
+	public void Goldx2_click() {
+		if(Advertisement.IsReady()) {
+			Advertisement.Show("rewardedVideo", new ShowOptions {
+				resultCallback = result => {
+					if(result.ToString() == "Finished") {
+						gold_2_flug = true;
+						long gold = long.Parse(PlayerPrefs.GetString("coin", "0"))+coin;
+						PlayerPrefs.SetString("coin", gold.ToString());
+						GameObject.Find("CoinResult").GetComponent<UILabel>().text = "x "+String.Format("{0:#,###}", coin*2);
+						GameObject.Find("ResultPanel/Goldx2").GetComponent<UIButton>().enabled = false;
+						GameObject.Find("ResultPanel/Goldx2").GetComponent<UISprite>().spriteName = "Button_AdOff";
+					}
+				}
+			});
+		}
+	}
+
+	public void Retry_click() {
+		Application.LoadLevel("Loading");
+	}
+	
 	IEnumerator Warning_destroy()
 	{
 		yield return new WaitForSeconds(3.0f);
@@ -1381,6 +1402,20 @@ public class StageBossManger : MonoBehaviour
 		
 		Application.LoadLevel("Loading_Lobby");
 	}
+	public void Revival_click() {
+		if(Advertisement.IsReady()) {
+			Advertisement.Show("rewardedVideo", new ShowOptions {
+				resultCallback = result => {
+					if(result.ToString() == "Finished") {
+						resume_flug = true;
+						GameObject.Find("UIRoot2").transform.Find("GameOver").gameObject.SetActive(false);
+						GameObject.Find("UIRoot2").transform.Find("BlockPanel").gameObject.SetActive(false);
+						Revival();
+					}
+				}
+			});
+		}
+	}
 	public void Revival () 
 	{
 		Time.timeScale = 1.0f;
@@ -1428,10 +1463,10 @@ public class StageBossManger : MonoBehaviour
 				
 				//복귀 처리
 				if(GameObject.Find("Lose") != null) {
-					GameObject.Find("Lose/root").gameObject.SetActive(false);
+					GameObject.Find("Lose").transform.Find("root").gameObject.SetActive(false);
 				}
 				if(GameObject.Find("Clear") != null) {
-					GameObject.Find("Clear/root").gameObject.SetActive(false);
+					GameObject.Find("Clear").transform.Find("root").gameObject.SetActive(false);
 				}
 				ShowPausePanel();
 			}

@@ -1180,6 +1180,33 @@ public class StageManger : MonoBehaviour
         }
     }
 
+    public void Goldx2_click()
+    {
+        if (Advertisement.IsReady())
+        {
+            Advertisement.Show("rewardedVideo", new ShowOptions
+            {
+                resultCallback = result =>
+                {
+                    if (result.ToString() == "Finished")
+                    {
+                        gold_2_flug = true;
+                        long gold = long.Parse(PlayerPrefs.GetString("coin", "0")) + coin;
+                        PlayerPrefs.SetString("coin", gold.ToString());
+                        GameObject.Find("CoinResult").GetComponent<UILabel>().text = "x " + string.Format("{0:#,###}", coin * 2);
+                        GameObject.Find("ResultPanel/Goldx2").GetComponent<UIButton>().enabled = false;
+                        GameObject.Find("ResultPanel/Goldx2").GetComponent<UISprite>().spriteName = "Button_AdOff";
+                    }
+                }
+            });
+        }
+    }
+
+    public void Retry_click()
+    {
+        Application.LoadLevel("Loading");
+    }
+
     IEnumerator Warning_destroy()
     {
         yield return new WaitForSeconds(3);
@@ -2398,6 +2425,26 @@ public class StageManger : MonoBehaviour
         Application.LoadLevel("Loading_Lobby");
     }
 
+    public void Revival_click()
+    {
+        if (Advertisement.IsReady())
+        {
+            Advertisement.Show("rewardedVideo", new ShowOptions
+            {
+                resultCallback = result =>
+                {
+                    if (result.ToString() == "Finished")
+                    {
+                        resume_flug = true;
+                        GameObject.Find("UIRoot2").transform.Find("GameOver").gameObject.SetActive(false);
+                        GameObject.Find("UIRoot2").transform.Find("BlockPanel").gameObject.SetActive(false);
+                        Revival();
+                    }
+                }
+            });
+        }
+    }
+
     public void Revival()
     {
         Time.timeScale = 1;
@@ -2463,11 +2510,11 @@ public class StageManger : MonoBehaviour
                 // コールバック対策
                 if (GameObject.Find("Lose") != null)
                 {
-                    GameObject.Find("Lose/root").gameObject.SetActive(false);
+                    GameObject.Find("Lose").transform.Find("root").gameObject.SetActive(false);
                 }
                 if (GameObject.Find("Clear") != null)
                 {
-                    GameObject.Find("Clear/root").gameObject.SetActive(false);
+                    GameObject.Find("Clear").transform.Find("root").gameObject.SetActive(false);
                 }
 
                 bPaused = false;

@@ -353,6 +353,11 @@ public class BossTests : GameTest
 		Assert.Equal(1, PlayerPrefs.GetInt("Ending", 0));
 		Assert.Equal("Loading_Lobby", Application.loadedLevelName);
 		Assert.Equal("Ending", Route());
+		SceneBuilder.Load("Ending", "Ending:EndingAct");
+		SceneBuilder.Get<EndingAct>("Ending").Go_Lobby();
+		Host.Frame();
+		Assert.Equal("Lobby2_ending", Application.loadedLevelName);
+		Assert.NotEqual("Ending", Route());
 	}
 
 	[Fact]
@@ -475,7 +480,10 @@ public class BossTests : GameTest
 		Assert.True(Ui("Clear").activeSelf);
 		Host.SendAll("OnApplicationPause", true);
 		Host.SendAll("OnApplicationPause", false);
+		Host.SendAll("OnApplicationPause", true);
+		Host.SendAll("OnApplicationPause", false);
 		Assert.False(Ui("Clear/root").activeSelf);
+		Assert.True(Ui("PausePanel").activeSelf);
 		m.Resume_click();
 		Assert.True(Ui("Clear/root").activeSelf);
 		Assert.Equal("win", SceneBuilder.Get<AudioSource>("SoundBox4").clip.name);
@@ -500,17 +508,44 @@ public class BossTests : GameTest
 	}
 
 	[Fact]
-	public void ReplayingAnOldBossStageMovesOnlyTheNextStageAndAReadyAdKeepsGoldX2()
+	public void ReplayingAnOldBossStageMovesOnlyTheNextStageAndAGoldAdPaysItsCoinOnceMore()
 	{
 		PlayerPrefs.SetInt("c_stage_id", 111);
 		UnityEngine.Advertisements.Advertisement.Initialize("game");
 		StageBossManger m = BossScene.Load(45);
 		Host.Frame();
+		m.coin = 300;
 		m.GameSuccess_motion();
 		Assert.Equal(111, PlayerPrefs.GetInt("c_stage_id", 0));
 		Assert.Equal(51, PlayerPrefs.GetInt("n_stage_id", 0));
 		Assert.Equal(0, PlayerPrefs.GetInt("lock_clear", 0));
 		Assert.True(Ui("ResultPanel/Goldx2").GetComponent<UIButton>().enabled);
+		Assert.Equal("300", PlayerPrefs.GetString("coin", ""));
+		m.Goldx2_click();
+		Assert.Equal("600", PlayerPrefs.GetString("coin", ""));
+		Assert.Equal("x 600", Ui("ResultPanel/CoinResult").GetComponent<UILabel>().text);
+		Assert.False(Ui("ResultPanel/Goldx2").GetComponent<UIButton>().enabled);
+		m.Retry_click();
+		Host.Frame();
+		Assert.Equal("Loading", Application.loadedLevelName);
+		Assert.Equal(45, PlayerPrefs.GetInt("stage_id"));
+	}
+
+	[Fact]
+	public void ARevivalAdBringsTheKnightBackOnceInTheBossStage()
+	{
+		UnityEngine.Advertisements.Advertisement.Initialize("game");
+		GameObject boss = BossScene.Boss(25);
+		StageBossManger m = BossScene.Manager;
+		for (int i = 0; i < 3; i++) Host.Send(BossScene.Knight, "OnTriggerEnter2D", boss.GetComponent<BoxCollider2D>());
+		Host.Run(6.1f);
+		Assert.True(Ui("GameOver/Revival").GetComponent<UIButton>().enabled);
+		m.Revival_click();
+		Assert.False(Ui("GameOver").activeSelf);
+		Assert.False(Ui("BlockPanel").activeSelf);
+		Assert.Equal(2, m.hp);
+		m.GameFail_motion();
+		Assert.False(Ui("GameOver/Revival").GetComponent<UIButton>().enabled);
 	}
 
 	[Fact]

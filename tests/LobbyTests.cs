@@ -475,6 +475,27 @@ public class LobbyTests : GameTest
 	}
 
 	[Fact]
+	public void SoundTurnsOffAndOnAndAMutedGameStartsMuted()
+	{
+		Open();
+		Manager.Setting_click();
+		var setting = SceneBuilder.Get<SettingAct>(UI + "SettingPanel");
+		setting.Sound_click();
+		Assert.Equal(1, PlayerPrefs.GetInt("set_mute", 0));
+		Assert.Equal(0, AudioListener.volume);
+		Assert.Equal("Button_SoundOff", SceneBuilder.Get<UISprite>(UI + "SettingPanel/Sound").spriteName);
+		setting.Sound_click();
+		Assert.Equal(0, PlayerPrefs.GetInt("set_mute", 1));
+		Assert.Equal(1, AudioListener.volume);
+		Assert.Equal("Button_SoundOn", SceneBuilder.Get<UISprite>(UI + "SettingPanel/Sound").spriteName);
+
+		PlayerPrefs.SetInt("set_mute", 1);
+		SceneBuilder.Load("Logo", "UI Root/Sprite:TweenAlpha", "Logo:LogoAct");
+		Host.Frame();
+		Assert.Equal(0, AudioListener.volume);
+	}
+
+	[Fact]
 	public void ResetAsksTwiceThenEmptiesTheProgressAndOpensTheLogo()
 	{
 		PlayerPrefs.SetInt("c_stage_id", 23);
@@ -546,6 +567,20 @@ public class LobbyTests : GameTest
 		Assert.True(On(Dungeon(2) + "/Stage"));
 		exit.GameExit();
 		Assert.True(Host.QuitAsked);
+	}
+
+	[Fact]
+	public void BackKeyOnTheAreaTwoTitleOpensTheExitDialog()
+	{
+		PlayerPrefs.SetInt("c_stage_id", 113);
+		PlayerPrefs.SetInt("n_stage_id", 112);
+		Open("Lobby_title2");
+		Manager.TitleClick();
+		Host.Run(1.6f);
+		Host.SetPlatform(RuntimePlatform.Android);
+		Host.Key(KeyCode.Escape, true);
+		Host.Frame();
+		Assert.True(On(UI + "ExitPanel"));
 	}
 
 	[Fact]

@@ -481,6 +481,44 @@ public class StageTests : GameTest
 	}
 
 	[Fact]
+	public void ARevivalAdBringsTheKnightBackOnce()
+	{
+		UnityEngine.Advertisements.Advertisement.Initialize("game");
+		StageManger sm = Begin(11);
+		Host.Run(0.85f);
+		for (int i = 0; i < 3; i++) Hit(StageScene.KnightObject, Tagged("Mob").Single().GetComponent<Collider2D>());
+		Host.Run(6.1f);
+		Assert.True(SceneBuilder.Get<UIButton>("UIRoot2/GameOver/Revival").enabled);
+		sm.Revival_click();
+		Assert.False(Active("UIRoot2/GameOver"));
+		Assert.False(Active("UIRoot2/BlockPanel"));
+		Assert.Equal(2, sm.hp);
+		Assert.True(KnightCol.enabled);
+		sm.GameFail_motion();
+		Assert.False(SceneBuilder.Get<UIButton>("UIRoot2/GameOver/Revival").enabled);
+	}
+
+	[Fact]
+	public void AGoldAdPaysTheStageCoinOnceMoreAndRetryPlaysTheStageAgain()
+	{
+		UnityEngine.Advertisements.Advertisement.Initialize("game");
+		StageManger sm = StageScene.Load(12);
+		Host.Frame();
+		sm.coin = 66;
+		sm.GameSuccess_motion();
+		Assert.Equal("66", PlayerPrefs.GetString("coin", ""));
+		sm.Goldx2_click();
+		Assert.Equal("132", PlayerPrefs.GetString("coin", ""));
+		Assert.Equal("x 132", SceneBuilder.Get<UILabel>("UIRoot2/ResultPanel/CoinResult").text);
+		Assert.False(SceneBuilder.Get<UIButton>("UIRoot2/ResultPanel/Goldx2").enabled);
+		Assert.Equal("Button_AdOff", SceneBuilder.Get<UISprite>("UIRoot2/ResultPanel/Goldx2").spriteName);
+		sm.Retry_click();
+		Host.Frame();
+		Assert.Equal("Loading", Application.loadedLevelName);
+		Assert.Equal(12, PlayerPrefs.GetInt("stage_id"));
+	}
+
+	[Fact]
 	public void PauseStopsTimeAndResumeGivesItBack()
 	{
 		StageManger sm = Begin(11);
@@ -507,6 +545,8 @@ public class StageTests : GameTest
 		Host.SendAll("OnApplicationPause", false);
 		Assert.True(Active("UIRoot2/PausePanel"));
 		Assert.Equal("Button_SoundOff", SceneBuilder.Get<UISprite>("UIRoot2/PausePanel/Sound").spriteName);
+		Host.SendAll("OnApplicationPause", true);
+		Host.SendAll("OnApplicationPause", false);
 		Assert.True(sm.pause);
 		Assert.False(Active("UIRoot2/Clear/root"));
 		sm.Resume_click();

@@ -18,6 +18,7 @@ namespace UnityEngine
 			Time.now = Time.unscaled = 0;
 			Time.delta = 0;
 			Time.timeScale = 1;
+			AudioListener.volume = 1;
 			Application.level = "";
 			Application.runtime = RuntimePlatform.LinuxPlayer;
 			Application.quit = false;

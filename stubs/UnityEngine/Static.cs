@@ -26,6 +26,11 @@ namespace UnityEngine
 		Android
 	}
 
+	public static class AudioListener
+	{
+		public static float volume { get; set; } = 1;
+	}
+
 	public static class Application
 	{
 		internal static string level = "";
