@@ -201,6 +201,7 @@ public class LobbyManager : MonoBehaviour {
 		int f_coin = Mathf.FloorToInt((t_stage.levelup_coin*2f)*((float)compareTime.TotalSeconds/86400f));
 		
 		PlayerPrefs.SetString("coin", (coin+f_coin).ToString());
+		PlayerPrefs.SetString("SaveLastTime",System.DateTime.Now.ToString());
 		CheckSellMark ();
 
 		GameObject.Find ("UIPanel").transform.FindChild("FairyPanel").gameObject.SetActive(true);

@@ -927,6 +927,7 @@ public class LobbyManager2_ending : MonoBehaviour {
 		long coin = long.Parse (PlayerPrefs.GetString ("coin", "0"));
 		int f_coin = Mathf.FloorToInt (t_stage.levelup_coin * 2 * ((float)compareTime.TotalSeconds / 86400)); 
 		PlayerPrefs.SetString ("coin", (coin+f_coin).ToString()); 
+		PlayerPrefs.SetString ("SaveLastTime", System.DateTime.Now.ToString ());
 		// 강화, 상점 알림 갱신
 		CheckSellMark ();
 

@@ -1255,6 +1255,7 @@ public class LobbyManager2_first : MonoBehaviour {
 		int f_coin = Mathf.FloorToInt(t_stage.levelup_coin * 2 * ((float)compareTime.TotalSeconds/86400));
 		
 		PlayerPrefs.SetString("coin", (coin + f_coin).ToString());
+		PlayerPrefs.SetString("SaveLastTime", System.DateTime.Now.ToString());
 		
 		CheckSellMark();
 		

@@ -390,6 +390,8 @@ public class LobbyTests : GameTest
 		Assert.False(On(Chars + "Knight_lobby"));
 		Assert.Equal(800, Coin);
 		Assert.Equal("요정으로부터\n[ffc000]800[-]골드를 받았습니다.", Text(UI + "FairyPanel/FairyLabel"));
+		// The payout starts the wait again even if the app is left before the panel is closed.
+		Assert.True(DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("SaveLastTime", "")) < TimeSpan.FromMinutes(1));
 		Manager.Fairy_coin_click();
 		Assert.False(On(UI + "FairyPanel"));
 		Assert.True(On(Chars + "Knight_lobby"));

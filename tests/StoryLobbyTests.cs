@@ -261,6 +261,7 @@ public class StoryLobbyTests : GameTest
 		Host.Run(0.7f);
 		Assert.Equal(fairy, On(UI + "FairyPanel"));
 		Assert.Equal(fairy ? gold * 4 : 0, Coin);
+		Assert.Equal(fairy, DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("SaveLastTime", "")) < TimeSpan.FromMinutes(1));
 		Call("Fairy_coin_click");
 		Call("FreeGold_click");
 		Assert.True(On(UI + "FreeGoldPanel"));
