@@ -58,6 +58,8 @@ public class LobbyManager2_ending : MonoBehaviour {
 		string ei = PlayerPrefs.GetString("eitems", "#1#|#17#|#33#|#49#");
 		pitems = pi.Split('|');
 		eitems = ei.Split('|');	
+		animator = knight.transform.GetComponentInChildren<Animator> ();
+		seller_animator = seller.transform.GetComponentInChildren<Animator> ();
 		// 타이틀 화면이 아니면
 		if (Application.loadedLevelName == "Lobby_title" || Application.loadedLevelName == "Lobby_title2") {
 
@@ -68,8 +70,6 @@ public class LobbyManager2_ending : MonoBehaviour {
 				GameObject.Find("UIPanel").transform.FindChild("Debug_reset").transform.gameObject.SetActive(true);
 			}
 			GameObject.Find ("GoHouse").GetComponent<UIButton> ().isEnabled = false;
-			animator = knight.transform.GetComponentInChildren<Animator> ();
-			seller_animator = seller.transform.GetComponentInChildren<Animator> ();
 			title_setup = true;
 			// 강화, 상점 알림 체크
 			CheckSellMark ();

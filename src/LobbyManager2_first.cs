@@ -72,6 +72,8 @@ public class LobbyManager2_first : MonoBehaviour {
 		string eitem = PlayerPrefs.GetString("eitems","#1#|#17#|#33#|#49#");
 		pitems = pitem.Split('|');
 		eitems = eitem.Split('|');
+		animator = knight.transform.GetComponentInChildren<Animator>();
+		seller_animator = seller.transform.GetComponentInChildren<Animator>();
 		
 		if(Application.loadedLevelName == "Lobby_title" || Application.loadedLevelName == "Lobby_title2")
 		{
@@ -85,8 +87,6 @@ public class LobbyManager2_first : MonoBehaviour {
 			}
 
 			GameObject.Find("GoHouse").GetComponent<UIButton>().isEnabled = false;
-			animator = knight.transform.GetComponentInChildren<Animator>();
-			seller_animator = seller.transform.GetComponentInChildren<Animator>();
 			title_setup = true;
 			
 			CheckSellMark();

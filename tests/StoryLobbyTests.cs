@@ -215,6 +215,22 @@ public class StoryLobbyTests : GameTest
 		Assert.False(On(UI + "WhitePanel"));
 	}
 
+	// Set in a title scene, the area-2 story lobbies greet and open the shop as well.
+	[Theory]
+	[InlineData("LobbyManager2_first")]
+	[InlineData("LobbyManager2_ending")]
+	public void StoryLobbyInATitleSceneGreetsAndOpensTheShop(string manager)
+	{
+		PlayerPrefs.SetInt("c_stage_id", 111);
+		Open(manager, "Lobby_title2");
+		var m = Go("SceneManager").GetComponent<MonoBehaviour>();
+		m.GetType().GetMethod("TitleClick").Invoke(m, null);
+		Host.Run(2.1f);
+		Assert.Equal("Idle", Host.Triggers(SceneBuilder.Get<Animator>(Chars + "Knight_lobby"))[0]);
+		Assert.Equal("Walk", Host.Triggers(SceneBuilder.Get<Animator>(House + "Shop/Seller"))[0]);
+		Assert.Equal(new[] { "Start" }, Asked("Flowchart1"));
+	}
+
 	// The buttons every lobby shares, in each story lobby: map, shop, knight, settings, fairy and
 	// free gold (the fairy is empty in the two tutorial lobbies).
 	[Theory]
