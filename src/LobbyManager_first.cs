@@ -29,6 +29,13 @@ public class LobbyManager_first : MonoBehaviour {
 	private bool fairy_flug = false;
 	private float fgchk_time = 0.0f;
 
+	void OnEnable () {
+		string SaveAds = PlayerPrefs.GetString ("SaveAdsTime", System.DateTime.Now.ToString ());
+		if ((DateTime.Today - DateTime.Parse (SaveAds)).TotalSeconds > 0) {
+			PlayerPrefs.SetInt ("ads_count", 5);
+		}
+	}
+
 	void Start () {
 		Time.timeScale = 1.0f;//ゲームスピード通常化
 

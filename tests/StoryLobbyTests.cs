@@ -244,6 +244,9 @@ public class StoryLobbyTests : GameTest
 		PlayerPrefs.SetInt("lobby2_flug_once", 1);
 		PlayerPrefs.SetInt("Stone", 1);
 		PlayerPrefs.SetString("SaveLastTime", DateTime.Now.AddDays(-2).ToString());
+		// Yesterday's ads were all watched: a new day gives them back.
+		PlayerPrefs.SetInt("ads_count", 0);
+		PlayerPrefs.SetString("SaveAdsTime", DateTime.Now.AddDays(-1).ToString());
 		Open(manager, level);
 		var m = Go("SceneManager").GetComponent<MonoBehaviour>();
 		void Call(string handler) => m.GetType().GetMethod(handler).Invoke(m, null);
