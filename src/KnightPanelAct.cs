@@ -43,7 +43,7 @@ public class KnightPanelAct : MonoBehaviour {
 		State_set();
 		
 		// 코인
-		transform.FindChild("Coin_All").GetComponent<UILabel>().text = string.Format("{0:#,###}", long.Parse(PlayerPrefs.GetString("coin","0")));
+		transform.FindChild("Coin_All").GetComponent<UILabel>().text = string.Format("{0:#,##0}", long.Parse(PlayerPrefs.GetString("coin","0")));
 		
 		// 마법
 		Magic_set();
@@ -186,10 +186,10 @@ public class KnightPanelAct : MonoBehaviour {
 		int stat_point_m = point_m+ point_m_plus_head+point_m_plus_body+point_m_plus_sword+point_m_plus_shild+_point_m_plus;
 		int stat_point_c = point_c+ point_c_plus_head+point_c_plus_body+point_c_plus_sword+point_c_plus_shild;
 		
-		GameObject.Find("point_d").GetComponent<UILabel>().text = string.Format("{0:#,###}",Mathf.CeilToInt(stat_point_d / 10.0f)) + "DP";
-		GameObject.Find("point_a").GetComponent<UILabel>().text = string.Format("{0:#,###}",stat_point_a);
-		GameObject.Find("point_m").GetComponent<UILabel>().text = string.Format("{0:#,###}",stat_point_m);
-		GameObject.Find("point_c").GetComponent<UILabel>().text = string.Format("{0:#,###}",stat_point_c);
+		GameObject.Find("point_d").GetComponent<UILabel>().text = string.Format("{0:#,##0}",Mathf.CeilToInt(stat_point_d / 10.0f)) + "DP";
+		GameObject.Find("point_a").GetComponent<UILabel>().text = string.Format("{0:#,##0}",stat_point_a);
+		GameObject.Find("point_m").GetComponent<UILabel>().text = string.Format("{0:#,##0}",stat_point_m);
+		GameObject.Find("point_c").GetComponent<UILabel>().text = string.Format("{0:#,##0}",stat_point_c);
 		
 		// 다음레벨 스텟 표시
 		LevelupData cLevelupData;
@@ -218,7 +218,7 @@ public class KnightPanelAct : MonoBehaviour {
 				
 				coin -= magic_levelup_coin;
 				PlayerPrefs.SetString("coin", coin.ToString());
-				transform.FindChild("Coin_All").GetComponent<UILabel>().text = string.Format("{0:#,###}", long.Parse(PlayerPrefs.GetString("coin","0")));
+				transform.FindChild("Coin_All").GetComponent<UILabel>().text = string.Format("{0:#,##0}", long.Parse(PlayerPrefs.GetString("coin","0")));
 				
 				PlayerPrefs.SetInt("_point_m_plus",magic_point_m);
 				PlayerPrefs.SetInt("magic_id", get_magicUp_id);
@@ -245,7 +245,7 @@ public class KnightPanelAct : MonoBehaviour {
 				
 				coin -= skill_levelup_coin;
 				PlayerPrefs.SetString("coin", coin.ToString());
-				transform.FindChild("Coin_All").GetComponent<UILabel>().text = string.Format("{0:#,###}", long.Parse(PlayerPrefs.GetString("coin","0")));
+				transform.FindChild("Coin_All").GetComponent<UILabel>().text = string.Format("{0:#,##0}", long.Parse(PlayerPrefs.GetString("coin","0")));
 				
 				PlayerPrefs.SetInt("_point_a_plus",skill_point_a);
 				PlayerPrefs.SetInt("skill_id", get_skillUp_id);
@@ -289,7 +289,7 @@ public class KnightPanelAct : MonoBehaviour {
 			
 			PlayerPrefs.SetInt("levelup_coin", levelup_coin);
 			
-			transform.FindChild("Coin_All").GetComponent<UILabel>().text = string.Format("{0:#,###}", long.Parse(PlayerPrefs.GetString("coin","0")));
+			transform.FindChild("Coin_All").GetComponent<UILabel>().text = string.Format("{0:#,##0}", long.Parse(PlayerPrefs.GetString("coin","0")));
 					
 			State_set();
 			

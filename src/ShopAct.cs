@@ -14,7 +14,7 @@ public class ShopAct : MonoBehaviour {
 		string playerequiped = PlayerPrefs.GetString("eitems","#1#|#17#|#33#|#49#");
 		pitems = playeritems.Split('|');		
 		eitems = playerequiped.Split('|');
-		transform.FindChild("Coin_All").GetComponent<UILabel>().text = string.Format("{0:#,###}", long.Parse(PlayerPrefs.GetString("coin", "0")));
+		transform.FindChild("Coin_All").GetComponent<UILabel>().text = string.Format("{0:#,##0}", long.Parse(PlayerPrefs.GetString("coin", "0")));
 	}
 	void Start () {
 		TypeChange ("head");
@@ -60,7 +60,7 @@ public class ShopAct : MonoBehaviour {
 
 	public void Type_Coin()
 	{
-		transform.FindChild ("Coin_All").GetComponent<UILabel> ().text = string.Format("{0:#,###}", long.Parse(PlayerPrefs.GetString("coin","0")));
+		transform.FindChild ("Coin_All").GetComponent<UILabel> ().text = string.Format("{0:#,##0}", long.Parse(PlayerPrefs.GetString("coin","0")));
 		GameObject.Find("CommonManager").GetComponent<CommonManager>().StageButton_click();
 		BtnReset ();
 		GridClear ();
@@ -402,7 +402,7 @@ public class ShopAct : MonoBehaviour {
 			GameObject clone = GameObject.Find ("SceneManager").GetComponent<LobbyManager> ().p_obj;
 			coin -= int.Parse(clone.transform.FindChild("Coin_value").GetComponent<UILabel>().text);
 			PlayerPrefs.SetString ("coin", coin.ToString());
-			GameObject.Find ("ShopPanel").transform.FindChild ("Coin_All").GetComponent<UILabel> ().text = string.Format("{0:#,###}", coin);
+			GameObject.Find ("ShopPanel").transform.FindChild ("Coin_All").GetComponent<UILabel> ().text = string.Format("{0:#,##0}", coin);
 		
 			string playeritems = PlayerPrefs.GetString ("pitems", "1|17|33|49");
 			playeritems = playeritems + "|" + clone.transform.FindChild ("Image").GetComponent<UISprite> ().spriteName;
