@@ -46,7 +46,7 @@ public class BossAct10 : MonoBehaviour
 
 	void FixedUpdate()
 	{
-		if(hp < 0)
+		if(hp <= 0)
 		{
 			Dead_act();
 		}else{

@@ -55,7 +55,7 @@ public class BossAct16 : MonoBehaviour
 		hp = hp + (hp * (GameObject.Find("SceneManager").GetComponent<StageBossManger>().boss_up / 100.0f));
 
 		float fCoin = coin_count;
-		fCoin = fCoin + (fCoin * Mathf.CeilToInt (GameObject.Find("SceneManager").GetComponent<StageBossManger> ().boss_pr / 100.0f));
+		fCoin = fCoin + (fCoin * (GameObject.Find("SceneManager").GetComponent<StageBossManger> ().boss_pr / 100.0f));
 		coin_count = Mathf.CeilToInt (fCoin);
 
 		ori_hp = hp;

@@ -33,7 +33,7 @@ public class BossAct2 : MonoBehaviour {
         hp += hp * (GameObject.Find("SceneManager").GetComponent<StageBossManger>().boss_up / 100f);
         //Coin
         float _coin = coin_count;
-        _coin += _coin * Mathf.CeilToInt(GameObject.Find("SceneManager").GetComponent<StageBossManger>().boss_pr / 100f);
+        _coin += _coin * (GameObject.Find("SceneManager").GetComponent<StageBossManger>().boss_pr / 100f);
         coin_count = Mathf.CeilToInt(_coin);
 
         ori_hp = hp;

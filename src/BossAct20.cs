@@ -42,8 +42,8 @@ public class BossAct20 : MonoBehaviour
 	}
     void FixedUpdate()
 	{
-		//HPが0未満になったらDeadなどの処理
-		if (hp < 0) {
+		//HPが0以下になったらDeadなどの処理
+		if (hp <= 0) {
 			Dead_act();
 		}
 		if (attack_wait_time > 0) {

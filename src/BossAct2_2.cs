@@ -36,7 +36,7 @@ public class BossAct2_2 : MonoBehaviour {
         //ステータス計算
         hp += hp * (GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().boss_up / 100f);
 		float w_coin_count = coin_count;
-		w_coin_count += w_coin_count * Mathf.CeilToInt(GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().boss_pr / 100f);
+		w_coin_count += w_coin_count * (GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().boss_pr / 100f);
 		coin_count = Mathf.CeilToInt(w_coin_count);
 
 		ori_hp = hp;

@@ -264,6 +264,16 @@ public class BossTests : GameTest
 	}
 
 	[Fact]
+	public void Boss10DiesWhenItsHpComesToExactlyZero()
+	{
+		GameObject boss = BossScene.Boss(105);
+		for (int i = 0; i < 5; i++) BossScene.Hit(boss, "Knight");
+		Host.Frame();
+		Assert.Single(BossScene.Clones("Coin"));
+		Assert.False(boss.GetComponent<BoxCollider2D>().enabled);
+	}
+
+	[Fact]
 	public void Boss16FreezesTheTrapsBombsAndEndsInGameSuccessOrItsFlowchart()
 	{
 		GameObject boss = BossScene.Boss(165);
@@ -563,5 +573,17 @@ public class BossTests : GameTest
 		Host.Send(BossScene.Knight, "OnTriggerEnter2D", boss.GetComponent<BoxCollider2D>());
 		Assert.Equal(2.1f, m.hp, 4);
 		Assert.Equal(0.2f, Ui("Hearts/Heart3/Heart_fill").GetComponent<UISprite>().fillAmount);
+	}
+
+	[Fact]
+	public void APartialBossCoinBonusAddsItsShareOfTheCoins()
+	{
+		StageBossManger m = BossScene.Load(25);
+		Host.Run(2.5f);
+		((GameObject)Resources.Load("Prefabs/Boss/Boss2")).GetComponent<BossAct2>().coin_count = 10;
+		m.Boss_Plus(0, 20);
+		m.boss_start();
+		Host.Frame();
+		Assert.Equal(12, BossScene.Clones("Boss2").Single().GetComponent<BossAct2>().coin_count);
 	}
 }
