@@ -171,7 +171,7 @@ public class BossAct20 : MonoBehaviour
 						transform.position += transform.right * speed;
 					}
 				} else {
-					transform.position += transform.right * speed;
+					transform.position += transform.right * (speed * -1);
 				}
 			}
 		}
@@ -328,6 +328,7 @@ public class BossAct20 : MonoBehaviour
 			shoot1_cnt_real = shoot1_cnt;
 			shoot2_cnt_real = shoot2_cnt;
 			shoot2_all_cnt_real = shoot2_all_cnt;
+			shoot3_cnt_real = shoot3_cnt;
 			if (animator.speed != 1) {
 				animator.speed = 1;
 			}

@@ -919,7 +919,7 @@ public class StageBossManger : MonoBehaviour
 	//==================================================================================
 	void Update() 
 	{
-		if(fire_pressed) 
+		if(fire_pressed && !knight_dead_flug) 
 		{
 			fire_time += Time.deltaTime;
 		} else {

@@ -1691,7 +1691,7 @@ public class StageManger : MonoBehaviour
 
     void Update()
     {
-        if (fire_pressed)
+        if (fire_pressed && !knight_dead_flug)
         {
             fire_time = fire_time + Time.deltaTime;
             fire_time_tuto = fire_time_tuto + Time.deltaTime;
