@@ -42,8 +42,8 @@ public class BossAct20 : MonoBehaviour
 	}
     void FixedUpdate()
 	{
-		//HPが0未満になったらDeadなどの処理
-		if (hp < 0) {
+		//HPが0以下になったらDeadなどの処理
+		if (hp <= 0) {
 			Dead_act();
 		}
 		if (attack_wait_time > 0) {
@@ -171,7 +171,7 @@ public class BossAct20 : MonoBehaviour
 						transform.position += transform.right * speed;
 					}
 				} else {
-					transform.position += transform.right * speed;
+					transform.position += transform.right * (speed * -1);
 				}
 			}
 		}
@@ -328,6 +328,7 @@ public class BossAct20 : MonoBehaviour
 			shoot1_cnt_real = shoot1_cnt;
 			shoot2_cnt_real = shoot2_cnt;
 			shoot2_all_cnt_real = shoot2_all_cnt;
+			shoot3_cnt_real = shoot3_cnt;
 			if (animator.speed != 1) {
 				animator.speed = 1;
 			}
