@@ -45,7 +45,9 @@ public class MobAct_05 : MonoBehaviour {
 	
 	void FixedUpdate() {
 		
-		bool pause = GameObject.Find ("SceneManager").GetComponent<StageManger>().pause;
+		StageManger stage_manager = GameObject.Find ("SceneManager").GetComponent<StageManger>();
+		StageBossManger boss_manager = GameObject.Find ("SceneManager").GetComponent<StageBossManger>();
+		bool pause = stage_manager != null ? stage_manager.pause : boss_manager.pause;
 		if (!pause) { 
 
 		// In FixedUpdate, Time.deltaTime is the fixed step, so move_time counts seconds; it is
@@ -133,7 +135,7 @@ public class MobAct_05 : MonoBehaviour {
 		// work detect
 		if(defence_flag == false){
 			// All movement stops once the stage hp reaches zero.
-			bool play_state = GameObject.Find ("SceneManager").GetComponent<StageManger>().hp>0.0f?true:false;
+			bool play_state = (stage_manager != null ? stage_manager.hp : boss_manager.hp)>0.0f?true:false;
 			// Walking moves speed units per fixed step toward the facing side, opposite to the
 			// knockback branches below.
 			if(conflict == 0 && play_state){

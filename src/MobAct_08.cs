@@ -64,7 +64,9 @@ public class MobAct_08 : MonoBehaviour
 	{
 		// Everything below, indicator and movement alike, freezes while the stage manager reports
 		// pause.
-		if (!GameObject.Find ("SceneManager").GetComponent<StageManger> ().pause) {
+		StageManger stage_manager = GameObject.Find ("SceneManager").GetComponent<StageManger> ();
+		StageBossManger boss_manager = GameObject.Find ("SceneManager").GetComponent<StageBossManger> ();
+		if (!(stage_manager != null ? stage_manager.pause : boss_manager.pause)) {
             //NGUIのアンカー位置調整
 			float knight_dis = 0.0f;
 
@@ -145,7 +147,7 @@ public class MobAct_08 : MonoBehaviour
 			// Motion runs only while the stage health is above zero. The walk and the pushes are
 			// fixed steps per frame, with only the small Translate term scaled by time, so their
 			// speed follows the frame rate.
-			if (GameObject.Find ("SceneManager").GetComponent<StageManger> ().hp > 0) {
+			if ((stage_manager != null ? stage_manager.hp : boss_manager.hp) > 0) {
 				if (conflict == 0) {
 					if (move_plug) {
 						// Walking goes along +right when flipped and -right otherwise. The pushes

@@ -61,7 +61,9 @@ public class MobAct_11 : MonoBehaviour
 	/// </summary>
 	void FixedUpdate ()
 	{
-		if (!GameObject.Find ("SceneManager").GetComponent<StageManger> ().pause) {
+		StageManger stage_manager = GameObject.Find ("SceneManager").GetComponent<StageManger> ();
+		StageBossManger boss_manager = GameObject.Find ("SceneManager").GetComponent<StageBossManger> ();
+		if (!(stage_manager != null ? stage_manager.pause : boss_manager.pause)) {
 			float knight_dis = 0.0f;
 
 			Vector2 rel_offset = transform.Find ("ind").GetComponent<UIAnchor> ().relativeOffset;
@@ -112,7 +114,7 @@ public class MobAct_11 : MonoBehaviour
 
 			// There is no move flag here: in state 0 the mob always walks while the stage health
 			// is above zero.
-			if (GameObject.Find ("SceneManager").GetComponent<StageManger> ().hp > 0) {
+			if ((stage_manager != null ? stage_manager.hp : boss_manager.hp) > 0) {
 				if (conflict == 0) {
 					if (transform.localScale.x == -1.0f) {
 						transform.position += transform.right * speed;

@@ -85,11 +85,12 @@ public class MobAct_226 : MonoBehaviour {
 
 	
 	/// <summary>
-	/// Runs only while the stage manager is not paused. This needs a StageManger component on
-	/// SceneManager, while OnTriggerEnter2D also accepts StageBossManger.
+	/// Runs only while the stage manager, StageManger or else StageBossManger, is not paused.
 	/// </summary>
 	void FixedUpdate () {
-        if (GameObject.Find("SceneManager").GetComponent<StageManger>().pause == false)
+        StageManger stage_manager = GameObject.Find("SceneManager").GetComponent<StageManger>();
+        StageBossManger boss_manager = GameObject.Find("SceneManager").GetComponent<StageBossManger>();
+        if ((stage_manager != null ? stage_manager.pause : boss_manager.pause) == false)
         {
             /* -----------  내 캐릭터가 가까워지면 impact 띄우기 ----------- */
             float _distance = 0.0f;
@@ -156,9 +157,9 @@ public class MobAct_226 : MonoBehaviour {
                 transform.Find("ind").gameObject.SetActive(true);
             }
 
-            // Movement happens only while StageManger's hp is above 0. Each step is a fixed amount
+            // Movement happens only while the manager's hp is above 0. Each step is a fixed amount
             // per call and is not scaled by time.
-            if (GameObject.Find("SceneManager").GetComponent<StageManger>().hp > 0)
+            if ((stage_manager != null ? stage_manager.hp : boss_manager.hp) > 0)
             {
                 // Walking: scale x -1 moves along +right and any other scale moves along -right,
                 // which is toward the hero in both cases.

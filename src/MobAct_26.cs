@@ -82,10 +82,13 @@ public class MobAct_26 : MonoBehaviour {
 
 	
 	/// <summary>
-	/// Requires a StageManger on SceneManager and skips the whole step while it is paused.
+	/// Reads StageManger or else StageBossManger on SceneManager and skips the whole step while it
+	/// is paused.
 	/// </summary>
 	void FixedUpdate () {
-        if (GameObject.Find("SceneManager").GetComponent<StageManger>().pause == false)
+        StageManger stage_manager = GameObject.Find("SceneManager").GetComponent<StageManger>();
+        StageBossManger boss_manager = GameObject.Find("SceneManager").GetComponent<StageBossManger>();
+        if ((stage_manager != null ? stage_manager.pause : boss_manager.pause) == false)
         {
             /* -----------  내 캐릭터가 가까워지면 impact 띄우기 ----------- */
             float _distance = 0.0f;
@@ -149,8 +152,8 @@ public class MobAct_26 : MonoBehaviour {
                 transform.Find("ind").gameObject.SetActive(true);
             }
 
-            // No movement once StageManger's hp reaches 0; all steps are per call, not per second.
-            if (GameObject.Find("SceneManager").GetComponent<StageManger>().hp > 0)
+            // No movement once the manager's hp reaches 0; all steps are per call, not per second.
+            if ((stage_manager != null ? stage_manager.hp : boss_manager.hp) > 0)
             {
                 if (conflict == 0)
                 {

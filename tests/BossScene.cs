@@ -150,7 +150,7 @@ public static class BossScene
 		SceneBuilder.Prefab("Prefabs/MobDead", "MobDead:MobDeadAct");
 		SceneBuilder.Prefab("Prefabs/Boss/BoomEff", "BoomEff:BoomEff_Act");
 		SceneBuilder.Prefab("Prefabs/Boss/BoomEff2", "BoomEff2:BoomEff_Act");
-		foreach (string mob in new[] { "01:MobAct", "13:MobAct_13" })
+		foreach (string mob in new[] { "01:MobAct", "05:MobAct_05", "08:MobAct_08", "11:MobAct_11", "13:MobAct_13", "26:MobAct_26", "226:MobAct_226" })
 			SceneBuilder.Prefab("Prefabs/Mobs/Mob_" + mob.Split(':')[0], $"Mob_{mob.Replace(":", "#Mob:")},Animator,BoxCollider2D", "ind:UIAnchor-", "root/body#Moborder:MeshRenderer");
 		GameObject bomb = SceneBuilder.Prefab("Prefabs/Boss/Boom", "Boom#Boom:Boom_Act,Rigidbody2D,BoxCollider2D");
 		GameObject rocket = SceneBuilder.Prefab("Prefabs/Boss/Rocket", "Rocket:RocketAct");

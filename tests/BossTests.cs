@@ -60,6 +60,25 @@ public class BossTests : GameTest
 		Assert.Equal(1, escort.GetComponent<MobAct>().mob_id);
 	}
 
+	// Every mob kind that an escort row can name walks in the boss stage, whose SceneManager carries
+	// only StageBossManger; Mob_08 walks between its Move_On and Move_Off animation events.
+	[Fact]
+	public void EveryMobKindWalksInTheBossStage()
+	{
+		BossScene.Boss(25);
+		foreach (int id in new[] { 5, 8, 11, 26, 226 })
+		{
+			GameObject mob = Object.Instantiate(Resources.Load("Prefabs/Mobs/Mob_" + id.ToString().PadLeft(2, '0'))) as GameObject;
+			MonoBehaviour act = mob.GetComponent<MonoBehaviour>();
+			act.GetType().GetField("mob_id").SetValue(act, id);
+			mob.transform.parent = SceneBuilder.Get("CharacterPanel").transform;
+			mob.transform.position = BossScene.Manager.monsterCreatorR.transform.position;
+			Host.Send(mob, "Move_On");
+			Host.Run(0.5f);
+			Assert.True(mob.transform.position.x < BossScene.Manager.monsterCreatorR.transform.position.x);
+		}
+	}
+
 	// Fire, sword and skill hits, as every boss takes them: its 5 hp less 1, 3 and 3.
 	static void Kill(GameObject boss)
 	{
