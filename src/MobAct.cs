@@ -30,6 +30,7 @@ public class MobAct : MonoBehaviour {
 	private float speed = 0.018f;
 	private float hp = 5;
 	private int coin_count = 1;
+	private bool dead_flug = false;
 
 	/// <summary>
 	/// Kept after Start because the death code reads its item string and coin_plus.
@@ -501,7 +502,8 @@ public class MobAct : MonoBehaviour {
 		
 		// Performs the same death effect choice, item drops, coin drops and Destroy as
 		// bossClear_destory.
-		if (hp <= 0) {
+		if (hp <= 0 && !dead_flug) {
+			dead_flug = true;
 			GameObject _mobDead = null;
 
 				//보스 애니메이션 중 사망 모션 그림이 벗어난 경우 예외 처리

@@ -22,6 +22,7 @@ public class MobAct_05 : MonoBehaviour {
 	float move_time = 0.0f;
 	
 	bool defence_flag = false;
+	bool dead_flug = false;
 	
 	private MobData t_mob;
 	
@@ -347,7 +348,8 @@ public class MobAct_05 : MonoBehaviour {
 		
 		conflict = 0;
 		
-		if(hp <= 0.0f){
+		if(hp <= 0.0f && !dead_flug){
+			dead_flug = true;
 			DropAndDestroy();
 		}
 	}

@@ -44,6 +44,7 @@ public class MobAct_08 : MonoBehaviour
 	private float hp = 5;
 
 	private int coin_count = 1;
+	private bool dead_flug = false;
 	// Use this for initialization
 	void Start ()
 	{
@@ -413,7 +414,8 @@ public class MobAct_08 : MonoBehaviour
 		conflict = 0;
 		
 		// Health is read again after the wait, so damage taken during the delay also counts here.
-		if (hp <= 0) {
+		if (hp <= 0 && !dead_flug) {
+			dead_flug = true;
 			GameObject mobDead;
 			if (this.transform.FindChild("root").localScale.y > 1.0f)
 			{

@@ -58,6 +58,7 @@ public class MobAct_13 : MonoBehaviour {
 	/// Number of coins spawned on death or boss clear; zero spawns none.
 	/// </summary>
 	private int coin_count = 1;
+	private bool dead_flug = false;
 
     void Start()
     {
@@ -548,8 +549,9 @@ public class MobAct_13 : MonoBehaviour {
         conflict = 0;
 		// Health is checked again after the wait, so a later hit that lands during the wait can
 		// still cause the death here.
-		if (hp <= 0)
+		if (hp <= 0 && !dead_flug)
         {
+            dead_flug = true;
             GameObject _mobDead = null;
             if (transform.FindChild("root").localScale.y > 1.0f)
             {

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class RocketAct2 : MonoBehaviour {
     float hp = 10.0f;
+    bool boom_flug = false;
     // Use this for initialization
     void Start()
     {
@@ -13,8 +14,9 @@ public class RocketAct2 : MonoBehaviour {
     }
     void OnTriggerEnter2D(Collider2D col)
     {
-        if (col.tag == "Ground" || col.tag == "Knight")
+        if ((col.tag == "Ground" || col.tag == "Knight") && !boom_flug)
         {
+            boom_flug = true;
             BoomStart();
         }
     }

@@ -275,11 +275,11 @@ public class StageTests : GameTest
 		return GameObject.Find(mob);
 	}
 
-	// The coins and items that a hit leaves on the field.
-	static int[] Drops(GameObject mob, Collider2D by)
+	// The coins and items that a hit, or hits in one frame, leave on the field.
+	static int[] Drops(GameObject mob, params Collider2D[] by)
 	{
 		GameObject[] before = Tagged("Coin");
-		Hit(mob, by);
+		foreach (Collider2D c in by) Hit(mob, c);
 		Host.Run(0.05f);
 		Assert.True(mob == null);
 		return Tagged("Coin").Except(before).Select(c => c.GetComponent<CoinAct>().coin_plus).OrderBy(v => v).ToArray();
@@ -351,6 +351,20 @@ public class StageTests : GameTest
 		Host.Run(6);
 		Assert.True(item == null);
 		Assert.Equal(coin, StageScene.Manager.coin);
+	}
+
+	// A sword and a skill that both kill in the same frame: the mob dies and drops once.
+	[Fact]
+	public void TwoLethalHitsInOneFrameDropTheCoinsAndItemsOnce()
+	{
+		foreach (var (stage, name, drops) in new[] { (22, "Mob_05(Clone)", 4), (32, "Mob_08(Clone)", 4), (52, "Mob_13(Clone)", 3) })
+		{
+			GameObject mob = Wave2(stage, name);
+			StageScene.Manager.point_a = StageScene.Manager.point_m = 10000;
+			GameObject skill = Object.Instantiate(Resources.Load("Prefabs/Skill/Skill1")) as GameObject;
+			Assert.Equal(drops, Drops(mob, SwordCol, skill.GetComponent<Collider2D>()).Length);
+			Assert.Equal(1, Count("MobDead(Clone)"));
+		}
 	}
 
 	[Fact]
