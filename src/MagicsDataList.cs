@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 
 public class MagicsData
@@ -67,7 +68,7 @@ public class MagicsDataList : CSVParser
 		magicsData.main = inputData[i ++];
 		magicsData.coin = Convert.ToInt32( inputData[i ++] );
 		magicsData.fire_id= Convert.ToInt32( inputData[i ++] );
-		magicsData.fire_position= float.Parse( inputData[i ++] );
+		magicsData.fire_position= float.Parse( inputData[i ++], CultureInfo.InvariantCulture );
 		magicsData.stage_type = Convert.ToInt32( inputData[i ++] );
 
 		

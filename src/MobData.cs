@@ -3,6 +3,7 @@
  * MobData and files it by id, so GetStageData can look rows up after Load.
  */
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -53,12 +54,12 @@ public class MobDataList : CSVParser
 		MobData mobData = new MobData();
 
 		mobData.id = Convert.ToInt32(inputData[idx++]);
-		mobData.hp = float.Parse(inputData[idx++]);
-		mobData.speed = float.Parse(inputData[idx++]);
+		mobData.hp = float.Parse(inputData[idx++], CultureInfo.InvariantCulture);
+		mobData.speed = float.Parse(inputData[idx++], CultureInfo.InvariantCulture);
 		mobData.coin_cnt = Convert.ToInt32(inputData[idx++]);
 		mobData.coin_plus = Convert.ToInt32(inputData[idx++]);
 		mobData.item = inputData[idx++];
-		mobData.body = float.Parse(inputData[idx++]);
+		mobData.body = float.Parse(inputData[idx++], CultureInfo.InvariantCulture);
 		_mobDataMap.Add(mobData.id, mobData);
 	}
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 /// <summary>
 /// スキルデータ一覧格納クラス
@@ -49,7 +50,7 @@ public class SkillsDataList : CSVParser
 			data.main = inputData[i++]; 
 			data.coin = Convert.ToInt32(inputData[i++]); 
 			data.skill_id = Convert.ToInt32(inputData[i++]); 
-			data.fire_position = float.Parse(inputData[i++]); 
+			data.fire_position = float.Parse(inputData[i++], CultureInfo.InvariantCulture); 
 			data.stage_type = Convert.ToInt32(inputData[i++]); 
 			
 			

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Xunit;
 
 public class DataTests : GameTest
@@ -44,5 +45,26 @@ public class DataTests : GameTest
 		Assert.True(tips.GetTipData(18, out TipData tip));
 		Assert.NotEmpty(tip.tip);
 		Assert.False(tips.GetTipData(19, out tip));
+	}
+
+	// The tables write decimals with a dot, whatever the device's language writes them with.
+	[Fact]
+	public void DecimalsReadTheSameUnderACommaCulture()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			var mobs = new MobDataList("Data/mobs");
+			mobs.Load();
+			mobs.GetStageData(1, out MobData mob);
+			Assert.Equal(0.006f, mob.speed);
+			mobs.GetStageData(8, out mob);
+			Assert.Equal(1.5f, mob.body);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 }
