@@ -30,7 +30,7 @@ public class SkillAct2 : MonoBehaviour {
 		StartCoroutine ("SkillOff");
 	}
 	
-	void Update(){//step of skill
+	void FixedUpdate(){//step of skill
 		if (rightFire == true) {
 			transform.position += transform.right * (speed * 1);
 		} else {

@@ -236,6 +236,21 @@ public class StageTests : GameTest
 			else if (n == 4) Chain(sm, "4", "4_2", "4_3");
 			else Chain(sm, "5", "5_2", "5_3", "5_4");
 		}
+
+		// Skill 2 flies as far at 25 frames a second as at 100.
+		PlayerPrefs.SetInt("skill_id", 2);
+		float Flight(float frame)
+		{
+			body.SkillOn();
+			Host.Frame();
+			Transform skill = GameObject.Find("Skill2(Clone)").transform;
+			float x = skill.position.x;
+			Host.Run(0.4f, frame);
+			x = skill.position.x - x;
+			Host.Run(0.5f);
+			return x;
+		}
+		Assert.Equal(Flight(0.01f), Flight(0.04f), 3);
 	}
 
 	[Fact]
