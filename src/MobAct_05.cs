@@ -22,6 +22,7 @@ public class MobAct_05 : MonoBehaviour {
 	float move_time = 0.0f;
 	
 	bool defence_flag = false;
+	bool dead_flug = false;
 	
 	private MobData t_mob;
 	
@@ -45,7 +46,9 @@ public class MobAct_05 : MonoBehaviour {
 	
 	void FixedUpdate() {
 		
-		bool pause = GameObject.Find ("SceneManager").GetComponent<StageManger>().pause;
+		StageManger stage_manager = GameObject.Find ("SceneManager").GetComponent<StageManger>();
+		StageBossManger boss_manager = GameObject.Find ("SceneManager").GetComponent<StageBossManger>();
+		bool pause = stage_manager != null ? stage_manager.pause : boss_manager.pause;
 		if (!pause) { 
 
 		// In FixedUpdate, Time.deltaTime is the fixed step, so move_time counts seconds; it is
@@ -133,7 +136,7 @@ public class MobAct_05 : MonoBehaviour {
 		// work detect
 		if(defence_flag == false){
 			// All movement stops once the stage hp reaches zero.
-			bool play_state = GameObject.Find ("SceneManager").GetComponent<StageManger>().hp>0.0f?true:false;
+			bool play_state = (stage_manager != null ? stage_manager.hp : boss_manager.hp)>0.0f?true:false;
 			// Walking moves speed units per fixed step toward the facing side, opposite to the
 			// knockback branches below.
 			if(conflict == 0 && play_state){
@@ -345,7 +348,8 @@ public class MobAct_05 : MonoBehaviour {
 		
 		conflict = 0;
 		
-		if(hp <= 0.0f){
+		if(hp <= 0.0f && !dead_flug){
+			dead_flug = true;
 			DropAndDestroy();
 		}
 	}
