@@ -366,6 +366,8 @@ public class BossAct10 : MonoBehaviour
 			shoot1_cnt_real = shoot1_cnt;
 			shoot2_cnt_real = shoot2_cnt;
 			shoot2_all_cnt_real = shoot2_all_cnt;
+			StopCoroutine("Shoot2_again");
+			StopCoroutine("Shoot2_all_again");
 			if(animator.speed != 1){
 				animator.speed = 1;
 			}

@@ -329,6 +329,9 @@ public class BossAct20 : MonoBehaviour
 			shoot2_cnt_real = shoot2_cnt;
 			shoot2_all_cnt_real = shoot2_all_cnt;
 			shoot3_cnt_real = shoot3_cnt;
+			StopCoroutine("Shoot2_again");
+			StopCoroutine("Shoot2_all_again");
+			StopCoroutine("Shoot3_again");
 			if (animator.speed != 1) {
 				animator.speed = 1;
 			}

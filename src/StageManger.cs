@@ -2466,6 +2466,9 @@ public class StageManger : MonoBehaviour
 
         wave_num = real_wave_num;
 
+        StopCoroutine("MakeMob");
+        mob_cnt = 0;
+
         GameObject.Find("UIRoot2/Camera").GetComponent<AudioSource>().enabled = true;
         GameObject.Find("UIRoot2/Camera").GetComponent<AudioSource>().Play();
 

@@ -167,13 +167,20 @@ namespace UnityEngine
 			}
 			try
 			{
-				return Run(owner, (IEnumerator)m.Invoke(owner, null));
+				Coroutine co = Run(owner, (IEnumerator)m.Invoke(owner, null));
+				co.name = name;
+				return co;
 			}
 			catch (TargetInvocationException e)
 			{
 				ExceptionDispatchInfo.Capture(e.InnerException).Throw();
 				throw;
 			}
+		}
+
+		internal static void StopCoroutine(MonoBehaviour owner, string name)
+		{
+			coroutines.RemoveAll(co => co.owner == owner && co.name == name);
 		}
 
 		static Coroutine Run(MonoBehaviour owner, IEnumerator routine)

@@ -236,11 +236,17 @@ namespace UnityEngine
 		{
 			return Engine.StartCoroutine(this, methodName);
 		}
+
+		public void StopCoroutine(string methodName)
+		{
+			Engine.StopCoroutine(this, methodName);
+		}
 	}
 
 	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
+		internal string name;
 		internal IEnumerator routine;
 		internal double until;
 		internal int frame;
