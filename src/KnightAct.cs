@@ -9,8 +9,6 @@ using UnityEngine;
 
 public class KnightAct : MonoBehaviour {
 
-	public KnightAct () {
-	}
     
    
    

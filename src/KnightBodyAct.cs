@@ -6,9 +6,6 @@ using UnityEngine;
 
 public class KnightBodyAct : MonoBehaviour {
 
-	public KnightBodyAct () {
-	
-	}
     public void SwordOff()
     {
         // Uses the first object tagged Sword; its BoxCollider2D is the hitbox toggled here and in
