@@ -35,25 +35,25 @@ public class KnightBodyAct : MonoBehaviour {
         mSkillsDataList.Load();
         SkillsData sk;
         mSkillsDataList.GetSkillsData(PlayerPrefs.GetInt("skill_id", 1), out sk);
-        string name = "Prefabs/Skill/Skill" + sk.skill_id;
+        string resourceName = "Prefabs/Skill/Skill" + sk.skill_id;
 
-        GameObject isk = Resources.Load(name) as GameObject;
+        GameObject prefab = Resources.Load(resourceName) as GameObject;
 
-        GameObject fp = null;
+        GameObject firepoint = null;
         if (GameObject.Find("SceneManager").GetComponent<StageManger>() != null)
         {
-             fp = GameObject.Find("SceneManager").GetComponent<StageManger>().firepoint;
+             firepoint = GameObject.Find("SceneManager").GetComponent<StageManger>().firepoint;
         }
         else if (GameObject.Find("SceneManager").GetComponent<StageBossManger>() != null)
         {
-            fp = GameObject.Find("SceneManager").GetComponent<StageBossManger>().firepoint;
+            firepoint = GameObject.Find("SceneManager").GetComponent<StageBossManger>().firepoint;
         }
 
         // The effect spawns at the manager's firepoint position and rotation and is then parented
         // under CharacterPanel.
-        GameObject ssk = Instantiate(isk, fp.transform.position, fp.transform.rotation) as GameObject;
+        GameObject clone = Instantiate(prefab, firepoint.transform.position, firepoint.transform.rotation) as GameObject;
         
-        ssk.transform.parent = GameObject.Find("CharacterPanel").transform;
+        clone.transform.parent = GameObject.Find("CharacterPanel").transform;
     }
     
 }
