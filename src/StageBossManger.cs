@@ -186,9 +186,9 @@ public class StageBossManger : MonoBehaviour
 		}
 
 		//////////////// stage data Load ////////////
-		StageDataList temlist = new StageDataList ("Data/stage");
-		temlist.Load ();
-		temlist.GetStageData (stage_id, out t_stage);
+		StageDataList stageDataList = new StageDataList ("Data/stage");
+		stageDataList.Load ();
+		stageDataList.GetStageData (stage_id, out t_stage);
 		
 		//////////////// //////////////// ////////////
 		// BackGround 설정
@@ -210,13 +210,13 @@ public class StageBossManger : MonoBehaviour
 		}
 
 		//////////////// Fire data Load //////////////
-		MagicsDataList magclist = new MagicsDataList ("Data/magics");
-		magclist.Load ();
-		MagicsData mydata;
-		magclist.GetMagicsData(PlayerPrefs.GetInt("magic_id",1), out mydata);
+		MagicsDataList magicsDataList = new MagicsDataList ("Data/magics");
+		magicsDataList.Load ();
+		MagicsData magics;
+		magicsDataList.GetMagicsData(PlayerPrefs.GetInt("magic_id",1), out magics);
 		
-		string h = "Prefabs/Fire/Fire" + mydata.fire_id;
-		fire = Resources.Load(h) as GameObject;
+		string pass_f = "Prefabs/Fire/Fire" + magics.fire_id;
+		fire = Resources.Load(pass_f) as GameObject;
 
 		point_a = PlayerPrefs.GetInt("point_a", 100)
 			+ PlayerPrefs.GetInt("point_a_plus_head", 0)
@@ -526,9 +526,9 @@ public class StageBossManger : MonoBehaviour
 				GameObject.Find("UIRoot2").transform.Find("Clear").gameObject.SetActive(true);
 				
 				GameObject.Find("UIRoot2/Camera").GetComponent<AudioSource>().Pause();
-				AudioSource test = GameObject.Find("SoundBox4").GetComponent<AudioSource>();
-				test.clip = win_sound;
-				test.Play();
+				AudioSource se = GameObject.Find("SoundBox4").GetComponent<AudioSource>();
+				se.clip = win_sound;
+				se.Play();
 			} else {
 				//엔딩 재생
 				PlayerPrefs.SetInt("Ending",1);
@@ -639,8 +639,8 @@ public class StageBossManger : MonoBehaviour
 			GameObject.Find("ResultPanel/Goldx2").GetComponent<UISprite>().spriteName = "Button_AdOff";
 		}
 		
-		long tmpCoin = long.Parse(PlayerPrefs.GetString("coin", "0"))+coin;
-		PlayerPrefs.SetString("coin", tmpCoin.ToString());
+		long gold = long.Parse(PlayerPrefs.GetString("coin", "0"))+coin;
+		PlayerPrefs.SetString("coin", gold.ToString());
 	}
 	
 	public void Goldx2_click() {
@@ -805,8 +805,8 @@ public class StageBossManger : MonoBehaviour
 				Transform[] AllData = mob.GetComponentsInChildren<Transform>();
 				foreach (Transform Obj in AllData){
 					if(Obj.tag == "Moborder") {
-						MeshRenderer tmpMe = Obj.GetComponent<MeshRenderer>();
-						tmpMe.sortingOrder = tmpMe.sortingOrder + (10 * mob_cnt);
+						MeshRenderer renderer = Obj.GetComponent<MeshRenderer>();
+						renderer.sortingOrder = renderer.sortingOrder + (10 * mob_cnt);
 					}
 				}
 				//몹 계속 생산
@@ -895,8 +895,8 @@ public class StageBossManger : MonoBehaviour
 			Transform[] AllData = mob.GetComponentsInChildren<Transform>();
 			foreach (Transform Obj in AllData){
 				if(Obj.tag == "Moborder") {
-					MeshRenderer tmpMe = Obj.GetComponent<MeshRenderer>();
-					tmpMe.sortingOrder = tmpMe.sortingOrder + (10 * mob_cnt);
+					MeshRenderer renderer = Obj.GetComponent<MeshRenderer>();
+					renderer.sortingOrder = renderer.sortingOrder + (10 * mob_cnt);
 				}
 			}
 			//몹 계속 생산
@@ -932,9 +932,9 @@ public class StageBossManger : MonoBehaviour
 			
 			fire_count++;
 
-			AudioSource test = GameObject.Find("SoundBox1").GetComponent<AudioSource>();
-			test.clip = fire_sound;
-			test.Play();
+			AudioSource se = GameObject.Find("SoundBox1").GetComponent<AudioSource>();
+			se.clip = fire_sound;
+			se.Play();
 			
 			fire_time = 0.0f;
 		}
@@ -1128,9 +1128,9 @@ public class StageBossManger : MonoBehaviour
 			GameObject fire01 = Instantiate(fire, firepoint.transform.position, firepoint.transform.rotation) as GameObject;
 			fire01.transform.parent = GameObject.Find("CharacterPanel").transform;
 			
-			AudioSource test = GameObject.Find("SoundBox1").GetComponent<AudioSource>();
-			test.clip = fire_sound;
-			test.Play();
+			AudioSource se = GameObject.Find("SoundBox1").GetComponent<AudioSource>();
+			se.clip = fire_sound;
+			se.Play();
 			
 			fire_click_flag = false;
 			StartCoroutine("Fire_flag_chage");
@@ -1146,9 +1146,9 @@ public class StageBossManger : MonoBehaviour
 	public void swordAttack()
 	{
 		if(!attack_flag && !knight_dead_flug) {
-			AudioSource test = GameObject.Find("SoundBox2").GetComponent<AudioSource>();
-			test.clip = sword_sound;
-			test.Play();
+			AudioSource se = GameObject.Find("SoundBox2").GetComponent<AudioSource>();
+			se.clip = sword_sound;
+			se.Play();
 			
 			if(Gauge_cnt >= 5 && GameObject.Find("Gball_5/Power").GetComponent<UISprite>().spriteName=="SkillGauge_3") {
 				attack_flag = true;
@@ -1222,28 +1222,28 @@ public class StageBossManger : MonoBehaviour
 		//무적
 		if(!supermode) {
 			//갑옷 데미지 경감
-			int tmpd = PlayerPrefs.GetInt("point_d", 0)
+			int stat_point_d = PlayerPrefs.GetInt("point_d", 0)
 				+ PlayerPrefs.GetInt("point_d_plus_head", 0)
 					+ PlayerPrefs.GetInt("point_d_plus_body", 0)
 					+ PlayerPrefs.GetInt("point_d_plus_sword", 0)
 					+ PlayerPrefs.GetInt("point_d_plus_shild", 0); 
 			
 			if(PlayerPrefs.GetInt("def_plus", 0) > 0) {
-				tmpd += Mathf.CeilToInt(tmpd*(PlayerPrefs.GetInt("def_plus", 0)*0.01f));
+				stat_point_d += Mathf.CeilToInt(stat_point_d*(PlayerPrefs.GetInt("def_plus", 0)*0.01f));
 			}
 			
 			if(mob_hp == 0.5f) {
-				hp = hp - (mob_hp - ((float)tmpd/18000)*0.5f);
+				hp = hp - (mob_hp - ((float)stat_point_d/18000)*0.5f);
 			} else if (mob_hp == 1.0f) {
-				hp = hp - (mob_hp - ((float)tmpd/18000));
+				hp = hp - (mob_hp - ((float)stat_point_d/18000));
 			} else if (mob_hp == 1.5f) {
-				hp = hp - (mob_hp - ((float)tmpd/18000)*1.5f);
+				hp = hp - (mob_hp - ((float)stat_point_d/18000)*1.5f);
 			} else if (mob_hp == 2.0f) {
-				hp = hp - (mob_hp - ((float)tmpd/18000)*2.0f);
+				hp = hp - (mob_hp - ((float)stat_point_d/18000)*2.0f);
 			} else if (mob_hp == 2.3f) {
-				hp = hp - (mob_hp - ((float)tmpd/18000)*2.3f);
+				hp = hp - (mob_hp - ((float)stat_point_d/18000)*2.3f);
 			} else if (mob_hp == 2.5f) {
-				hp = hp - (mob_hp - ((float)tmpd/18000)*2.5f);
+				hp = hp - (mob_hp - ((float)stat_point_d/18000)*2.5f);
 			}
 			
 			Knight_change_hit();
@@ -1476,43 +1476,43 @@ public class StageBossManger : MonoBehaviour
 	//equipment에 따른 머터리얼 적용
 	public void Knight_change ()
 	{	
-		ItemsDataList temlist = new ItemsDataList("Data/items");
-		temlist.Load();
+		ItemsDataList itemsDataList = new ItemsDataList("Data/items");
+		itemsDataList.Load();
 		{
-			ItemsData mydata;
+			ItemsData items;
 			int i = 1;
-			while(temlist.GetItemsData(i, out mydata))
+			while(itemsDataList.GetItemsData(i, out items))
 			{
-				foreach (var myiid in eitems) {	//배열 검색 
-					string temiid = myiid.Replace("#", string.Empty);
+				foreach (var eitem in eitems) {	//배열 검색 
+					string item_id = eitem.Replace("#", string.Empty);
 					//item_id값과 일치한다면
-					if(i.ToString() == temiid) 
+					if(i.ToString() == item_id) 
 					{
-						if(mydata.type == "head") {
+						if(items.type == "head") {
 							//Head머터리얼이 다를경우 바꾸는 코드 작성//
 							GameObject[] itemHead = GameObject.FindGameObjectsWithTag("Head");
 							foreach (GameObject gO in itemHead) {
-								gO.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/"+mydata.material) as Material;
+								gO.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/"+items.material) as Material;
 							}
-						} else if(mydata.type == "body") {
+						} else if(items.type == "body") {
 							//Body머터리얼이 다를경우 바꾸는 코드 작성//
 							GameObject[] itemBody = GameObject.FindGameObjectsWithTag("Body");
 							foreach (GameObject gO in itemBody) {
-								gO.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/"+mydata.material) as Material;
+								gO.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/"+items.material) as Material;
 							}
 							//Knight머터리얼이 다를경우 바꾸는 코드 작성//						
-							GameObject.FindGameObjectWithTag("Knight").GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/"+mydata.material) as Material;
-						} else if(mydata.type == "shild") {
+							GameObject.FindGameObjectWithTag("Knight").GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/"+items.material) as Material;
+						} else if(items.type == "shild") {
 							//Shild머터리얼이 다를경우 바꾸는 코드 작성//	
 							GameObject[] itemShild = GameObject.FindGameObjectsWithTag("Shild");
 							foreach (GameObject gO in itemShild) {
-								gO.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/"+mydata.material) as Material;
+								gO.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/"+items.material) as Material;
 							}
-						} else if(mydata.type == "sword") {
+						} else if(items.type == "sword") {
 							//Swoard머터리얼이 다를경우 바꾸는 코드 작성//
 							GameObject[] itemSwoard = GameObject.FindGameObjectsWithTag("Sword");
 							foreach (GameObject gO in itemSwoard) {
-								gO.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/"+mydata.material) as Material;
+								gO.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/"+items.material) as Material;
 							}
 						}
 						break;
@@ -1526,51 +1526,51 @@ public class StageBossManger : MonoBehaviour
 	//칼이 맞음..
 	public void Sword_hit()
 	{
-		AudioSource test = GameObject.Find("SoundBox3").GetComponent<AudioSource>();
-		test.clip = sword_hit_sound;
-		test.Play();
+		AudioSource se = GameObject.Find("SoundBox3").GetComponent<AudioSource>();
+		se.clip = sword_hit_sound;
+		se.Play();
 	}
 	
 	//equipment에 따른 머터리얼 적용
 	public void Knight_change_hit ()
 	{
-		ItemsDataList temlist = new ItemsDataList("Data/items");
-		temlist.Load();
+		ItemsDataList itemsDataList = new ItemsDataList("Data/items");
+		itemsDataList.Load();
 		{
-			ItemsData mydata;
+			ItemsData items;
 			int i = 1;
-			while(temlist.GetItemsData(i, out mydata))
+			while(itemsDataList.GetItemsData(i, out items))
 			{
-				foreach (var myiid in eitems) {	//배열 검색 
-					string temiid = myiid.Replace("#", string.Empty);
+				foreach (var eitem in eitems) {	//배열 검색 
+					string item_id = eitem.Replace("#", string.Empty);
 					//item_id값과 일치한다면
-					if(i.ToString() == temiid) 
+					if(i.ToString() == item_id) 
 					{
-						if(mydata.type == "head") {
+						if(items.type == "head") {
 							//Head머터리얼이 다를경우 바꾸는 코드 작성//
 							GameObject[] itemHead = GameObject.FindGameObjectsWithTag("Head");
 							foreach (GameObject gO in itemHead) {
-								gO.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/red/"+mydata.material) as Material;
+								gO.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/red/"+items.material) as Material;
 							}
-						} else if(mydata.type == "body") {
+						} else if(items.type == "body") {
 							//Body머터리얼이 다를경우 바꾸는 코드 작성//
 							GameObject[] itemBody = GameObject.FindGameObjectsWithTag("Body");
 							foreach (GameObject gO in itemBody) {
-								gO.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/red/"+mydata.material) as Material;
+								gO.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/red/"+items.material) as Material;
 							}
 							//Knight머터리얼이 다를경우 바꾸는 코드 작성//						
-							GameObject.FindGameObjectWithTag("Knight").GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/red/"+mydata.material) as Material;
-						} else if(mydata.type == "shild") {
+							GameObject.FindGameObjectWithTag("Knight").GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/red/"+items.material) as Material;
+						} else if(items.type == "shild") {
 							//Shild머터리얼이 다를경우 바꾸는 코드 작성//	
 							GameObject[] itemShild = GameObject.FindGameObjectsWithTag("Shild");
 							foreach (GameObject gO in itemShild) {
-								gO.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/red/"+mydata.material) as Material;
+								gO.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/red/"+items.material) as Material;
 							}
-						} else if(mydata.type == "sword") {
+						} else if(items.type == "sword") {
 							//Swoard머터리얼이 다를경우 바꾸는 코드 작성//
 							GameObject[] itemSwoard = GameObject.FindGameObjectsWithTag("Sword");
 							foreach (GameObject gO in itemSwoard) {
-								gO.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/red/"+mydata.material) as Material;
+								gO.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/red/"+items.material) as Material;
 							}
 						}
 						break;
@@ -1635,7 +1635,7 @@ public class StageBossManger : MonoBehaviour
 	//Flow panel Call
 	public void FlowPanelShow(string item, int count, string boss)
 	{
-		string temtxt = string.Empty; 
+		string flow_text = string.Empty; 
 		GameObject.Find("UIRoot2").transform.FindChild("FlowPanel").gameObject.SetActive(true);
 		GameObject.Find("FlowPanel/Box").transform.FindChild("Item").gameObject.SetActive(false);
 		GameObject.Find("FlowPanel/Box").transform.FindChild("Candy").gameObject.SetActive(false);
@@ -1649,43 +1649,43 @@ public class StageBossManger : MonoBehaviour
 				PlayerPrefs.SetInt(boss, 1);
 
 				if(boss == "Boss14") {
-					temtxt = "라이가 흘린 골드 " + count + "을(를) 주웠습니다";
+					flow_text = "라이가 흘린 골드 " + count + "을(를) 주웠습니다";
 				} else {
-					temtxt = "골드 " + count + "을(를) 획득!";
+					flow_text = "골드 " + count + "을(를) 획득!";
 				}
 			} else {
 				coin = coin +Mathf.CeilToInt(count/10f);
 
 				if(boss == "Boss14") {
-					temtxt = "라이가 흘린 골드 " + Mathf.CeilToInt(count/10f) + "을(를) 주웠습니다";
+					flow_text = "라이가 흘린 골드 " + Mathf.CeilToInt(count/10f) + "을(를) 주웠습니다";
 				} else {
-					temtxt = "골드 " + Mathf.CeilToInt(count/10f) + "을(를) 획득!";
+					flow_text = "골드 " + Mathf.CeilToInt(count/10f) + "을(를) 획득!";
 				}
 			}
 		} else if(item == "Candy"){
 			if(count == 0) {
 				GameObject.Find("FlowPanel/Box").transform.FindChild("Candy").gameObject.SetActive(true);
-				temtxt = "사탕을 사용했다.";
+				flow_text = "사탕을 사용했다.";
 				PlayerPrefs.SetInt("Candy", 0);
 			} else {
 				GameObject.Find("FlowPanel/Box").transform.FindChild("Candy").gameObject.SetActive(true);
-				temtxt = "사탕을 획득!";
+				flow_text = "사탕을 획득!";
 				PlayerPrefs.SetInt("Candy", 1);
 			}
 
 		} else if(item == "Stone"){
 			if(count == 0) {
 				GameObject.Find("FlowPanel/Box").transform.FindChild("Stone").gameObject.SetActive(true);
-				temtxt = "디바인스톤을 사용했다.";
+				flow_text = "디바인스톤을 사용했다.";
 				PlayerPrefs.SetInt("Stone", 0);
 			} else {
 				GameObject.Find("FlowPanel/Box").transform.FindChild("Stone").gameObject.SetActive(true);
-				temtxt = "디바인스톤을 획득!";
+				flow_text = "디바인스톤을 획득!";
 				PlayerPrefs.SetInt("Stone", 1);
 			}
 		}
 		
-		GameObject.Find("FlowPanel/Box").transform.FindChild("FlowLabel").GetComponent<UILabel>().text = temtxt;
+		GameObject.Find("FlowPanel/Box").transform.FindChild("FlowLabel").GetComponent<UILabel>().text = flow_text;
 		
 		GameObject.Find("FlowPanel").transform.FindChild("Box").GetComponent<TweenAlpha>().Play();
 	}

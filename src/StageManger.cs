@@ -166,10 +166,10 @@ public class StageManger : MonoBehaviour
         }
 
 
-        string tmp = stage_id.ToString().Substring(0, 1);
+        string bkidx = stage_id.ToString().Substring(0, 1);
         if (stage_id > 100)
         {
-            tmp = stage_id.ToString().Substring(0, 2);
+            bkidx = stage_id.ToString().Substring(0, 2);
         }
 
         StageDataList stageDataList = new StageDataList("Data/stage");
@@ -198,7 +198,7 @@ public class StageManger : MonoBehaviour
         GameObject[] stage_bg4_s = GameObject.FindGameObjectsWithTag("Bg04");
         foreach (GameObject x in stage_bg4_s)
         {
-            x.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("images/BackGround/Bg_" + tmp.PadLeft(2, '0') + "/Back_" + tmp + "4");
+            x.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("images/BackGround/Bg_" + bkidx.PadLeft(2, '0') + "/Back_" + bkidx + "4");
         }
 
 
@@ -936,7 +936,7 @@ public class StageManger : MonoBehaviour
 
     public void FlowPanelShow(string item, int count, string boss)
     {
-        string head = string.Empty;
+        string flow_text = string.Empty;
 
         GameObject.Find("UIRoot2").transform.FindChild("FlowPanel").gameObject.SetActive(true);
 
@@ -953,13 +953,13 @@ public class StageManger : MonoBehaviour
                 coin = coin + count;
                 PlayerPrefs.SetInt(boss, 1);
 
-                head = "골드 " + count + "을(를) 획득!";
+                flow_text = "골드 " + count + "을(를) 획득!";
             }
             else
             {
                 coin = coin + Mathf.CeilToInt(count / 10f);
 
-                head = "골드 " + Mathf.CeilToInt(count / 10f) + "을(를) 획득!";
+                flow_text = "골드 " + Mathf.CeilToInt(count / 10f) + "을(를) 획득!";
             }
 
         }
@@ -968,13 +968,13 @@ public class StageManger : MonoBehaviour
             if (count == 0)
             {
                 GameObject.Find("FlowPanel/Box").transform.FindChild("Candy").gameObject.SetActive(true);
-                head = "사탕을 사용했다.";
+                flow_text = "사탕을 사용했다.";
                 PlayerPrefs.SetInt("Candy", 0);
             }
             else
             {
                 GameObject.Find("FlowPanel/Box").transform.FindChild("Candy").gameObject.SetActive(true);
-                head = "사탕을 획득!";
+                flow_text = "사탕을 획득!";
                 PlayerPrefs.SetInt("Candy", 1);
             }
         }
@@ -983,18 +983,18 @@ public class StageManger : MonoBehaviour
             if (count == 0)
             {
                 GameObject.Find("FlowPanel/Box").transform.FindChild("Stone").gameObject.SetActive(true);
-                head = "디바인스톤을 사용했다.";
+                flow_text = "디바인스톤을 사용했다.";
                 PlayerPrefs.SetInt("Stone", 0);
             }
             else
             {
                 GameObject.Find("FlowPanel/Box").transform.FindChild("Stone").gameObject.SetActive(true);
-                head = "디바인스톤을 획득!";
+                flow_text = "디바인스톤을 획득!";
                 PlayerPrefs.SetInt("Stone", 1);
             }
         }
 
-        GameObject.Find("FlowPanel/Box").transform.FindChild("FlowLabel").GetComponent<UILabel>().text = head;
+        GameObject.Find("FlowPanel/Box").transform.FindChild("FlowLabel").GetComponent<UILabel>().text = flow_text;
 
 
         GameObject.Find("FlowPanel").transform.FindChild("Box").GetComponent<TweenAlpha>().Play();
@@ -1165,8 +1165,8 @@ public class StageManger : MonoBehaviour
 
 
         string boss_coin_value = PlayerPrefs.GetString("coin", "0");
-        long boss_coin = long.Parse(boss_coin_value) + coin;
-        PlayerPrefs.SetString("coin", boss_coin.ToString());
+        long gold = long.Parse(boss_coin_value) + coin;
+        PlayerPrefs.SetString("coin", gold.ToString());
 
 
 
@@ -2206,36 +2206,36 @@ public class StageManger : MonoBehaviour
 
         if (!supermode)
         {
-            int j_a = PlayerPrefs.GetInt("point_d", 0) + PlayerPrefs.GetInt("point_d_plus_head", 0) + PlayerPrefs.GetInt("point_d_plus_body", 0) + PlayerPrefs.GetInt("point_d_plus_sword", 0) + PlayerPrefs.GetInt("point_d_plus_shild", 0);
+            int stat_point_d = PlayerPrefs.GetInt("point_d", 0) + PlayerPrefs.GetInt("point_d_plus_head", 0) + PlayerPrefs.GetInt("point_d_plus_body", 0) + PlayerPrefs.GetInt("point_d_plus_sword", 0) + PlayerPrefs.GetInt("point_d_plus_shild", 0);
 
             if (PlayerPrefs.GetInt("def_plus", 0) > 0)
             {
-                j_a = j_a + Mathf.CeilToInt(j_a * (PlayerPrefs.GetInt("def_plus", 0) * 0.01f));
+                stat_point_d = stat_point_d + Mathf.CeilToInt(stat_point_d * (PlayerPrefs.GetInt("def_plus", 0) * 0.01f));
             }
 
             if (mob_hp == 0.5f)
             {
-                hp = hp - ((mob_hp - ((j_a / 18000f) * 0.5f)));
+                hp = hp - ((mob_hp - ((stat_point_d / 18000f) * 0.5f)));
             }
             else if (mob_hp == 1)
             {
-                hp = hp - ((mob_hp - ((j_a / 18000f) )));
+                hp = hp - ((mob_hp - ((stat_point_d / 18000f) )));
             }
             else if (mob_hp == 1.5f)
             {
-                hp = hp - ((mob_hp - ((j_a / 18000f) * 1.5f)));
+                hp = hp - ((mob_hp - ((stat_point_d / 18000f) * 1.5f)));
             }
             else if (mob_hp == 2)
             {
-                hp = hp - ((mob_hp - ((j_a / 18000f) * 2.0f)));
+                hp = hp - ((mob_hp - ((stat_point_d / 18000f) * 2.0f)));
             }
             else if (mob_hp == 2.3f)
             {
-                hp = hp - ((mob_hp - ((j_a / 18000f) * 2.3f)));
+                hp = hp - ((mob_hp - ((stat_point_d / 18000f) * 2.3f)));
             }
             else if (mob_hp == 2.5f)
             {
-                hp = hp - ((mob_hp - ((j_a / 18000f) * 2.5f)));
+                hp = hp - ((mob_hp - ((stat_point_d / 18000f) * 2.5f)));
             }
 
             Knight_change_hit();
@@ -2246,12 +2246,12 @@ public class StageManger : MonoBehaviour
             string obj_name = "Heart" + (i + 1) + "/Heart_fill";
             if (i + 1 > hp)
             {
-                float dis = 1 - ((i + 1) - hp);
-                if (dis > 0 && dis < 0.2f)
+                float myFill = 1 - ((i + 1) - hp);
+                if (myFill > 0 && myFill < 0.2f)
                 {
-                    dis = 0.2f;
+                    myFill = 0.2f;
                 }
-                GameObject.Find("Hearts").transform.FindChild(obj_name).GetComponent<UISprite>().fillAmount = dis;
+                GameObject.Find("Hearts").transform.FindChild(obj_name).GetComponent<UISprite>().fillAmount = myFill;
             }
         }
 
@@ -2537,27 +2537,27 @@ public class StageManger : MonoBehaviour
         ItemsData items;
         for (int i = 1; itemsDataList.GetItemsData(i, out items); i++)
         {
-            foreach (string x in eitems)
+            foreach (string eitem in eitems)
             {
-                string r_item = x.Replace("#", string.Empty);
+                string item_id = eitem.Replace("#", string.Empty);
 
-                if (i.ToString() == r_item)
+                if (i.ToString() == item_id)
                 {
 
                     if (items.type == "head")
                     {
                         GameObject[] head_s = GameObject.FindGameObjectsWithTag("Head");
-                        foreach (GameObject x2 in head_s)
+                        foreach (GameObject gO in head_s)
                         {
-                            x2.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + items.material) as Material;
+                            gO.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + items.material) as Material;
                         }
                     }
                     else if (items.type == "body")
                     {
                         GameObject[] body_s = GameObject.FindGameObjectsWithTag("Body");
-                        foreach (GameObject x2 in body_s)
+                        foreach (GameObject gO in body_s)
                         {
-                            x2.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + items.material) as Material;
+                            gO.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + items.material) as Material;
                         }
                         GameObject.FindGameObjectWithTag("Knight").GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + items.material) as Material;
 
@@ -2565,17 +2565,17 @@ public class StageManger : MonoBehaviour
                     else if (items.type == "shild")
                     {
                         GameObject[] shild_s = GameObject.FindGameObjectsWithTag("Shild");
-                        foreach (GameObject x2 in shild_s)
+                        foreach (GameObject gO in shild_s)
                         {
-                            x2.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + items.material) as Material;
+                            gO.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + items.material) as Material;
                         }
                     }
                     else if (items.type == "sword")
                     {
                         GameObject[] sword_s = GameObject.FindGameObjectsWithTag("Sword");
-                        foreach (GameObject x2 in sword_s)
+                        foreach (GameObject gO in sword_s)
                         {
-                            x2.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + items.material) as Material;
+                            gO.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + items.material) as Material;
                         }
                     }
                     break;
@@ -2603,44 +2603,44 @@ public class StageManger : MonoBehaviour
         ItemsData items;
         for (int i = 1; itemsDataList.GetItemsData(i, out items); i++)
         {
-            foreach (string x in eitems)
+            foreach (string eitem in eitems)
             {
-                string r_item = x.Replace("#", string.Empty);
+                string item_id = eitem.Replace("#", string.Empty);
 
-                if (i.ToString() == r_item)
+                if (i.ToString() == item_id)
                 {
 
                     if (items.type == "head")
                     {
                         GameObject[] head_s = GameObject.FindGameObjectsWithTag("Head");
-                        foreach (GameObject x2 in head_s)
+                        foreach (GameObject gO in head_s)
                         {
-                            x2.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/red/" + items.material) as Material;
+                            gO.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/red/" + items.material) as Material;
                         }
                     }
                     else if (items.type == "body")
                     {
                         GameObject[] body_s = GameObject.FindGameObjectsWithTag("Body");
-                        foreach (GameObject x2 in body_s)
+                        foreach (GameObject gO in body_s)
                         {
-                            x2.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/red/" + items.material) as Material;
+                            gO.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/red/" + items.material) as Material;
                         }
                         GameObject.FindGameObjectWithTag("Knight").GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/red/" + items.material) as Material;
                     }
                     else if (items.type == "shild")
                     {
                         GameObject[] shild_s = GameObject.FindGameObjectsWithTag("Shild");
-                        foreach (GameObject x2 in shild_s)
+                        foreach (GameObject gO in shild_s)
                         {
-                            x2.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/red/" + items.material) as Material;
+                            gO.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/red/" + items.material) as Material;
                         }
                     }
                     else if (items.type == "sword")
                     {
                         GameObject[] sword_s = GameObject.FindGameObjectsWithTag("Sword");
-                        foreach (GameObject x2 in sword_s)
+                        foreach (GameObject gO in sword_s)
                         {
-                            x2.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/red/" + items.material) as Material;
+                            gO.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/red/" + items.material) as Material;
                         }
                     }
                     break;
