@@ -687,25 +687,25 @@ public class StageBossManger : MonoBehaviour
 		GameObject.Find("UIRoot2").transform.Find("WarningPanel").gameObject.SetActive(true);
 		StartCoroutine("Warning_destroy");
 
-		string mob_pass = "Prefabs/Boss/Boss" + wave[2];
+		string boss_pass = "Prefabs/Boss/Boss" + wave[2];
 		GameObject mobpos;
 		mobpos = monsterCreatorR;
 		mobpos = monsterCreatorR;
 		
-		GameObject _mob = Resources.Load(mob_pass) as GameObject;
-		GameObject mob = Instantiate(_mob, mobpos.transform.position, mobpos.transform.rotation) as GameObject;
+		GameObject _boss = Resources.Load(boss_pass) as GameObject;
+		GameObject boss = Instantiate(_boss, mobpos.transform.position, mobpos.transform.rotation) as GameObject;
 
-		mob.transform.parent = GameObject.Find("CharacterPanel").transform;
-		Vector3 mobpos2 = mob.transform.position;
+		boss.transform.parent = GameObject.Find("CharacterPanel").transform;
+		Vector3 bosspos = boss.transform.position;
 
 		if(wave[2] == "10"){
-			mobpos2.y = (GameObject.Find("Knight").transform.position.y) - 0.07f;	//원근감있는 부분 때문에~ 위치조절
+			bosspos.y = (GameObject.Find("Knight").transform.position.y) - 0.07f;	//원근감있는 부분 때문에~ 위치조절
 		}else{
-			mobpos2.y = (GameObject.Find("Knight").transform.position.y);	
+			bosspos.y = (GameObject.Find("Knight").transform.position.y);	
 		}
 
-		mob.transform.position = mobpos2;
-		mob.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+		boss.transform.position = bosspos;
+		boss.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 		
 		StartCoroutine("MakeMob_boss");
 	}
@@ -720,25 +720,25 @@ public class StageBossManger : MonoBehaviour
 		GameObject.Find("UIRoot2").transform.Find("WarningPanel").gameObject.SetActive(true);
 		StartCoroutine("Warning_destroy");
 		
-		string mob_pass = "Prefabs/Boss/Boss" + wave[2];
+		string boss_pass = "Prefabs/Boss/Boss" + wave[2];
 		GameObject mobpos;
 		mobpos = monsterCreatorR;
 		mobpos = monsterCreatorR;
 		
-		GameObject _mob = Resources.Load(mob_pass) as GameObject;
-		GameObject mob = Instantiate(_mob, mobpos.transform.position, mobpos.transform.rotation) as GameObject;
+		GameObject _boss = Resources.Load(boss_pass) as GameObject;
+		GameObject boss = Instantiate(_boss, mobpos.transform.position, mobpos.transform.rotation) as GameObject;
 
-		mob.transform.parent = GameObject.Find("CharacterPanel").transform;
-		Vector3 mobpos2 = mob.transform.position;
+		boss.transform.parent = GameObject.Find("CharacterPanel").transform;
+		Vector3 bosspos = boss.transform.position;
 		
 		if(wave[2] == "10"){
-			mobpos2.y = (GameObject.Find("Knight").transform.position.y) - 0.07f;	//원근감있는 부분 때문에~ 위치조절
+			bosspos.y = (GameObject.Find("Knight").transform.position.y) - 0.07f;	//원근감있는 부분 때문에~ 위치조절
 		}else{
-			mobpos2.y = (GameObject.Find("Knight").transform.position.y);	
+			bosspos.y = (GameObject.Find("Knight").transform.position.y);	
 		}
 		
-		mob.transform.position = mobpos2;
-		mob.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+		boss.transform.position = bosspos;
+		boss.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 	}
 
 	IEnumerator MakeMob_boss() 
