@@ -104,9 +104,9 @@ public class StageBossManger : MonoBehaviour
 	public void GoLeft() 
 	{
 		if(!knight_dead_flug) {
-			Vector3 tmpVec = knight.transform.localScale;
-			tmpVec.x = -1.0f;
-			knight.transform.localScale = tmpVec;
+			Vector3 pScale = knight.transform.localScale;
+			pScale.x = -1.0f;
+			knight.transform.localScale = pScale;
 			posechecker = "left";
 		}
 	}
@@ -119,9 +119,9 @@ public class StageBossManger : MonoBehaviour
 	public void GoRight() 
 	{
 		if(!knight_dead_flug) {
-			Vector3 tmpVec = knight.transform.localScale;
-			tmpVec.x = 1.0f;
-			knight.transform.localScale = tmpVec;
+			Vector3 pScale = knight.transform.localScale;
+			pScale.x = 1.0f;
+			knight.transform.localScale = pScale;
 			posechecker = "right";
 		}
     }
@@ -143,10 +143,10 @@ public class StageBossManger : MonoBehaviour
 		//====
 		coin = PlayerPrefs.GetInt("boss_coin", 0);
 
-		string mypitems = PlayerPrefs.GetString("pitems", "1|17|33|49");
-		string myeitems = PlayerPrefs.GetString("eitems", "#1#|#17#|#33#|#49#");
-		pitems = mypitems.Split('|');
-		eitems = myeitems.Split('|');
+		string p_item_str = PlayerPrefs.GetString("pitems", "1|17|33|49");
+		string e_item_str = PlayerPrefs.GetString("eitems", "#1#|#17#|#33#|#49#");
+		pitems = p_item_str.Split('|');
+		eitems = e_item_str.Split('|');
 		
 		if (Debug.isDebugBuild) {
 			GameObject.Find("UIRoot2").transform.FindChild("SuperMode_btn").transform.gameObject.SetActive(true);
@@ -161,8 +161,8 @@ public class StageBossManger : MonoBehaviour
 		hp_cnt = PlayerPrefs.GetInt("hp_cnt", 3);
 		hp = hp_cnt;
 		for(int i=0;i<hp_cnt;i++){
-			string myObjName = "Heart"+(i+1);
-			GameObject.Find("Hearts").transform.FindChild(myObjName).gameObject.SetActive(true);
+			string obj_name = "Heart"+(i+1);
+			GameObject.Find("Hearts").transform.FindChild(obj_name).gameObject.SetActive(true);
 		}
 		KnightConflict_zero();
 		
@@ -251,8 +251,8 @@ public class StageBossManger : MonoBehaviour
 		
 		Gauge_cnt = 2;
 		for(int i=0;i<Gauge_cnt;i++){
-			string myObjName = "Gball_"+(i+1);
-			GameObject.Find("SkillGauge").transform.FindChild(myObjName).gameObject.SetActive(true);
+			string obj_name = "Gball_"+(i+1);
+			GameObject.Find("SkillGauge").transform.FindChild(obj_name).gameObject.SetActive(true);
 		}
 
 		GameObject.Find("Gauge").GetComponent<UISprite>().fillAmount= PlayerPrefs.GetFloat("Gauge", 0f);
@@ -1199,7 +1199,7 @@ public class StageBossManger : MonoBehaviour
 		hp = PlayerPrefs.GetFloat("k_heart", 0.0f);
 		
 		for(int i=0; i<hp_cnt; i++){
-			string ObjName = "Heart"+(i+1)+"/Heart_fill";
+			string obj_name = "Heart"+(i+1)+"/Heart_fill";
 			
 			if(i+1 > hp) {
 				float myFill = 1.0f - (i+1-hp);
@@ -1208,7 +1208,7 @@ public class StageBossManger : MonoBehaviour
 					myFill = 0.2f;
 				}
 				
-				GameObject.Find("Hearts").transform.FindChild(ObjName).GetComponent<UISprite>().fillAmount = myFill;
+				GameObject.Find("Hearts").transform.FindChild(obj_name).GetComponent<UISprite>().fillAmount = myFill;
 			}
 		}
 	}
@@ -1250,7 +1250,7 @@ public class StageBossManger : MonoBehaviour
 		}
 		
 		for(int i=0; i<hp_cnt; i++){
-			string ObjName = "Heart"+(i+1)+"/Heart_fill";
+			string obj_name = "Heart"+(i+1)+"/Heart_fill";
 			
 			if(i+1 > hp) {
 				float myFill = 1.0f - (i+1-hp);
@@ -1259,7 +1259,7 @@ public class StageBossManger : MonoBehaviour
 					myFill = 0.2f;
 				}
 				
-				GameObject.Find("Hearts").transform.FindChild(ObjName).GetComponent<UISprite>().fillAmount = myFill;
+				GameObject.Find("Hearts").transform.FindChild(obj_name).GetComponent<UISprite>().fillAmount = myFill;
 			}
 		}
 		
@@ -1593,10 +1593,10 @@ public class StageBossManger : MonoBehaviour
 		if(GameObject.Find("Gauge").GetComponent<UISprite>().fillAmount >= 1.0f) {
 			//90도 단위 슬롯 검색
 			for(int i=0; i<Gauge_cnt; i++){
-				string ObjName_c = "Gball_"+(i+1)+"/Power";
+				string obj_name = "Gball_"+(i+1)+"/Power";
 				
-				if(GameObject.Find("SkillGauge").transform.FindChild(ObjName_c).GetComponent<UISprite>().spriteName=="SkillGauge_4") {
-					GameObject.Find("SkillGauge").transform.FindChild(ObjName_c).GetComponent<UISprite>().spriteName = "SkillGauge_3";
+				if(GameObject.Find("SkillGauge").transform.FindChild(obj_name).GetComponent<UISprite>().spriteName=="SkillGauge_4") {
+					GameObject.Find("SkillGauge").transform.FindChild(obj_name).GetComponent<UISprite>().spriteName = "SkillGauge_3";
 					GameObject.Find("Gauge").GetComponent<UISprite>().fillAmount = 0.0f;
 					break;
 				}
@@ -1710,8 +1710,8 @@ public class StageBossManger : MonoBehaviour
 
 	public void PlayBuffParticle()
 	{
-		GameObject pObject = Resources.Load("Prefabs/R_buff") as GameObject;
-		GameObject pGameObject = Instantiate(pObject, knight.transform.position, knight.transform.rotation) as GameObject;
-		pGameObject.transform.parent = GameObject.Find("CharacterPanel").transform;
+		GameObject prefab = Resources.Load("Prefabs/R_buff") as GameObject;
+		GameObject clone = Instantiate(prefab, knight.transform.position, knight.transform.rotation) as GameObject;
+		clone.transform.parent = GameObject.Find("CharacterPanel").transform;
 	}
 }

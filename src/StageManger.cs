@@ -178,27 +178,27 @@ public class StageManger : MonoBehaviour
 
 
         GameObject[] stage_bg_s = GameObject.FindGameObjectsWithTag("Bg01");
-        foreach (GameObject x in stage_bg_s)
+        foreach (GameObject myObj in stage_bg_s)
         {
-            x.GetComponent<UISprite>().spriteName = t_stage.background;
+            myObj.GetComponent<UISprite>().spriteName = t_stage.background;
         }
 
         GameObject[] stage_bg2_s = GameObject.FindGameObjectsWithTag("Bg02");
-        foreach (GameObject x in stage_bg2_s)
+        foreach (GameObject myObj in stage_bg2_s)
         {
-            x.GetComponent<UISprite>().spriteName = t_stage.background;
+            myObj.GetComponent<UISprite>().spriteName = t_stage.background;
         }
 
         GameObject[] stage_bg3_s = GameObject.FindGameObjectsWithTag("Bg03");
-        foreach (GameObject x in stage_bg3_s)
+        foreach (GameObject myObj in stage_bg3_s)
         {
-            x.GetComponent<UISprite>().spriteName = t_stage.background;
+            myObj.GetComponent<UISprite>().spriteName = t_stage.background;
         }
 
         GameObject[] stage_bg4_s = GameObject.FindGameObjectsWithTag("Bg04");
-        foreach (GameObject x in stage_bg4_s)
+        foreach (GameObject myObj in stage_bg4_s)
         {
-            x.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("images/BackGround/Bg_" + bkidx.PadLeft(2, '0') + "/Back_" + bkidx + "4");
+            myObj.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("images/BackGround/Bg_" + bkidx.PadLeft(2, '0') + "/Back_" + bkidx + "4");
         }
 
 
@@ -2798,9 +2798,9 @@ public class StageManger : MonoBehaviour
 
     public void PlayBuffParticle()
     {
-        GameObject obj = Resources.Load("Prefabs/R_buff") as GameObject;
-        GameObject obj_t = Instantiate(obj, knight.transform.position, knight.transform.rotation) as GameObject;
-        obj_t.transform.parent = GameObject.Find("CharacterPanel").transform;
+        GameObject prefab = Resources.Load("Prefabs/R_buff") as GameObject;
+        GameObject clone = Instantiate(prefab, knight.transform.position, knight.transform.rotation) as GameObject;
+        clone.transform.parent = GameObject.Find("CharacterPanel").transform;
     }
 
 }
