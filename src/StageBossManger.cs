@@ -176,7 +176,7 @@ public class StageBossManger : MonoBehaviour
 		//analytics
 		if(GameObject.Find("LocalNotifyObj").GetComponent<LocalNotifyScript>() != null){
 			GameObject.Find("LocalNotifyObj").GetComponent<LocalNotifyScript>().googleAnalytics.LogScreen("Stage_boss");
-			GameObject.Find("LocalNotifyObj").GetComponent<LocalNotifyScript>().googleAnalytics.LogEvent("game","boss_start","stage_id",(long)stage_id);
+			GameObject.Find("LocalNotifyObj").GetComponent<LocalNotifyScript>().googleAnalytics.LogEvent("game","boss_start","stage_id",stage_id);
 		}
 		
 		string bkidx = stage_id.ToString().Substring(0,1);
@@ -429,8 +429,7 @@ public class StageBossManger : MonoBehaviour
 	//FLOW START
 	IEnumerator Flow_slow_start()
 	{
-		float myTime = 0.6f;
-		yield return new WaitForSeconds(myTime);
+		yield return new WaitForSeconds(0.6f);
 		
 		pause = true;
 

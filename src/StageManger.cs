@@ -243,7 +243,7 @@ public class StageManger : MonoBehaviour
         {
             for (int i = 0; i < trap.Length; i++)
             {
-                string obj_trap = "Traps_" + trap[i].ToString().PadLeft(2, '0');
+                string obj_trap = "Traps_" + trap[i].PadLeft(2, '0');
                 GameObject.Find("CharacterPanel/TrapObj").transform.FindChild(obj_trap).transform.gameObject.SetActive(true);
             }
         }
@@ -1164,8 +1164,7 @@ public class StageManger : MonoBehaviour
         }
 
 
-        string boss_coin_value = PlayerPrefs.GetString("coin", "0");
-        long gold = long.Parse(boss_coin_value) + coin;
+        long gold = long.Parse(PlayerPrefs.GetString("coin", "0")) + coin;
         PlayerPrefs.SetString("coin", gold.ToString());
 
 
