@@ -350,29 +350,29 @@ public class StageBossManger : MonoBehaviour
 		if(t_stage.boss.Length > 0) 
 		{
 			GameObject.Find("waveControl").transform.FindChild("BossWave").gameObject.SetActive(true);
-			Vector3 tmpV = GameObject.Find("BossWave").transform.localPosition;
+			Vector3 tmp_bosspos = GameObject.Find("BossWave").transform.localPosition;
 			
 			switch(max_wave_num) {
 			case 1:
-				tmpV.x = 45.0f;
+				tmp_bosspos.x = 45.0f;
 				break;
 			case 2:
-				tmpV.x = 80.0f;
+				tmp_bosspos.x = 80.0f;
 				break;
 			case 3:
-				tmpV.x = 115.0f;
+				tmp_bosspos.x = 115.0f;
 				break;
 			case 4:
-				tmpV.x = 150.0f;
+				tmp_bosspos.x = 150.0f;
 				break;
 			case 5:
-				tmpV.x = 185.0f;
+				tmp_bosspos.x = 185.0f;
 				break;
 			case 6:
-				tmpV.x = 220.0f;
+				tmp_bosspos.x = 220.0f;
 				break;
 			}
-			GameObject.Find("BossWave").transform.localPosition = tmpV;
+			GameObject.Find("BossWave").transform.localPosition = tmp_bosspos;
 		}
 		
 		//웨이브 생성
@@ -1007,13 +1007,13 @@ public class StageBossManger : MonoBehaviour
 				animator.SetFloat("Speed", (move_time / 2.0f));
 				if(hp > 0.0f) {
 					if(knight.transform.localPosition.x >= 318.0f) {
-						Vector3 tmpVec = knight.transform.localPosition;
-						tmpVec.x = 318.0f;
-						knight.transform.localPosition = tmpVec;
+						Vector3 tmp_knight = knight.transform.localPosition;
+						tmp_knight.x = 318.0f;
+						knight.transform.localPosition = tmp_knight;
 					}else if(knight.transform.localPosition.x <= -650.0f){
-						Vector3 tmpVec = knight.transform.localPosition;
-						tmpVec.x = -650.0f;
-						knight.transform.localPosition = tmpVec;
+						Vector3 tmp_knight = knight.transform.localPosition;
+						tmp_knight.x = -650.0f;
+						knight.transform.localPosition = tmp_knight;
 					}
 					if(mobcheck) {
 						if(GameObject.FindGameObjectsWithTag("Mob").Length == 0) {
@@ -1334,14 +1334,14 @@ public class StageBossManger : MonoBehaviour
 	{
 		//광고나갔을때 윈도우 나오기 전에 그림자 날라가는거 방지.
 		if(GameObject.Find("UIRoot2/Lose") != null && GameObject.Find("UIRoot2/Lose").gameObject.activeSelf){
-			Vector3 tmpV = GameObject.Find("UIRoot2/Lose").gameObject.transform.localPosition;
-			tmpV.y = 1000.0f;
-			GameObject.Find("UIRoot2/Lose").gameObject.transform.localPosition = tmpV;
+			Vector3 panel_pos = GameObject.Find("UIRoot2/Lose").gameObject.transform.localPosition;
+			panel_pos.y = 1000.0f;
+			GameObject.Find("UIRoot2/Lose").gameObject.transform.localPosition = panel_pos;
 		}
 		if(GameObject.Find("UIRoot2/Clear") != null && GameObject.Find("UIRoot2/Clear").gameObject.activeSelf){
-			Vector3 tmpV = GameObject.Find("UIRoot2/Clear").gameObject.transform.localPosition;
-			tmpV.y = 1000.0f;
-			GameObject.Find("UIRoot2/Clear").gameObject.transform.localPosition = tmpV;
+			Vector3 panel_pos = GameObject.Find("UIRoot2/Clear").gameObject.transform.localPosition;
+			panel_pos.y = 1000.0f;
+			GameObject.Find("UIRoot2/Clear").gameObject.transform.localPosition = panel_pos;
 		}
 		
 		Time.timeScale = 0;
@@ -1372,14 +1372,14 @@ public class StageBossManger : MonoBehaviour
 		
 		//원래 위치로 이동
 		if(GameObject.Find("UIRoot2/Lose") != null && GameObject.Find("UIRoot2/Lose").gameObject.activeSelf){
-			Vector3 tmpV = GameObject.Find("UIRoot2/Lose").gameObject.transform.localPosition;
-			tmpV.y = 103.7f;
-			GameObject.Find("UIRoot2/Lose").gameObject.transform.localPosition = tmpV;
+			Vector3 panel_pos = GameObject.Find("UIRoot2/Lose").gameObject.transform.localPosition;
+			panel_pos.y = 103.7f;
+			GameObject.Find("UIRoot2/Lose").gameObject.transform.localPosition = panel_pos;
 		}
 		if(GameObject.Find("UIRoot2/Clear") != null && GameObject.Find("UIRoot2/Clear").gameObject.activeSelf){
-			Vector3 tmpV = GameObject.Find("UIRoot2/Clear").gameObject.transform.localPosition;
-			tmpV.y = 136.9f;
-			GameObject.Find("UIRoot2/Clear").gameObject.transform.localPosition = tmpV;
+			Vector3 panel_pos = GameObject.Find("UIRoot2/Clear").gameObject.transform.localPosition;
+			panel_pos.y = 136.9f;
+			GameObject.Find("UIRoot2/Clear").gameObject.transform.localPosition = panel_pos;
 		}
 		
 		GameObject.Find("UIRoot2").transform.Find("PausePanel").gameObject.SetActive(false);

@@ -2339,15 +2339,15 @@ public class StageManger : MonoBehaviour
     {
         if (GameObject.Find("UIRoot2/Lose") != null && GameObject.Find("UIRoot2/Lose").gameObject.activeSelf)
         {
-            Vector3 vlp = GameObject.Find("UIRoot2/Lose").gameObject.transform.localPosition;
-            vlp.y = 1000;
-            GameObject.Find("UIRoot2/Lose").gameObject.transform.localPosition = vlp;
+            Vector3 panel_pos = GameObject.Find("UIRoot2/Lose").gameObject.transform.localPosition;
+            panel_pos.y = 1000;
+            GameObject.Find("UIRoot2/Lose").gameObject.transform.localPosition = panel_pos;
         }
         if (GameObject.Find("UIRoot2/Clear") != null && GameObject.Find("UIRoot2/Clear").gameObject.activeSelf)
         {
-            Vector3 vlp = GameObject.Find("UIRoot2/Clear").gameObject.transform.localPosition;
-            vlp.y = 1000;
-            GameObject.Find("UIRoot2/Clear").gameObject.transform.localPosition = vlp;
+            Vector3 panel_pos = GameObject.Find("UIRoot2/Clear").gameObject.transform.localPosition;
+            panel_pos.y = 1000;
+            GameObject.Find("UIRoot2/Clear").gameObject.transform.localPosition = panel_pos;
         }
 
 
@@ -2389,15 +2389,15 @@ public class StageManger : MonoBehaviour
 
         if (GameObject.Find("UIRoot2/Lose") != null && GameObject.Find("UIRoot2/Lose").gameObject.activeSelf)
         {
-            Vector3 vlp = GameObject.Find("UIRoot2/Lose").gameObject.transform.localPosition;
-            vlp.y = 103.7f;
-            GameObject.Find("UIRoot2/Lose").gameObject.transform.localPosition = vlp;
+            Vector3 panel_pos = GameObject.Find("UIRoot2/Lose").gameObject.transform.localPosition;
+            panel_pos.y = 103.7f;
+            GameObject.Find("UIRoot2/Lose").gameObject.transform.localPosition = panel_pos;
         }
         if (GameObject.Find("UIRoot2/Clear") != null && GameObject.Find("UIRoot2/Clear").gameObject.activeSelf)
         {
-            Vector3 vlp = GameObject.Find("UIRoot2/Clear").gameObject.transform.localPosition;
-            vlp.y = 136.9f;
-            GameObject.Find("UIRoot2/Clear").gameObject.transform.localPosition = vlp;
+            Vector3 panel_pos = GameObject.Find("UIRoot2/Clear").gameObject.transform.localPosition;
+            panel_pos.y = 136.9f;
+            GameObject.Find("UIRoot2/Clear").gameObject.transform.localPosition = panel_pos;
         }
 
         GameObject.Find("UIRoot2").transform.Find("PausePanel").gameObject.SetActive(false);
