@@ -267,25 +267,25 @@ public class BossAct18 : MonoBehaviour {
 
 		if (col.tag == "Knight" || col.tag == "Fire" || col.tag == "Sword" || col.tag == "Skill") {
 
-			int a=0;
-			int b=0;
-			int c=0;
+			int point_a=0;
+			int point_m=0;
+			int point_c=0;
 			
 			if(GameObject.Find ("SceneManager").GetComponent<StageManger>()!=null){
-				a = GameObject.Find ("SceneManager").GetComponent<StageManger>().point_a;
-				b = GameObject.Find ("SceneManager").GetComponent<StageManger>().point_m;
-				c = GameObject.Find ("SceneManager").GetComponent<StageManger>().point_c;
+				point_a = GameObject.Find ("SceneManager").GetComponent<StageManger>().point_a;
+				point_m = GameObject.Find ("SceneManager").GetComponent<StageManger>().point_m;
+				point_c = GameObject.Find ("SceneManager").GetComponent<StageManger>().point_c;
 			}else if(GameObject.Find ("SceneManager").GetComponent<StageBossManger>()!=null){
-				a = GameObject.Find ("SceneManager").GetComponent<StageBossManger>().point_a;
-				b = GameObject.Find ("SceneManager").GetComponent<StageBossManger>().point_m;
-				c = GameObject.Find ("SceneManager").GetComponent<StageBossManger>().point_c;
+				point_a = GameObject.Find ("SceneManager").GetComponent<StageBossManger>().point_a;
+				point_m = GameObject.Find ("SceneManager").GetComponent<StageBossManger>().point_m;
+				point_c = GameObject.Find ("SceneManager").GetComponent<StageBossManger>().point_c;
 			}
 			
 			if(PlayerPrefs.GetInt("cri_plus",0) > 0){
-				c += Mathf.CeilToInt(c * (PlayerPrefs.GetInt("cri_plus",0) * 0.01f));
+				point_c += Mathf.CeilToInt(point_c * (PlayerPrefs.GetInt("cri_plus",0) * 0.01f));
 			}
 			
-			float crian = c/100.0f;
+			float crian = point_c/100.0f;
 			float criplus = 1.0f;
 			if (Random.Range(1.0f, 100.0f) <= crian) {
 				criplus = Random.Range(5.0f, 10.0f);
@@ -298,15 +298,15 @@ public class BossAct18 : MonoBehaviour {
 
 			} else if (col.tag == "Fire") {
 				conflict = 3;
-				hp = hp - (1*b/100.0f) * criplus;
+				hp = hp - (1*point_m/100.0f) * criplus;
 
 			} else if (col.tag == "Sword") {
 				conflict = 2;
-				hp = hp - (3*b/100.0f) * criplus;
+				hp = hp - (3*point_m/100.0f) * criplus;
 
 			} else if (col.tag == "Skill") {
 				conflict = 2;
-				hp = hp - (3*a/100.0f) * criplus;
+				hp = hp - (3*point_a/100.0f) * criplus;
 				GameObject.Find ("SceneManager").GetComponent<StageBossManger>().Sword_hit();
 			}
 			

@@ -213,22 +213,22 @@ public class BossAct20 : MonoBehaviour
 	void OnTriggerEnter2D (Collider2D col)
 	{
 		if (col.tag == "Knight" || col.tag == "Fire" || col.tag == "Sword" || col.tag == "Skill") {
-			int rogin_a = 0;
-			int rogin_m = 0;
-			int rogin_c = 0;
+			int point_a = 0;
+			int point_m = 0;
+			int point_c = 0;
 			if (GameObject.Find ("SceneManager").GetComponent<StageManger> () != null) {
-				rogin_a = GameObject.Find ("SceneManager").GetComponent<StageManger> ().point_a;
-				rogin_m = GameObject.Find ("SceneManager").GetComponent<StageManger> ().point_m;
-				rogin_c = GameObject.Find ("SceneManager").GetComponent<StageManger> ().point_c;
+				point_a = GameObject.Find ("SceneManager").GetComponent<StageManger> ().point_a;
+				point_m = GameObject.Find ("SceneManager").GetComponent<StageManger> ().point_m;
+				point_c = GameObject.Find ("SceneManager").GetComponent<StageManger> ().point_c;
 			} else if (GameObject.Find ("SceneManager").GetComponent<StageBossManger> () != null) {
-				rogin_a = GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().point_a;
-				rogin_m = GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().point_m;
-				rogin_c = GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().point_c;
+				point_a = GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().point_a;
+				point_m = GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().point_m;
+				point_c = GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().point_c;
 			} 
 			if (PlayerPrefs.GetInt ("cri_plus", 0) > 0) {
-				rogin_c += Mathf.CeilToInt(rogin_c * (PlayerPrefs.GetInt ("cri_plus", 0) * 0.01f));
+				point_c += Mathf.CeilToInt(point_c * (PlayerPrefs.GetInt ("cri_plus", 0) * 0.01f));
 			}
-			float percent = rogin_c / 100f;
+			float percent = point_c / 100f;
 			float rand = 1;
 			if (Random.Range (1.0f, 100.0f) <= percent) {
 				rand = Random.Range(5.0f, 10.0f);
@@ -238,13 +238,13 @@ public class BossAct20 : MonoBehaviour
 				hp = hp - 1 * rand;
 			} else if (col.tag == "Fire") {
 				conflict = 3;
-				hp = hp - ((1 * rogin_m / 100f) * rand);
+				hp = hp - ((1 * point_m / 100f) * rand);
 			} else if (col.tag == "Sword") {
 				conflict = 2;
-				hp = hp - ((3*rogin_m/100f) * rand);
+				hp = hp - ((3*point_m/100f) * rand);
 			} else if (col.tag == "Skill") {
 				conflict = 2;
-				hp = hp - ((3*rogin_a/100f) * rand);
+				hp = hp - ((3*point_a/100f) * rand);
 				GameObject.Find("SceneManager").GetComponent<StageBossManger>().Sword_hit();
 			}
 			if (rand > 1) {

@@ -236,24 +236,24 @@ public class BossAct2_2 : MonoBehaviour {
 	{
 		if (col.tag == "Knight" || col.tag == "Fire" || col.tag == "Sword" || col.tag == "Skill") {
 			//衝突判定
-			int sw_point_a = 0;
-			int sw_point_m = 0;
-			int sw_point_c = 0;
+			int point_a = 0;
+			int point_m = 0;
+			int point_c = 0;
 			if (GameObject.Find ("SceneManager").GetComponent<StageManger> () != null) {
-				sw_point_a = GameObject.Find ("SceneManager").GetComponent<StageManger> ().point_a;
-				sw_point_m = GameObject.Find ("SceneManager").GetComponent<StageManger> ().point_m;
-				sw_point_c = GameObject.Find ("SceneManager").GetComponent<StageManger> ().point_c;
+				point_a = GameObject.Find ("SceneManager").GetComponent<StageManger> ().point_a;
+				point_m = GameObject.Find ("SceneManager").GetComponent<StageManger> ().point_m;
+				point_c = GameObject.Find ("SceneManager").GetComponent<StageManger> ().point_c;
 			} else if (GameObject.Find ("SceneManager").GetComponent<StageBossManger> () != null) {
-				sw_point_a = GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().point_a;
-				sw_point_m = GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().point_m;
-				sw_point_c = GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().point_c;
+				point_a = GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().point_a;
+				point_m = GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().point_m;
+				point_c = GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().point_c;
 			}
 
 			//クリティカル
 			if (PlayerPrefs.GetInt ("cri_plus") > 0) {
-				sw_point_c += Mathf.CeilToInt (sw_point_c * (PlayerPrefs.GetInt ("cri_plus") * 0.01f));
+				point_c += Mathf.CeilToInt (point_c * (PlayerPrefs.GetInt ("cri_plus") * 0.01f));
 			}
-			float cri = (float)sw_point_c / 100;
+			float cri = (float)point_c / 100;
 			float rnd = 1;
 			if(Random.Range(1f,100f) <= cri){
 				rnd = Random.Range(5f,10f);
@@ -266,13 +266,13 @@ public class BossAct2_2 : MonoBehaviour {
 				this.hp = hp - (1 * rnd);
 			} else if (col.tag == "Fire") {
 				conflict = 3;
-				this.hp = hp - (1 * sw_point_m / 100f) * rnd;
+				this.hp = hp - (1 * point_m / 100f) * rnd;
 			} else if (col.tag == "Sword") {
 				conflict = 2;
-				this.hp = hp - (3 * sw_point_m / 100f) * rnd;
+				this.hp = hp - (3 * point_m / 100f) * rnd;
 			} else if (col.tag == "Skill") {
 				conflict = 2;
-				this.hp = hp - (3 * sw_point_a / 100f) * rnd;
+				this.hp = hp - (3 * point_a / 100f) * rnd;
                 GameObject.Find ("SceneManager").GetComponent<StageBossManger>().Sword_hit ();
 			}
 			if (rnd > 1) {

@@ -15,17 +15,17 @@ public class BossShoot_1_Act : MonoBehaviour {
 
 	//当たり判定//
 	void OnTriggerEnter2D (Collider2D col) {
-		int p_a = GameObject.Find("SceneManager").GetComponent<StageBossManger>().point_a;
-		int p_m = GameObject.Find("SceneManager").GetComponent<StageBossManger>().point_m;
+		int point_a = GameObject.Find("SceneManager").GetComponent<StageBossManger>().point_a;
+		int point_m = GameObject.Find("SceneManager").GetComponent<StageBossManger>().point_m;
 		if (col.tag == "Knight") {
 			hp = 0;
 		} else if (col.tag == "Fire") {
-			hp -= 1 * p_m/100f;
+			hp -= 1 * point_m/100f;
 		} else if (col.tag == "Sword") {
-			hp -= 3 * p_m/100f;
+			hp -= 3 * point_m/100f;
 			GameObject.Find ("SceneManager").GetComponent <StageBossManger>().Sword_hit ();
 		} else if (col.tag == "Skill") {
-			hp -= 3 * p_a/100f;
+			hp -= 3 * point_a/100f;
 			GameObject.Find ("SceneManager").GetComponent <StageBossManger>().Sword_hit ();
 		}
 	}
