@@ -328,36 +328,36 @@ public class BossAct16 : MonoBehaviour
 				point_c = point_c + Mathf.CeilToInt (point_c * (PlayerPrefs.GetInt ("cri_plus", 0) * 0.01f));
 			}
 
-			float cri_per = point_c / 100.0f;
-			float cri = 1;
+			float critical_percent = point_c / 100.0f;
+			float critical = 1;
 
-			if (Random.Range(1.0f, 100.0f) <= cri_per) {
-				cri = Random.Range(5.0f, 10.0f);
+			if (Random.Range(1.0f, 100.0f) <= critical_percent) {
+				critical = Random.Range(5.0f, 10.0f);
 			}
 
 			if (col.tag == "Knight")
 			{
 				back_flug = true;
 				conflict = 1;
-				hp = hp - (1.0f * cri);
+				hp = hp - (1.0f * critical);
 			}
 			else if (col.tag == "Fire")
 			{			
 				conflict = 3;
-				hp = hp - (1 * point_m / 100.0f * cri);
+				hp = hp - (1 * point_m / 100.0f * critical);
 			}
 			else if (col.tag == "Sword")
 			{
 				conflict = 2;
-				hp = hp - (3 * point_m / 100.0f * cri);
+				hp = hp - (3 * point_m / 100.0f * critical);
 			}
 			else if (col.tag == "Skill")
 			{
 				conflict = 2;
-				hp = hp - (3 * point_a / 100.0f * cri);
+				hp = hp - (3 * point_a / 100.0f * critical);
 				GameObject.Find("SceneManager").GetComponent<StageBossManger>().Sword_hit();
 			}
-			if (cri > 1) {
+			if (critical > 1) {
 				this.PlayCriticalParticle();
 			}
 

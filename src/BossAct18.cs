@@ -285,32 +285,32 @@ public class BossAct18 : MonoBehaviour {
 				point_c += Mathf.CeilToInt(point_c * (PlayerPrefs.GetInt("cri_plus",0) * 0.01f));
 			}
 			
-			float crian = point_c/100.0f;
-			float criplus = 1.0f;
-			if (Random.Range(1.0f, 100.0f) <= crian) {
-				criplus = Random.Range(5.0f, 10.0f);
+			float critical_percent = point_c/100.0f;
+			float critical = 1.0f;
+			if (Random.Range(1.0f, 100.0f) <= critical_percent) {
+				critical = Random.Range(5.0f, 10.0f);
 			}
 			
 			if (col.tag == "Knight") {
 				back_flug = true;
 				conflict = 1;
-				hp = hp - criplus;
+				hp = hp - critical;
 
 			} else if (col.tag == "Fire") {
 				conflict = 3;
-				hp = hp - (1*point_m/100.0f) * criplus;
+				hp = hp - (1*point_m/100.0f) * critical;
 
 			} else if (col.tag == "Sword") {
 				conflict = 2;
-				hp = hp - (3*point_m/100.0f) * criplus;
+				hp = hp - (3*point_m/100.0f) * critical;
 
 			} else if (col.tag == "Skill") {
 				conflict = 2;
-				hp = hp - (3*point_a/100.0f) * criplus;
+				hp = hp - (3*point_a/100.0f) * critical;
 				GameObject.Find ("SceneManager").GetComponent<StageBossManger>().Sword_hit();
 			}
 			
-			if(criplus>1){
+			if(critical>1){
 				PlayCriticalParticle();
 			}
 			

@@ -177,29 +177,29 @@ public class BossAct2 : MonoBehaviour {
             }
 
             if (PlayerPrefs.GetInt("cri_plus", 0) > 0) point_c += Mathf.CeilToInt(point_c * (PlayerPrefs.GetInt("cri_plus", 0) * 0.01f));
-            float critical = point_c/100f;
-            float critical_point = 1;
-            if (Random.Range(1f, 100f) <= critical) {
-                critical_point = Random.Range(5f, 10f);
+            float critical_percent = point_c/100f;
+            float critical = 1;
+            if (Random.Range(1f, 100f) <= critical_percent) {
+                critical = Random.Range(5f, 10f);
             }
 
             if (col.tag == "Knight") {
                 back_flug = true;
                 conflict = 1;
-                hp = hp - (1 * critical_point);
+                hp = hp - (1 * critical);
             } else if (col.tag == "Fire") {
                 conflict = 3;
-                hp = hp - (1 * point_m / 100f) * critical_point;
+                hp = hp - (1 * point_m / 100f) * critical;
             } else if (col.tag == "Sword") {
                 conflict = 2;
-                hp = hp - (3 * point_m / 100f) * critical_point;
+                hp = hp - (3 * point_m / 100f) * critical;
             } else if (col.tag == "Skill") {
                 conflict = 2;
-                hp = hp - (3 * point_a / 100f) * critical_point;
+                hp = hp - (3 * point_a / 100f) * critical;
                 GameObject.Find("SceneManager").GetComponent<StageBossManger>().Sword_hit();
             }
 
-            if (critical_point > 1) {
+            if (critical > 1) {
                 PlayCriticalParticle();
             }
 

@@ -228,26 +228,26 @@ public class BossAct20 : MonoBehaviour
 			if (PlayerPrefs.GetInt ("cri_plus", 0) > 0) {
 				point_c += Mathf.CeilToInt(point_c * (PlayerPrefs.GetInt ("cri_plus", 0) * 0.01f));
 			}
-			float percent = point_c / 100f;
-			float rand = 1;
-			if (Random.Range (1.0f, 100.0f) <= percent) {
-				rand = Random.Range(5.0f, 10.0f);
+			float critical_percent = point_c / 100f;
+			float critical = 1;
+			if (Random.Range (1.0f, 100.0f) <= critical_percent) {
+				critical = Random.Range(5.0f, 10.0f);
 			}
 			if (col.tag == "Knight") {
 				conflict = 1;
-				hp = hp - 1 * rand;
+				hp = hp - 1 * critical;
 			} else if (col.tag == "Fire") {
 				conflict = 3;
-				hp = hp - ((1 * point_m / 100f) * rand);
+				hp = hp - ((1 * point_m / 100f) * critical);
 			} else if (col.tag == "Sword") {
 				conflict = 2;
-				hp = hp - ((3*point_m/100f) * rand);
+				hp = hp - ((3*point_m/100f) * critical);
 			} else if (col.tag == "Skill") {
 				conflict = 2;
-				hp = hp - ((3*point_a/100f) * rand);
+				hp = hp - ((3*point_a/100f) * critical);
 				GameObject.Find("SceneManager").GetComponent<StageBossManger>().Sword_hit();
 			}
-			if (rand > 1) {
+			if (critical > 1) {
 				PlayCriticalParticle ();
 			}
 			PlayHitParticle ();

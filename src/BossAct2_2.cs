@@ -253,29 +253,29 @@ public class BossAct2_2 : MonoBehaviour {
 			if (PlayerPrefs.GetInt ("cri_plus") > 0) {
 				point_c += Mathf.CeilToInt (point_c * (PlayerPrefs.GetInt ("cri_plus") * 0.01f));
 			}
-			float cri = (float)point_c / 100;
-			float rnd = 1;
-			if(Random.Range(1f,100f) <= cri){
-				rnd = Random.Range(5f,10f);
+			float critical_percent = (float)point_c / 100;
+			float critical = 1;
+			if(Random.Range(1f,100f) <= critical_percent){
+				critical = Random.Range(5f,10f);
 			}
 
 			//ダメージ処理
 			if (col.tag == "Knight") {
 				back_flug = true;
 				conflict = 1;
-				this.hp = hp - (1 * rnd);
+				this.hp = hp - (1 * critical);
 			} else if (col.tag == "Fire") {
 				conflict = 3;
-				this.hp = hp - (1 * point_m / 100f) * rnd;
+				this.hp = hp - (1 * point_m / 100f) * critical;
 			} else if (col.tag == "Sword") {
 				conflict = 2;
-				this.hp = hp - (3 * point_m / 100f) * rnd;
+				this.hp = hp - (3 * point_m / 100f) * critical;
 			} else if (col.tag == "Skill") {
 				conflict = 2;
-				this.hp = hp - (3 * point_a / 100f) * rnd;
+				this.hp = hp - (3 * point_a / 100f) * critical;
                 GameObject.Find ("SceneManager").GetComponent<StageBossManger>().Sword_hit ();
 			}
-			if (rnd > 1) {
+			if (critical > 1) {
 				PlayCriticalParticle ();
 			}
 			PlayHitParticle ();

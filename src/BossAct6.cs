@@ -277,39 +277,39 @@ public class BossAct6 : MonoBehaviour {
 				point_c = point_c + (Mathf.CeilToInt(point_c * (PlayerPrefs.GetInt("cri_plus", 0)*0.01f)));
 			}
 
-			float half = point_c / 100.0f;
+			float critical_percent = point_c / 100.0f;
 
 
-			float cri_point = 1;
+			float critical = 1;
 			float ranNum = Random.Range(1f,100f);
-			if (ranNum <= half) {
-				cri_point = Random.Range (5f, 10f);
+			if (ranNum <= critical_percent) {
+				critical = Random.Range (5f, 10f);
 			}
 
 
 			if (col.tag == "Knight") {
 				back_flug = true;
 				conflict = 1;
-				hp = hp - (1 * cri_point);
+				hp = hp - (1 * critical);
 
 			} else if (col.tag == "Fire") {
 				conflict = 3;
-				hp = hp - (1 * (float)point_m / 100 * cri_point);
+				hp = hp - (1 * (float)point_m / 100 * critical);
 
 			} else if (col.tag == "Sword") {
 				conflict = 2;
-				hp = hp - (3 * (float)point_m / 100 * cri_point);
+				hp = hp - (3 * (float)point_m / 100 * critical);
 
 			} else if (col.tag == "Skill") {
 				conflict = 2;
-				hp = hp - (3 * (float)point_a / 100 * cri_point);
+				hp = hp - (3 * (float)point_a / 100 * critical);
 
 				GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().Sword_hit();
 			}
 
 
 
-			if (cri_point > 1) {
+			if (critical > 1) {
 				PlayCriticalParticle ();
 			}
 
