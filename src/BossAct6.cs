@@ -281,8 +281,7 @@ public class BossAct6 : MonoBehaviour {
 
 
 			float critical = 1;
-			float ranNum = Random.Range(1f,100f);
-			if (ranNum <= critical_percent) {
+			if (Random.Range(1f,100f) <= critical_percent) {
 				critical = Random.Range (5f, 10f);
 			}
 
