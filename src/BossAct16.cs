@@ -370,7 +370,7 @@ public class BossAct16 : MonoBehaviour
 	{
 		GameObject.Find ("Camera").GetComponent<CameraShake> ().shake = 0.5f;
 
-		GameObject knightEffectPrefab = Resources.Load ("Prefabs/Critical") as GameObject;
+		GameObject prefab = Resources.Load ("Prefabs/Critical") as GameObject;
 
 		Vector3 vecEffectPos = this.transform.position;
 		vecEffectPos.y = vecEffectPos.y + 0.5f;
@@ -384,8 +384,8 @@ public class BossAct16 : MonoBehaviour
 			vecEffectPos.x = vecEffectPos.x + 0.2f;
 		}
 
-		GameObject knightEffect = Instantiate (knightEffectPrefab, vecEffectPos, this.transform.rotation) as GameObject;
-		knightEffect.transform.parent = GameObject.Find ("CharacterPanel").transform;
+		GameObject instance = Instantiate (prefab, vecEffectPos, this.transform.rotation) as GameObject;
+		instance.transform.parent = GameObject.Find ("CharacterPanel").transform;
 	}
 
 	public void PlayFireParticle()
@@ -400,7 +400,7 @@ public class BossAct16 : MonoBehaviour
 
 	public void PlayHitParticle()
 	{
-		GameObject knightEffectPrefab = Resources.Load ("Prefabs/Ray") as GameObject;
+		GameObject prefab = Resources.Load ("Prefabs/Ray") as GameObject;
 
 		Vector3 vecEffectPos = this.transform.position;
 		vecEffectPos.y = vecEffectPos.y + 0.1f;
@@ -414,8 +414,8 @@ public class BossAct16 : MonoBehaviour
 			vecEffectPos.x = vecEffectPos.x + 0.4f;
 		}
 
-		GameObject knightEffect = Instantiate (knightEffectPrefab, vecEffectPos, this.transform.rotation) as GameObject;
-		knightEffect.transform.parent = GameObject.Find ("CharacterPanel").transform;
+		GameObject instance = Instantiate (prefab, vecEffectPos, this.transform.rotation) as GameObject;
+		instance.transform.parent = GameObject.Find ("CharacterPanel").transform;
 
 		StartCoroutine ("StopHitParticle");
 	}

@@ -323,14 +323,14 @@ public class BossAct18 : MonoBehaviour {
 	{
 		GameObject.Find("Camera").GetComponent<CameraShake>().shake = 0.5f;
 		GameObject particlePre = Resources.Load("Prefabs/Critical") as GameObject;
-		Vector3 sendtoriPos = this.transform.position;
-		sendtoriPos.y = sendtoriPos.y + 0.5f;
+		Vector3 setpos = this.transform.position;
+		setpos.y = setpos.y + 0.5f;
 		if(this.transform.localScale.x == 1){
-			sendtoriPos.x = sendtoriPos.x - 0.1f;
+			setpos.x = setpos.x - 0.1f;
 		}else{
-			sendtoriPos.x = sendtoriPos.x + 0.2f;
+			setpos.x = setpos.x + 0.2f;
 		}
-		var instance = Instantiate(particlePre, sendtoriPos ,this.transform.rotation) as GameObject;
+		var instance = Instantiate(particlePre, setpos ,this.transform.rotation) as GameObject;
 		instance.transform.parent = GameObject.Find("CharacterPanel").transform;
 	}
 
@@ -346,14 +346,14 @@ public class BossAct18 : MonoBehaviour {
 	public void PlayHitParticle()
 	{
 		GameObject particlePre = Resources.Load("Prefabs/Ray") as GameObject;
-		Vector3 sendtoriPos = this.transform.position;
-		sendtoriPos.y = sendtoriPos.y + 0.1f;
+		Vector3 setpos = this.transform.position;
+		setpos.y = setpos.y + 0.1f;
 		if(this.transform.localScale.x == 1){
-			sendtoriPos.x = sendtoriPos.x - 0.4f;
+			setpos.x = setpos.x - 0.4f;
 		}else{
-			sendtoriPos.x = sendtoriPos.x + 0.4f;
+			setpos.x = setpos.x + 0.4f;
 		}
-		var instance = Instantiate(particlePre, sendtoriPos ,this.transform.rotation) as GameObject;
+		var instance = Instantiate(particlePre, setpos ,this.transform.rotation) as GameObject;
 		instance.transform.parent = GameObject.Find("CharacterPanel").transform;
 
 		StartCoroutine("StopHitParticle");

@@ -209,13 +209,13 @@ public class BossAct2 : MonoBehaviour {
     public void PlayCriticalParticle() {
         GameObject.Find("Camera").GetComponent<CameraShake>().shake = 0.5f;
 
-        GameObject ray = Resources.Load("Prefabs/Critical") as GameObject;
+        GameObject critical = Resources.Load("Prefabs/Critical") as GameObject;
         Vector3 posi = this.transform.position;
         posi.y += 0.5f;
         if (gameObject.transform.localScale.x == 1) posi.x -= 0.1f;
         else posi.x += 0.2f;
-        GameObject rayobj = Instantiate(ray, posi, transform.rotation) as GameObject;
-        rayobj.transform.parent = GameObject.Find("CharacterPanel").transform;
+        GameObject criticalobj = Instantiate(critical, posi, transform.rotation) as GameObject;
+        criticalobj.transform.parent = GameObject.Find("CharacterPanel").transform;
     }
     public void PlayFireParticle() {
         StartCoroutine("StopFireParticle");
