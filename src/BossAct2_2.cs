@@ -367,10 +367,10 @@ public class BossAct2_2 : MonoBehaviour {
 			
 			//REN256：コインドロップ
 			for(int j=0;j<coin_count;j++){
-				GameObject item_prefab = Resources.Load ("Prefabs/Coin") as GameObject;
-				GameObject items = Instantiate (item_prefab, transform.position, transform.rotation) as GameObject;
-				items.GetComponent<CoinAct>().coin_plus = coin_plus;
-				items.transform.parent = GameObject.Find ("CharacterPanel").transform;
+				GameObject coin_prefab = Resources.Load ("Prefabs/Coin") as GameObject;
+				GameObject coin = Instantiate (coin_prefab, transform.position, transform.rotation) as GameObject;
+				coin.GetComponent<CoinAct>().coin_plus = coin_plus;
+				coin.transform.parent = GameObject.Find ("CharacterPanel").transform;
 			}
 		}
 	}

@@ -397,10 +397,10 @@ public class BossAct6 : MonoBehaviour {
 			//コイン生成
 			for (int i = 0; i <coin_count; i++) {
 				GameObject prefab = Resources.Load ("Prefabs/Coin")as GameObject;
-				GameObject enemy = Instantiate(prefab, this.transform.position,this.transform.rotation) as GameObject;
+				GameObject coin = Instantiate(prefab, this.transform.position,this.transform.rotation) as GameObject;
 
-				enemy.GetComponent<CoinAct>().coin_plus = coin_plus;
-				enemy.transform.parent = GameObject.Find("CharacterPanel").transform;
+				coin.GetComponent<CoinAct>().coin_plus = coin_plus;
+				coin.transform.parent = GameObject.Find("CharacterPanel").transform;
 			}
 
 			if (trap_flug) {
