@@ -207,11 +207,11 @@ public class BossAct10 : MonoBehaviour
 
 	public void Shoot1Act()
 	{
-		GameObject shoot1_act = Instantiate(Shoot1,boom_point.transform.position,boom_point.transform.rotation) as GameObject;
-		shoot1_act.transform.parent = GameObject.Find("CharacterPanel").transform;
+		GameObject bullet = Instantiate(Shoot1,boom_point.transform.position,boom_point.transform.rotation) as GameObject;
+		bullet.transform.parent = GameObject.Find("CharacterPanel").transform;
 		if(name == "Boss10(Clone)")
 		{
-			shoot1_act.GetComponent<BossShoot_1_Act>().hp = 480;
+			bullet.GetComponent<BossShoot_1_Act>().hp = 480;
 		}
 		shoot1_cnt_real++;
 		if(shoot1_cnt > shoot1_cnt_real){
@@ -379,8 +379,8 @@ public class BossAct10 : MonoBehaviour
 	{
 		shoot2_cnt_real++;
 		if(shoot2_cnt > shoot2_cnt_real){
-			GameObject shoot2_act = Instantiate(Shoot2,boom_point2.transform.position,boom_point2.transform.rotation) as GameObject;
-			shoot2_act.transform.parent = GameObject.Find("CharacterPanel").transform;
+			GameObject bullet = Instantiate(Shoot2,boom_point2.transform.position,boom_point2.transform.rotation) as GameObject;
+			bullet.transform.parent = GameObject.Find("CharacterPanel").transform;
 			StartCoroutine("Shoot2_again");
 		}else{
 			shoot2_all_cnt_real++;

@@ -385,10 +385,10 @@ public class BossAct2_2 : MonoBehaviour {
 	
 	//爆弾発射処理
 	public void Bumb_act(){
-		GameObject boom_prefab = Instantiate(bumb, boom_point.transform.position, boom_point.transform.rotation) as GameObject;
-		boom_prefab.transform.parent = GameObject.Find("CharacterPanel").transform;
+		GameObject bumb_instance = Instantiate(bumb, boom_point.transform.position, boom_point.transform.rotation) as GameObject;
+		bumb_instance.transform.parent = GameObject.Find("CharacterPanel").transform;
 		if (name == "Boss6(Clone)") {
-			boom_prefab.GetComponent<Boom_Act> ().hp = 84f;
+			bumb_instance.GetComponent<Boom_Act> ().hp = 84f;
 		}
 	}
 

@@ -345,18 +345,18 @@ public class BossAct4 : MonoBehaviour {
 	
 	//爆弾発射処理
 	public void Bumb_act(){
-		GameObject boom_prefab1 = Instantiate(bumbFog, boom_point.transform.position, boom_point.transform.rotation) as GameObject;
-		boom_prefab1.transform.parent = GameObject.Find("CharacterPanel").transform;
-		GameObject boom_prefab = Instantiate(bumb, boom_point.transform.position, boom_point.transform.rotation) as GameObject;
-		boom_prefab.transform.parent = GameObject.Find("CharacterPanel").transform;
+		GameObject bumb_instance_s = Instantiate(bumbFog, boom_point.transform.position, boom_point.transform.rotation) as GameObject;
+		bumb_instance_s.transform.parent = GameObject.Find("CharacterPanel").transform;
+		GameObject bumb_instance = Instantiate(bumb, boom_point.transform.position, boom_point.transform.rotation) as GameObject;
+		bumb_instance.transform.parent = GameObject.Find("CharacterPanel").transform;
 	}
 	
 	//爆弾発射処理
 	public void Bumb_act2(){
-		GameObject boom_prefab1 = Instantiate(bumbFog, boom_point2.transform.position, boom_point2.transform.rotation) as GameObject;
-		boom_prefab1.transform.parent = GameObject.Find("CharacterPanel").transform;
-		GameObject boom_prefab = Instantiate(bumb, boom_point2.transform.position, boom_point2.transform.rotation) as GameObject;
-		boom_prefab.transform.parent = GameObject.Find("CharacterPanel").transform;
+		GameObject bumb_instance_s = Instantiate(bumbFog, boom_point2.transform.position, boom_point2.transform.rotation) as GameObject;
+		bumb_instance_s.transform.parent = GameObject.Find("CharacterPanel").transform;
+		GameObject bumb_instance = Instantiate(bumb, boom_point2.transform.position, boom_point2.transform.rotation) as GameObject;
+		bumb_instance.transform.parent = GameObject.Find("CharacterPanel").transform;
 	}
 	
 	//爆弾発射判定
