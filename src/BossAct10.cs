@@ -354,11 +354,11 @@ public class BossAct10 : MonoBehaviour
 				coin.transform.parent = GameObject.Find("CharacterPanel").transform;
 			}
 
-			GameObject[] comOb = GameObject.FindGameObjectsWithTag("Mob");
-			foreach (GameObject ob in comOb)
+			GameObject[] mobs = GameObject.FindGameObjectsWithTag("Mob");
+			foreach (GameObject mob in mobs)
 			{
-				if(ob.GetComponent<BossShoot_1_Act>()){
-					Destroy(ob);
+				if(mob.GetComponent<BossShoot_1_Act>()){
+					Destroy(mob);
 				}
 			}
 			GetComponent<BoxCollider2D>().enabled = false;

@@ -314,11 +314,11 @@ public class BossAct20 : MonoBehaviour
 				instance.GetComponent<CoinAct>().coin_plus = coin_plus;
 				instance.transform.parent = GameObject.Find("CharacterPanel").transform;
 			}
-			GameObject[] means = GameObject.FindGameObjectsWithTag("Mob");
-			foreach (GameObject mean in means)
+			GameObject[] mobs = GameObject.FindGameObjectsWithTag("Mob");
+			foreach (GameObject mob in mobs)
 			{
-				if (mean.GetComponent<BossShoot_1_Act>()) {
-					Destroy (mean);
+				if (mob.GetComponent<BossShoot_1_Act>()) {
+					Destroy (mob);
 				}
 			}
 			this.transform.GetComponent<BoxCollider2D>().enabled = false;
