@@ -32,9 +32,9 @@ public class BossAct2 : MonoBehaviour {
 
         hp += hp * (GameObject.Find("SceneManager").GetComponent<StageBossManger>().boss_up / 100f);
         //Coin
-        float _coin = coin_count;
-        _coin += _coin * (GameObject.Find("SceneManager").GetComponent<StageBossManger>().boss_pr / 100f);
-        coin_count = Mathf.CeilToInt(_coin);
+        float w_coin_count = coin_count;
+        w_coin_count += w_coin_count * (GameObject.Find("SceneManager").GetComponent<StageBossManger>().boss_pr / 100f);
+        coin_count = Mathf.CeilToInt(w_coin_count);
 
         ori_hp = hp;
     }

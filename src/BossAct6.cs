@@ -41,9 +41,9 @@ public class BossAct6 : MonoBehaviour {
 
 		hp = hp+(hp*(GameObject.Find("SceneManager").GetComponent<StageBossManger>().boss_up / 100f));
 
-		float _coin = coin_count;
-		_coin = _coin + (_coin * (GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().boss_pr / 100f));
-		coin_count = Mathf.CeilToInt (_coin);
+		float w_coin_count = coin_count;
+		w_coin_count = w_coin_count + (w_coin_count * (GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().boss_pr / 100f));
+		coin_count = Mathf.CeilToInt (w_coin_count);
 
 		ori_hp = hp;
 	}
