@@ -357,8 +357,8 @@ public class BossAct20 : MonoBehaviour
 				wait_time = 2;
 				shoot2_cnt_real = 0;
 				shoot2_all_cnt_real = 0;
-				int attack = Random.Range (0, 2);
-				if (attack == 0) {
+				int rnd = Random.Range (0, 2);
+				if (rnd == 0) {
 					lrchk = "L";
 				} else {
 					lrchk = "R";
@@ -423,8 +423,8 @@ public class BossAct20 : MonoBehaviour
 			animator.SetTrigger ("Move");
 			wait_time = 2;
 			shoot3_cnt_real = 0;
-			int attack = Random.Range (0, 2);
-			if (attack == 0) {
+			int rnd = Random.Range (0, 2);
+			if (rnd == 0) {
 				lrchk = "L";
 			} else {
 				lrchk = "R";
