@@ -365,7 +365,7 @@ public class BossAct2_2 : MonoBehaviour {
 			animator.SetTrigger("Dead");
 			GetComponent<AudioSource>().enabled = true;
 			
-			//REN256：コインドロップ
+			//コインドロップ
 			for(int j=0;j<coin_count;j++){
 				GameObject coin_prefab = Resources.Load ("Prefabs/Coin") as GameObject;
 				GameObject coin = Instantiate (coin_prefab, transform.position, transform.rotation) as GameObject;

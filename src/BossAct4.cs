@@ -319,7 +319,7 @@ public class BossAct4 : MonoBehaviour {
 			animator.speed = 1;
 		}
 		if (!animator.GetCurrentAnimatorStateInfo (0).IsName ("Dead")) {
-			//REN256：コインドロップ
+			//コインドロップ
 			for(int j=0;j<coin_count;j++){
 				GameObject coin_prefab = Resources.Load ("Prefabs/Coin") as GameObject;
 				GameObject coin = Instantiate (coin_prefab, transform.position, transform.rotation) as GameObject;
