@@ -108,7 +108,7 @@ public class BossAct16 : MonoBehaviour
 				{	
 					dead_finish = true;
 					this.Dead_act ();
-				};
+				}
 			}
 			else
 			{
