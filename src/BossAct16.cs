@@ -108,7 +108,7 @@ public class BossAct16 : MonoBehaviour
 				{	
 					dead_finish = true;
 					this.Dead_act ();
-				};
+				}
 			}
 			else
 			{
@@ -328,36 +328,36 @@ public class BossAct16 : MonoBehaviour
 				point_c = point_c + Mathf.CeilToInt (point_c * (PlayerPrefs.GetInt ("cri_plus", 0) * 0.01f));
 			}
 
-			float cri_per = point_c / 100.0f;
-			float cri = 1;
+			float critical_percent = point_c / 100.0f;
+			float critical = 1;
 
-			if (Random.Range(1.0f, 100.0f) <= cri_per) {
-				cri = Random.Range(5.0f, 10.0f);
+			if (Random.Range(1.0f, 100.0f) <= critical_percent) {
+				critical = Random.Range(5.0f, 10.0f);
 			}
 
 			if (col.tag == "Knight")
 			{
 				back_flug = true;
 				conflict = 1;
-				hp = hp - (1.0f * cri);
+				hp = hp - (1.0f * critical);
 			}
 			else if (col.tag == "Fire")
 			{			
 				conflict = 3;
-				hp = hp - (1 * point_m / 100.0f * cri);
+				hp = hp - (1 * point_m / 100.0f * critical);
 			}
 			else if (col.tag == "Sword")
 			{
 				conflict = 2;
-				hp = hp - (3 * point_m / 100.0f * cri);
+				hp = hp - (3 * point_m / 100.0f * critical);
 			}
 			else if (col.tag == "Skill")
 			{
 				conflict = 2;
-				hp = hp - (3 * point_a / 100.0f * cri);
+				hp = hp - (3 * point_a / 100.0f * critical);
 				GameObject.Find("SceneManager").GetComponent<StageBossManger>().Sword_hit();
 			}
-			if (cri > 1) {
+			if (critical > 1) {
 				this.PlayCriticalParticle();
 			}
 
@@ -370,7 +370,7 @@ public class BossAct16 : MonoBehaviour
 	{
 		GameObject.Find ("Camera").GetComponent<CameraShake> ().shake = 0.5f;
 
-		GameObject knightEffectPrefab = Resources.Load ("Prefabs/Critical") as GameObject;
+		GameObject prefab = Resources.Load ("Prefabs/Critical") as GameObject;
 
 		Vector3 vecEffectPos = this.transform.position;
 		vecEffectPos.y = vecEffectPos.y + 0.5f;
@@ -384,8 +384,8 @@ public class BossAct16 : MonoBehaviour
 			vecEffectPos.x = vecEffectPos.x + 0.2f;
 		}
 
-		GameObject knightEffect = Instantiate (knightEffectPrefab, vecEffectPos, this.transform.rotation) as GameObject;
-		knightEffect.transform.parent = GameObject.Find ("CharacterPanel").transform;
+		GameObject instance = Instantiate (prefab, vecEffectPos, this.transform.rotation) as GameObject;
+		instance.transform.parent = GameObject.Find ("CharacterPanel").transform;
 	}
 
 	public void PlayFireParticle()
@@ -400,7 +400,7 @@ public class BossAct16 : MonoBehaviour
 
 	public void PlayHitParticle()
 	{
-		GameObject knightEffectPrefab = Resources.Load ("Prefabs/Ray") as GameObject;
+		GameObject prefab = Resources.Load ("Prefabs/Ray") as GameObject;
 
 		Vector3 vecEffectPos = this.transform.position;
 		vecEffectPos.y = vecEffectPos.y + 0.1f;
@@ -414,8 +414,8 @@ public class BossAct16 : MonoBehaviour
 			vecEffectPos.x = vecEffectPos.x + 0.4f;
 		}
 
-		GameObject knightEffect = Instantiate (knightEffectPrefab, vecEffectPos, this.transform.rotation) as GameObject;
-		knightEffect.transform.parent = GameObject.Find ("CharacterPanel").transform;
+		GameObject instance = Instantiate (prefab, vecEffectPos, this.transform.rotation) as GameObject;
+		instance.transform.parent = GameObject.Find ("CharacterPanel").transform;
 
 		StartCoroutine ("StopHitParticle");
 	}

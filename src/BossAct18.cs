@@ -267,50 +267,50 @@ public class BossAct18 : MonoBehaviour {
 
 		if (col.tag == "Knight" || col.tag == "Fire" || col.tag == "Sword" || col.tag == "Skill") {
 
-			int a=0;
-			int b=0;
-			int c=0;
+			int point_a=0;
+			int point_m=0;
+			int point_c=0;
 			
 			if(GameObject.Find ("SceneManager").GetComponent<StageManger>()!=null){
-				a = GameObject.Find ("SceneManager").GetComponent<StageManger>().point_a;
-				b = GameObject.Find ("SceneManager").GetComponent<StageManger>().point_m;
-				c = GameObject.Find ("SceneManager").GetComponent<StageManger>().point_c;
+				point_a = GameObject.Find ("SceneManager").GetComponent<StageManger>().point_a;
+				point_m = GameObject.Find ("SceneManager").GetComponent<StageManger>().point_m;
+				point_c = GameObject.Find ("SceneManager").GetComponent<StageManger>().point_c;
 			}else if(GameObject.Find ("SceneManager").GetComponent<StageBossManger>()!=null){
-				a = GameObject.Find ("SceneManager").GetComponent<StageBossManger>().point_a;
-				b = GameObject.Find ("SceneManager").GetComponent<StageBossManger>().point_m;
-				c = GameObject.Find ("SceneManager").GetComponent<StageBossManger>().point_c;
+				point_a = GameObject.Find ("SceneManager").GetComponent<StageBossManger>().point_a;
+				point_m = GameObject.Find ("SceneManager").GetComponent<StageBossManger>().point_m;
+				point_c = GameObject.Find ("SceneManager").GetComponent<StageBossManger>().point_c;
 			}
 			
 			if(PlayerPrefs.GetInt("cri_plus",0) > 0){
-				c += Mathf.CeilToInt(c * (PlayerPrefs.GetInt("cri_plus",0) * 0.01f));
+				point_c += Mathf.CeilToInt(point_c * (PlayerPrefs.GetInt("cri_plus",0) * 0.01f));
 			}
 			
-			float crian = c/100.0f;
-			float criplus = 1.0f;
-			if (Random.Range(1.0f, 100.0f) <= crian) {
-				criplus = Random.Range(5.0f, 10.0f);
+			float critical_percent = point_c/100.0f;
+			float critical = 1.0f;
+			if (Random.Range(1.0f, 100.0f) <= critical_percent) {
+				critical = Random.Range(5.0f, 10.0f);
 			}
 			
 			if (col.tag == "Knight") {
 				back_flug = true;
 				conflict = 1;
-				hp = hp - criplus;
+				hp = hp - critical;
 
 			} else if (col.tag == "Fire") {
 				conflict = 3;
-				hp = hp - (1*b/100.0f) * criplus;
+				hp = hp - (1*point_m/100.0f) * critical;
 
 			} else if (col.tag == "Sword") {
 				conflict = 2;
-				hp = hp - (3*b/100.0f) * criplus;
+				hp = hp - (3*point_m/100.0f) * critical;
 
 			} else if (col.tag == "Skill") {
 				conflict = 2;
-				hp = hp - (3*a/100.0f) * criplus;
+				hp = hp - (3*point_a/100.0f) * critical;
 				GameObject.Find ("SceneManager").GetComponent<StageBossManger>().Sword_hit();
 			}
 			
-			if(criplus>1){
+			if(critical>1){
 				PlayCriticalParticle();
 			}
 			
@@ -323,14 +323,14 @@ public class BossAct18 : MonoBehaviour {
 	{
 		GameObject.Find("Camera").GetComponent<CameraShake>().shake = 0.5f;
 		GameObject particlePre = Resources.Load("Prefabs/Critical") as GameObject;
-		Vector3 sendtoriPos = this.transform.position;
-		sendtoriPos.y = sendtoriPos.y + 0.5f;
+		Vector3 setpos = this.transform.position;
+		setpos.y = setpos.y + 0.5f;
 		if(this.transform.localScale.x == 1){
-			sendtoriPos.x = sendtoriPos.x - 0.1f;
+			setpos.x = setpos.x - 0.1f;
 		}else{
-			sendtoriPos.x = sendtoriPos.x + 0.2f;
+			setpos.x = setpos.x + 0.2f;
 		}
-		var instance = Instantiate(particlePre, sendtoriPos ,this.transform.rotation) as GameObject;
+		var instance = Instantiate(particlePre, setpos ,this.transform.rotation) as GameObject;
 		instance.transform.parent = GameObject.Find("CharacterPanel").transform;
 	}
 
@@ -346,14 +346,14 @@ public class BossAct18 : MonoBehaviour {
 	public void PlayHitParticle()
 	{
 		GameObject particlePre = Resources.Load("Prefabs/Ray") as GameObject;
-		Vector3 sendtoriPos = this.transform.position;
-		sendtoriPos.y = sendtoriPos.y + 0.1f;
+		Vector3 setpos = this.transform.position;
+		setpos.y = setpos.y + 0.1f;
 		if(this.transform.localScale.x == 1){
-			sendtoriPos.x = sendtoriPos.x - 0.4f;
+			setpos.x = setpos.x - 0.4f;
 		}else{
-			sendtoriPos.x = sendtoriPos.x + 0.4f;
+			setpos.x = setpos.x + 0.4f;
 		}
-		var instance = Instantiate(particlePre, sendtoriPos ,this.transform.rotation) as GameObject;
+		var instance = Instantiate(particlePre, setpos ,this.transform.rotation) as GameObject;
 		instance.transform.parent = GameObject.Find("CharacterPanel").transform;
 
 		StartCoroutine("StopHitParticle");

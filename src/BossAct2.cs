@@ -32,9 +32,9 @@ public class BossAct2 : MonoBehaviour {
 
         hp += hp * (GameObject.Find("SceneManager").GetComponent<StageBossManger>().boss_up / 100f);
         //Coin
-        float _coin = coin_count;
-        _coin += _coin * (GameObject.Find("SceneManager").GetComponent<StageBossManger>().boss_pr / 100f);
-        coin_count = Mathf.CeilToInt(_coin);
+        float w_coin_count = coin_count;
+        w_coin_count += w_coin_count * (GameObject.Find("SceneManager").GetComponent<StageBossManger>().boss_pr / 100f);
+        coin_count = Mathf.CeilToInt(w_coin_count);
 
         ori_hp = hp;
     }
@@ -177,29 +177,29 @@ public class BossAct2 : MonoBehaviour {
             }
 
             if (PlayerPrefs.GetInt("cri_plus", 0) > 0) point_c += Mathf.CeilToInt(point_c * (PlayerPrefs.GetInt("cri_plus", 0) * 0.01f));
-            float critical = point_c/100f;
-            float critical_point = 1;
-            if (Random.Range(1f, 100f) <= critical) {
-                critical_point = Random.Range(5f, 10f);
+            float critical_percent = point_c/100f;
+            float critical = 1;
+            if (Random.Range(1f, 100f) <= critical_percent) {
+                critical = Random.Range(5f, 10f);
             }
 
             if (col.tag == "Knight") {
                 back_flug = true;
                 conflict = 1;
-                hp = hp - (1 * critical_point);
+                hp = hp - (1 * critical);
             } else if (col.tag == "Fire") {
                 conflict = 3;
-                hp = hp - (1 * point_m / 100f) * critical_point;
+                hp = hp - (1 * point_m / 100f) * critical;
             } else if (col.tag == "Sword") {
                 conflict = 2;
-                hp = hp - (3 * point_m / 100f) * critical_point;
+                hp = hp - (3 * point_m / 100f) * critical;
             } else if (col.tag == "Skill") {
                 conflict = 2;
-                hp = hp - (3 * point_a / 100f) * critical_point;
+                hp = hp - (3 * point_a / 100f) * critical;
                 GameObject.Find("SceneManager").GetComponent<StageBossManger>().Sword_hit();
             }
 
-            if (critical_point > 1) {
+            if (critical > 1) {
                 PlayCriticalParticle();
             }
 
@@ -209,13 +209,13 @@ public class BossAct2 : MonoBehaviour {
     public void PlayCriticalParticle() {
         GameObject.Find("Camera").GetComponent<CameraShake>().shake = 0.5f;
 
-        GameObject ray = Resources.Load("Prefabs/Critical") as GameObject;
+        GameObject critical = Resources.Load("Prefabs/Critical") as GameObject;
         Vector3 posi = this.transform.position;
         posi.y += 0.5f;
         if (gameObject.transform.localScale.x == 1) posi.x -= 0.1f;
         else posi.x += 0.2f;
-        GameObject rayobj = Instantiate(ray, posi, transform.rotation) as GameObject;
-        rayobj.transform.parent = GameObject.Find("CharacterPanel").transform;
+        GameObject criticalobj = Instantiate(critical, posi, transform.rotation) as GameObject;
+        criticalobj.transform.parent = GameObject.Find("CharacterPanel").transform;
     }
     public void PlayFireParticle() {
         StartCoroutine("StopFireParticle");

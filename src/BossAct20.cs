@@ -213,41 +213,41 @@ public class BossAct20 : MonoBehaviour
 	void OnTriggerEnter2D (Collider2D col)
 	{
 		if (col.tag == "Knight" || col.tag == "Fire" || col.tag == "Sword" || col.tag == "Skill") {
-			int rogin_a = 0;
-			int rogin_m = 0;
-			int rogin_c = 0;
+			int point_a = 0;
+			int point_m = 0;
+			int point_c = 0;
 			if (GameObject.Find ("SceneManager").GetComponent<StageManger> () != null) {
-				rogin_a = GameObject.Find ("SceneManager").GetComponent<StageManger> ().point_a;
-				rogin_m = GameObject.Find ("SceneManager").GetComponent<StageManger> ().point_m;
-				rogin_c = GameObject.Find ("SceneManager").GetComponent<StageManger> ().point_c;
+				point_a = GameObject.Find ("SceneManager").GetComponent<StageManger> ().point_a;
+				point_m = GameObject.Find ("SceneManager").GetComponent<StageManger> ().point_m;
+				point_c = GameObject.Find ("SceneManager").GetComponent<StageManger> ().point_c;
 			} else if (GameObject.Find ("SceneManager").GetComponent<StageBossManger> () != null) {
-				rogin_a = GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().point_a;
-				rogin_m = GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().point_m;
-				rogin_c = GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().point_c;
+				point_a = GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().point_a;
+				point_m = GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().point_m;
+				point_c = GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().point_c;
 			} 
 			if (PlayerPrefs.GetInt ("cri_plus", 0) > 0) {
-				rogin_c += Mathf.CeilToInt(rogin_c * (PlayerPrefs.GetInt ("cri_plus", 0) * 0.01f));
+				point_c += Mathf.CeilToInt(point_c * (PlayerPrefs.GetInt ("cri_plus", 0) * 0.01f));
 			}
-			float percent = rogin_c / 100f;
-			float rand = 1;
-			if (Random.Range (1.0f, 100.0f) <= percent) {
-				rand = Random.Range(5.0f, 10.0f);
+			float critical_percent = point_c / 100f;
+			float critical = 1;
+			if (Random.Range (1.0f, 100.0f) <= critical_percent) {
+				critical = Random.Range(5.0f, 10.0f);
 			}
 			if (col.tag == "Knight") {
 				conflict = 1;
-				hp = hp - 1 * rand;
+				hp = hp - 1 * critical;
 			} else if (col.tag == "Fire") {
 				conflict = 3;
-				hp = hp - ((1 * rogin_m / 100f) * rand);
+				hp = hp - ((1 * point_m / 100f) * critical);
 			} else if (col.tag == "Sword") {
 				conflict = 2;
-				hp = hp - ((3*rogin_m/100f) * rand);
+				hp = hp - ((3*point_m/100f) * critical);
 			} else if (col.tag == "Skill") {
 				conflict = 2;
-				hp = hp - ((3*rogin_a/100f) * rand);
+				hp = hp - ((3*point_a/100f) * critical);
 				GameObject.Find("SceneManager").GetComponent<StageBossManger>().Sword_hit();
 			}
-			if (rand > 1) {
+			if (critical > 1) {
 				PlayCriticalParticle ();
 			}
 			PlayHitParticle ();
@@ -314,11 +314,11 @@ public class BossAct20 : MonoBehaviour
 				instance.GetComponent<CoinAct>().coin_plus = coin_plus;
 				instance.transform.parent = GameObject.Find("CharacterPanel").transform;
 			}
-			GameObject[] means = GameObject.FindGameObjectsWithTag("Mob");
-			foreach (GameObject mean in means)
+			GameObject[] mobs = GameObject.FindGameObjectsWithTag("Mob");
+			foreach (GameObject mob in mobs)
 			{
-				if (mean.GetComponent<BossShoot_1_Act>()) {
-					Destroy (mean);
+				if (mob.GetComponent<BossShoot_1_Act>()) {
+					Destroy (mob);
 				}
 			}
 			this.transform.GetComponent<BoxCollider2D>().enabled = false;
@@ -357,8 +357,8 @@ public class BossAct20 : MonoBehaviour
 				wait_time = 2;
 				shoot2_cnt_real = 0;
 				shoot2_all_cnt_real = 0;
-				int attack = Random.Range (0, 2);
-				if (attack == 0) {
+				int rnd = Random.Range (0, 2);
+				if (rnd == 0) {
 					lrchk = "L";
 				} else {
 					lrchk = "R";
@@ -423,8 +423,8 @@ public class BossAct20 : MonoBehaviour
 			animator.SetTrigger ("Move");
 			wait_time = 2;
 			shoot3_cnt_real = 0;
-			int attack = Random.Range (0, 2);
-			if (attack == 0) {
+			int rnd = Random.Range (0, 2);
+			if (rnd == 0) {
 				lrchk = "L";
 			} else {
 				lrchk = "R";

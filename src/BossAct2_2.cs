@@ -236,46 +236,46 @@ public class BossAct2_2 : MonoBehaviour {
 	{
 		if (col.tag == "Knight" || col.tag == "Fire" || col.tag == "Sword" || col.tag == "Skill") {
 			//衝突判定
-			int sw_point_a = 0;
-			int sw_point_m = 0;
-			int sw_point_c = 0;
+			int point_a = 0;
+			int point_m = 0;
+			int point_c = 0;
 			if (GameObject.Find ("SceneManager").GetComponent<StageManger> () != null) {
-				sw_point_a = GameObject.Find ("SceneManager").GetComponent<StageManger> ().point_a;
-				sw_point_m = GameObject.Find ("SceneManager").GetComponent<StageManger> ().point_m;
-				sw_point_c = GameObject.Find ("SceneManager").GetComponent<StageManger> ().point_c;
+				point_a = GameObject.Find ("SceneManager").GetComponent<StageManger> ().point_a;
+				point_m = GameObject.Find ("SceneManager").GetComponent<StageManger> ().point_m;
+				point_c = GameObject.Find ("SceneManager").GetComponent<StageManger> ().point_c;
 			} else if (GameObject.Find ("SceneManager").GetComponent<StageBossManger> () != null) {
-				sw_point_a = GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().point_a;
-				sw_point_m = GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().point_m;
-				sw_point_c = GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().point_c;
+				point_a = GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().point_a;
+				point_m = GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().point_m;
+				point_c = GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().point_c;
 			}
 
 			//クリティカル
 			if (PlayerPrefs.GetInt ("cri_plus") > 0) {
-				sw_point_c += Mathf.CeilToInt (sw_point_c * (PlayerPrefs.GetInt ("cri_plus") * 0.01f));
+				point_c += Mathf.CeilToInt (point_c * (PlayerPrefs.GetInt ("cri_plus") * 0.01f));
 			}
-			float cri = (float)sw_point_c / 100;
-			float rnd = 1;
-			if(Random.Range(1f,100f) <= cri){
-				rnd = Random.Range(5f,10f);
+			float critical_percent = (float)point_c / 100;
+			float critical = 1;
+			if(Random.Range(1f,100f) <= critical_percent){
+				critical = Random.Range(5f,10f);
 			}
 
 			//ダメージ処理
 			if (col.tag == "Knight") {
 				back_flug = true;
 				conflict = 1;
-				this.hp = hp - (1 * rnd);
+				this.hp = hp - (1 * critical);
 			} else if (col.tag == "Fire") {
 				conflict = 3;
-				this.hp = hp - (1 * sw_point_m / 100f) * rnd;
+				this.hp = hp - (1 * point_m / 100f) * critical;
 			} else if (col.tag == "Sword") {
 				conflict = 2;
-				this.hp = hp - (3 * sw_point_m / 100f) * rnd;
+				this.hp = hp - (3 * point_m / 100f) * critical;
 			} else if (col.tag == "Skill") {
 				conflict = 2;
-				this.hp = hp - (3 * sw_point_a / 100f) * rnd;
+				this.hp = hp - (3 * point_a / 100f) * critical;
                 GameObject.Find ("SceneManager").GetComponent<StageBossManger>().Sword_hit ();
 			}
-			if (rnd > 1) {
+			if (critical > 1) {
 				PlayCriticalParticle ();
 			}
 			PlayHitParticle ();
@@ -365,12 +365,12 @@ public class BossAct2_2 : MonoBehaviour {
 			animator.SetTrigger("Dead");
 			GetComponent<AudioSource>().enabled = true;
 			
-			//REN256：コインドロップ
+			//コインドロップ
 			for(int j=0;j<coin_count;j++){
-				GameObject item_prefab = Resources.Load ("Prefabs/Coin") as GameObject;
-				GameObject items = Instantiate (item_prefab, transform.position, transform.rotation) as GameObject;
-				items.GetComponent<CoinAct>().coin_plus = coin_plus;
-				items.transform.parent = GameObject.Find ("CharacterPanel").transform;
+				GameObject coin_prefab = Resources.Load ("Prefabs/Coin") as GameObject;
+				GameObject coin = Instantiate (coin_prefab, transform.position, transform.rotation) as GameObject;
+				coin.GetComponent<CoinAct>().coin_plus = coin_plus;
+				coin.transform.parent = GameObject.Find ("CharacterPanel").transform;
 			}
 		}
 	}
@@ -385,10 +385,10 @@ public class BossAct2_2 : MonoBehaviour {
 	
 	//爆弾発射処理
 	public void Bumb_act(){
-		GameObject boom_prefab = Instantiate(bumb, boom_point.transform.position, boom_point.transform.rotation) as GameObject;
-		boom_prefab.transform.parent = GameObject.Find("CharacterPanel").transform;
+		GameObject bumb_instance = Instantiate(bumb, boom_point.transform.position, boom_point.transform.rotation) as GameObject;
+		bumb_instance.transform.parent = GameObject.Find("CharacterPanel").transform;
 		if (name == "Boss6(Clone)") {
-			boom_prefab.GetComponent<Boom_Act> ().hp = 84f;
+			bumb_instance.GetComponent<Boom_Act> ().hp = 84f;
 		}
 	}
 

@@ -41,9 +41,9 @@ public class BossAct6 : MonoBehaviour {
 
 		hp = hp+(hp*(GameObject.Find("SceneManager").GetComponent<StageBossManger>().boss_up / 100f));
 
-		float _coin = coin_count;
-		_coin = _coin + (_coin * (GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().boss_pr / 100f));
-		coin_count = Mathf.CeilToInt (_coin);
+		float w_coin_count = coin_count;
+		w_coin_count = w_coin_count + (w_coin_count * (GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().boss_pr / 100f));
+		coin_count = Mathf.CeilToInt (w_coin_count);
 
 		ori_hp = hp;
 	}
@@ -277,39 +277,38 @@ public class BossAct6 : MonoBehaviour {
 				point_c = point_c + (Mathf.CeilToInt(point_c * (PlayerPrefs.GetInt("cri_plus", 0)*0.01f)));
 			}
 
-			float half = point_c / 100.0f;
+			float critical_percent = point_c / 100.0f;
 
 
-			float cri_point = 1;
-			float ranNum = Random.Range(1f,100f);
-			if (ranNum <= half) {
-				cri_point = Random.Range (5f, 10f);
+			float critical = 1;
+			if (Random.Range(1f,100f) <= critical_percent) {
+				critical = Random.Range (5f, 10f);
 			}
 
 
 			if (col.tag == "Knight") {
 				back_flug = true;
 				conflict = 1;
-				hp = hp - (1 * cri_point);
+				hp = hp - (1 * critical);
 
 			} else if (col.tag == "Fire") {
 				conflict = 3;
-				hp = hp - (1 * (float)point_m / 100 * cri_point);
+				hp = hp - (1 * (float)point_m / 100 * critical);
 
 			} else if (col.tag == "Sword") {
 				conflict = 2;
-				hp = hp - (3 * (float)point_m / 100 * cri_point);
+				hp = hp - (3 * (float)point_m / 100 * critical);
 
 			} else if (col.tag == "Skill") {
 				conflict = 2;
-				hp = hp - (3 * (float)point_a / 100 * cri_point);
+				hp = hp - (3 * (float)point_a / 100 * critical);
 
 				GameObject.Find ("SceneManager").GetComponent<StageBossManger> ().Sword_hit();
 			}
 
 
 
-			if (cri_point > 1) {
+			if (critical > 1) {
 				PlayCriticalParticle ();
 			}
 
@@ -398,10 +397,10 @@ public class BossAct6 : MonoBehaviour {
 			//コイン生成
 			for (int i = 0; i <coin_count; i++) {
 				GameObject prefab = Resources.Load ("Prefabs/Coin")as GameObject;
-				GameObject enemy = Instantiate(prefab, this.transform.position,this.transform.rotation) as GameObject;
+				GameObject coin = Instantiate(prefab, this.transform.position,this.transform.rotation) as GameObject;
 
-				enemy.GetComponent<CoinAct>().coin_plus = coin_plus;
-				enemy.transform.parent = GameObject.Find("CharacterPanel").transform;
+				coin.GetComponent<CoinAct>().coin_plus = coin_plus;
+				coin.transform.parent = GameObject.Find("CharacterPanel").transform;
 			}
 
 			if (trap_flug) {
