@@ -53,10 +53,10 @@ public class LobbyManager : MonoBehaviour {
 			PlayerPrefs.SetString("SaveLastTime",System.DateTime.Now.ToString());
 		}
 		Time.timeScale = 1f;
-		string ppitems = PlayerPrefs.GetString ("pitems", "1|17|33|49");
-		string peitems = PlayerPrefs.GetString ("eitems", "#1#|#17#|#33#|#49#");
-		pitems = ppitems.Split ('|');
-		eitems = peitems.Split ('|');
+		string p_item_str = PlayerPrefs.GetString ("pitems", "1|17|33|49");
+		string e_item_str = PlayerPrefs.GetString ("eitems", "#1#|#17#|#33#|#49#");
+		pitems = p_item_str.Split ('|');
+		eitems = e_item_str.Split ('|');
 		
 		if (Application.loadedLevelName == "Lobby_title" || Application.loadedLevelName == "Lobby_title2") {
 		} else {
@@ -742,8 +742,8 @@ public class LobbyManager : MonoBehaviour {
 		StartCoroutine ("Button_motion");
 	}
 	public void Knight_change() {
-		string peitems = PlayerPrefs.GetString ("eitems", "#1#|#17#|#33#|#49#");
-		eitems = peitems.Split ('|');
+		string e_item_str = PlayerPrefs.GetString ("eitems", "#1#|#17#|#33#|#49#");
+		eitems = e_item_str.Split ('|');
 		ItemsDataList datalist = new ItemsDataList("Data/items");
 		datalist.Load();
 		ItemsData t_item;
@@ -788,8 +788,8 @@ public class LobbyManager : MonoBehaviour {
 		int skill_coin = 0;
 		
 		string[] pitem;
-		string ppitem = PlayerPrefs.GetString("pitems", "1|17|33|49");
-		pitem = ppitem.Split('|');
+		string p_item_str = PlayerPrefs.GetString("pitems", "1|17|33|49");
+		pitem = p_item_str.Split('|');
 		
 		LevelupData level_info;
 		LevelupDataList level_datalist = new LevelupDataList("Data/levelup");

@@ -54,10 +54,10 @@ public class LobbyManager2_ending : MonoBehaviour {
 		}
 		Time.timeScale = 1;
 		// 착용장비
-		string pi = PlayerPrefs.GetString("pitems", "1|17|33|49");
-		string ei = PlayerPrefs.GetString("eitems", "#1#|#17#|#33#|#49#");
-		pitems = pi.Split('|');
-		eitems = ei.Split('|');	
+		string p_item_str = PlayerPrefs.GetString("pitems", "1|17|33|49");
+		string e_item_str = PlayerPrefs.GetString("eitems", "#1#|#17#|#33#|#49#");
+		pitems = p_item_str.Split('|');
+		eitems = e_item_str.Split('|');	
 		animator = knight.transform.GetComponentInChildren<Animator> ();
 		seller_animator = seller.transform.GetComponentInChildren<Animator> ();
 		// 타이틀 화면이 아니면
@@ -630,8 +630,8 @@ public class LobbyManager2_ending : MonoBehaviour {
 
 	// 장비 적용
 	public void Knight_change(){
-		string ei = PlayerPrefs.GetString("eitems", "#1#|#17#|#33#|#49#");
-		eitems = ei.Split('|');
+		string e_item_str = PlayerPrefs.GetString("eitems", "#1#|#17#|#33#|#49#");
+		eitems = e_item_str.Split('|');
 		ItemsDataList datalist = new ItemsDataList("Data/items");
 		datalist.Load();	
 		ItemsData temp;
@@ -676,8 +676,8 @@ public class LobbyManager2_ending : MonoBehaviour {
 		int l_coin = PlayerPrefs.GetInt("levelup_coin",10);		
 		int m_coin = 0, s_coin = 0;
 		string[] temp;
-		string pi = PlayerPrefs.GetString("pitems", "1|17|33|49");
-		temp = pi.Split('|');
+		string p_item_str = PlayerPrefs.GetString("pitems", "1|17|33|49");
+		temp = p_item_str.Split('|');
 		LevelupData temp2;
 		LevelupDataList datalist2 = new LevelupDataList("Data/levelup");
 		datalist2.Load();		

@@ -68,10 +68,10 @@ public class LobbyManager2_first : MonoBehaviour {
 		
 		Time.timeScale = 1.0f;
 		
-		string pitem = PlayerPrefs.GetString("pitems","1|17|33|49");
-		string eitem = PlayerPrefs.GetString("eitems","#1#|#17#|#33#|#49#");
-		pitems = pitem.Split('|');
-		eitems = eitem.Split('|');
+		string p_item_str = PlayerPrefs.GetString("pitems","1|17|33|49");
+		string e_item_str = PlayerPrefs.GetString("eitems","#1#|#17#|#33#|#49#");
+		pitems = p_item_str.Split('|');
+		eitems = e_item_str.Split('|');
 		animator = knight.transform.GetComponentInChildren<Animator>();
 		seller_animator = seller.transform.GetComponentInChildren<Animator>();
 		
@@ -849,8 +849,8 @@ public class LobbyManager2_first : MonoBehaviour {
 	//캐릭 체인지
 	public void Knight_change()
 	{
-		string eitem = PlayerPrefs.GetString("eitems","#1#|#17#|#33#|#49#");
-		eitems = eitem.Split('|');
+		string e_item_str = PlayerPrefs.GetString("eitems","#1#|#17#|#33#|#49#");
+		eitems = e_item_str.Split('|');
 		
 		ItemsDataList datalist = new ItemsDataList("Data/items");
 		datalist.Load();
@@ -912,8 +912,8 @@ public class LobbyManager2_first : MonoBehaviour {
 		int m_coin = 0;
 		int s_coin = 0;
 		
-		string pitem = PlayerPrefs.GetString("pitems","1|17|33|49");
-		pitems = pitem.Split('|');
+		string p_item_str = PlayerPrefs.GetString("pitems","1|17|33|49");
+		pitems = p_item_str.Split('|');
 		
 		//레벨업 코인 체크
 		LevelupData t_item;

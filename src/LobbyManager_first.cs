@@ -41,10 +41,10 @@ public class LobbyManager_first : MonoBehaviour {
 
 		PlayerPrefs.SetInt("tutorial", 1);//チュートリアル有効化
 
-		string tmp = PlayerPrefs.GetString("pitems", "1|17|33|49");
-		string tmp2 = PlayerPrefs.GetString("eitems", "#1#|#17#|#33#|#49#");
-		pitems = tmp.Split('|');
-		eitems = tmp2.Split('|');
+		string p_item_str = PlayerPrefs.GetString("pitems", "1|17|33|49");
+		string e_item_str = PlayerPrefs.GetString("eitems", "#1#|#17#|#33#|#49#");
+		pitems = p_item_str.Split('|');
+		eitems = e_item_str.Split('|');
 
 		int f_count = 11;
 
@@ -343,8 +343,8 @@ public class LobbyManager_first : MonoBehaviour {
 	}
 
 	public void  Knight_change(){
-		string tmp2 = PlayerPrefs.GetString("eitems", "#1#|#17#|#33#|#49#");
-		eitems = tmp2.Split('|');
+		string e_item_str = PlayerPrefs.GetString("eitems", "#1#|#17#|#33#|#49#");
+		eitems = e_item_str.Split('|');
 
 		ItemsDataList itemList = new ItemsDataList ("Data/items");
 		itemList.Load ();
@@ -396,8 +396,8 @@ public class LobbyManager_first : MonoBehaviour {
 		int magic = 0;
 		int skill = 0;
 		string[] it;
-		string tmp = PlayerPrefs.GetString("pitems", "1|17|33|49");
-		it = tmp.Split('|');
+		string p_item_str = PlayerPrefs.GetString("pitems", "1|17|33|49");
+		it = p_item_str.Split('|');
 
 		//次にレベルアップするのに必要なコインを取得
 		LevelupData data;

@@ -51,11 +51,11 @@ public class LobbyManager_first2 : MonoBehaviour {
     void Start () {
         Time.timeScale = 1;
 
-        string DB_str = PlayerPrefs.GetString("pitems", "1|17|33|49");
-        string EDB_str = PlayerPrefs.GetString("eitems", "#1#|#17#|#33#|#49#");
+        string p_item_str = PlayerPrefs.GetString("pitems", "1|17|33|49");
+        string e_item_str = PlayerPrefs.GetString("eitems", "#1#|#17#|#33#|#49#");
 
-        pitems = DB_str.Split('|');
-        eitems = EDB_str.Split('|');
+        pitems = p_item_str.Split('|');
+        eitems = e_item_str.Split('|');
 
         animator = knight.transform.GetComponentInChildren<Animator>();
         seller_animator = seller.transform.GetComponentInChildren<Animator>();
@@ -788,9 +788,9 @@ public class LobbyManager_first2 : MonoBehaviour {
 
     public void Knight_change()
     {
-        string EDB_str = PlayerPrefs.GetString("eitems", "#1#|#17#|#33#|#49#");
+        string e_item_str = PlayerPrefs.GetString("eitems", "#1#|#17#|#33#|#49#");
 
-        eitems = EDB_str.Split('|');
+        eitems = e_item_str.Split('|');
 
         ItemsData _iItem;
 
