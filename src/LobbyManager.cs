@@ -747,10 +747,10 @@ public class LobbyManager : MonoBehaviour {
 		ItemsDataList datalist = new ItemsDataList("Data/items");
 		datalist.Load();
 		ItemsData t_item;
-		for(int pid=1; datalist.GetItemsData(pid, out t_item); pid++) {
-			foreach(string it in eitems) {
-				string p_it = it.Replace("#",string.Empty);
-				if(pid.ToString() == p_it) {
+		for(int i=1; datalist.GetItemsData(i, out t_item); i++) {
+			foreach(string e_item in eitems) {
+				string e_item_id = e_item.Replace("#",string.Empty);
+				if(i.ToString() == e_item_id) {
 					if(t_item.type == "head") {
 						GameObject[] gos = GameObject.FindGameObjectsWithTag("Head");
 						foreach(GameObject go in gos) {

@@ -634,30 +634,30 @@ public class LobbyManager2_ending : MonoBehaviour {
 		eitems = e_item_str.Split('|');
 		ItemsDataList datalist = new ItemsDataList("Data/items");
 		datalist.Load();	
-		ItemsData temp;
-		for (int id = 1; datalist.GetItemsData(id, out temp); id++) {
-			foreach(string items in eitems) {
-				string item_replace = items.Replace("#", string.Empty);
-				if (id.ToString() == item_replace){
-					if (temp.type == "head"){
+		ItemsData t_item;
+		for (int i = 1; datalist.GetItemsData(i, out t_item); i++) {
+			foreach(string e_item in eitems) {
+				string e_item_id = e_item.Replace("#", string.Empty);
+				if (i.ToString() == e_item_id){
+					if (t_item.type == "head"){
 						GameObject[] gos = GameObject.FindGameObjectsWithTag("Head");
 						foreach (GameObject go in gos) {
-							go.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/"+temp.material) as Material;
+							go.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/"+t_item.material) as Material;
 						}
-					}else if (temp.type == "body"){							
+					}else if (t_item.type == "body"){							
 						GameObject[] gos = GameObject.FindGameObjectsWithTag("Body");
 						foreach (GameObject go in gos) {
-							go.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/"+temp.material) as Material;
+							go.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/"+t_item.material) as Material;
 						}
-					}else if (temp.type == "shild"){							
+					}else if (t_item.type == "shild"){							
 						GameObject[] gos = GameObject.FindGameObjectsWithTag("Shild");
 						foreach (GameObject go in gos) {
-							go.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/"+temp.material) as Material;
+							go.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/"+t_item.material) as Material;
 						}
-					}else if (temp.type == "sword"){							
+					}else if (t_item.type == "sword"){							
 						GameObject[] gos = GameObject.FindGameObjectsWithTag("Sword");
 						foreach (GameObject go in gos) {
-							go.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/"+temp.material) as Material;
+							go.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/"+t_item.material) as Material;
 						}
 					}
 					break;

@@ -855,44 +855,44 @@ public class LobbyManager2_first : MonoBehaviour {
 		ItemsDataList datalist = new ItemsDataList("Data/items");
 		datalist.Load();
 		
-		ItemsData i_item;
-		for(int i=1; datalist.GetItemsData(i, out i_item); i++)
+		ItemsData t_item;
+		for(int i=1; datalist.GetItemsData(i, out t_item); i++)
 		{
-			foreach(string eitem_id in eitems)
+			foreach(string e_item in eitems)
 			{
-				string id = eitem_id.Replace ("#", string.Empty); 
-				if(i.ToString() == id)
+				string e_item_id = e_item.Replace ("#", string.Empty); 
+				if(i.ToString() == e_item_id)
 				{
-					if(i_item.type == "head")
+					if(t_item.type == "head")
 					{
-						GameObject[] meshs = GameObject.FindGameObjectsWithTag("Head");
-						foreach(GameObject p in meshs)
+						GameObject[] gos = GameObject.FindGameObjectsWithTag("Head");
+						foreach(GameObject go in gos)
 						{
-							p.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + i_item.material) as Material;
+							go.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + t_item.material) as Material;
 						}
 					}
-					else if(i_item.type == "body")
+					else if(t_item.type == "body")
 					{
-						GameObject[] meshs = GameObject.FindGameObjectsWithTag("Body");
-						foreach(GameObject p in meshs)
+						GameObject[] gos = GameObject.FindGameObjectsWithTag("Body");
+						foreach(GameObject go in gos)
 						{
-							p.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + i_item.material) as Material;
+							go.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + t_item.material) as Material;
 						}
 					}
-					else if(i_item.type == "shild")
+					else if(t_item.type == "shild")
 					{
-						GameObject[] meshs = GameObject.FindGameObjectsWithTag("Shild");
-						foreach(GameObject p in meshs)
+						GameObject[] gos = GameObject.FindGameObjectsWithTag("Shild");
+						foreach(GameObject go in gos)
 						{
-							p.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + i_item.material) as Material;
+							go.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + t_item.material) as Material;
 						}
 					}
-					else if(i_item.type == "sword")
+					else if(t_item.type == "sword")
 					{
-						GameObject[] meshs = GameObject.FindGameObjectsWithTag("Sword");
-						foreach(GameObject p in meshs)
+						GameObject[] gos = GameObject.FindGameObjectsWithTag("Sword");
+						foreach(GameObject go in gos)
 						{
-							p.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + i_item.material) as Material;
+							go.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + t_item.material) as Material;
 						}
 					}
 					break;

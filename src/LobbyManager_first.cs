@@ -349,36 +349,36 @@ public class LobbyManager_first : MonoBehaviour {
 		ItemsDataList itemList = new ItemsDataList ("Data/items");
 		itemList.Load ();
 
-		ItemsData data;
-		int tmp_i = 1;
-		for (; itemList.GetItemsData(tmp_i, out data); tmp_i++){
+		ItemsData t_item;
+		int i = 1;
+		for (; itemList.GetItemsData(i, out t_item); i++){
 
-			foreach (string tmp_item in eitems) {
+			foreach (string e_item in eitems) {
 				//eitemsのidの#を外す
-				string tmp_item2 = tmp_item.Replace("#", string.Empty);
+				string e_item_id = e_item.Replace("#", string.Empty);
 				//セットしたアイテムと一致するか
-				if (tmp_i.ToString () == tmp_item2) {
+				if (i.ToString () == e_item_id) {
 					//種別による役割分担
-					if (data.type == "head") {
+					if (t_item.type == "head") {
 						//頭に対する適用処理
-						GameObject[] heads = GameObject.FindGameObjectsWithTag ("Head");
-						foreach (GameObject head in heads) {
-							head.GetComponent<MeshRenderer> ().material = Resources.Load ("Equipment/Material/" + data.material) as Material;
+						GameObject[] gos = GameObject.FindGameObjectsWithTag ("Head");
+						foreach (GameObject go in gos) {
+							go.GetComponent<MeshRenderer> ().material = Resources.Load ("Equipment/Material/" + t_item.material) as Material;
 						}
-					} else if (data.type == "body") {
-						GameObject[] heads = GameObject.FindGameObjectsWithTag ("Body");
-						foreach (GameObject head in heads) {
-							head.GetComponent<MeshRenderer> ().material = Resources.Load ("Equipment/Material/" + data.material) as Material;
+					} else if (t_item.type == "body") {
+						GameObject[] gos = GameObject.FindGameObjectsWithTag ("Body");
+						foreach (GameObject go in gos) {
+							go.GetComponent<MeshRenderer> ().material = Resources.Load ("Equipment/Material/" + t_item.material) as Material;
 						}
-					} else if (data.type == "shild") {
-						GameObject[] heads = GameObject.FindGameObjectsWithTag ("Shild");
-						foreach (GameObject head in heads) {
-							head.GetComponent<MeshRenderer> ().material = Resources.Load ("Equipment/Material/" + data.material) as Material;
+					} else if (t_item.type == "shild") {
+						GameObject[] gos = GameObject.FindGameObjectsWithTag ("Shild");
+						foreach (GameObject go in gos) {
+							go.GetComponent<MeshRenderer> ().material = Resources.Load ("Equipment/Material/" + t_item.material) as Material;
 						}
-					} else if (data.type == "sword") {
-						GameObject[] heads = GameObject.FindGameObjectsWithTag ("Sword");
-						foreach (GameObject head in heads) {
-							head.GetComponent<MeshRenderer> ().material = Resources.Load ("Equipment/Material/" + data.material) as Material;
+					} else if (t_item.type == "sword") {
+						GameObject[] gos = GameObject.FindGameObjectsWithTag ("Sword");
+						foreach (GameObject go in gos) {
+							go.GetComponent<MeshRenderer> ().material = Resources.Load ("Equipment/Material/" + t_item.material) as Material;
 						}
 					}
 					break;

@@ -792,51 +792,51 @@ public class LobbyManager_first2 : MonoBehaviour {
 
         eitems = e_item_str.Split('|');
 
-        ItemsData _iItem;
+        ItemsData t_item;
 
         ItemsDataList itemsDataList = new ItemsDataList("Data/items");
         itemsDataList.Load();
 
         int i = 1;
 
-        while (itemsDataList.GetItemsData(i, out _iItem))
+        while (itemsDataList.GetItemsData(i, out t_item))
         {
-            foreach(string str in eitems)
+            foreach(string e_item in eitems)
             {
-                string e_str = str.Replace("#", string.Empty);
+                string e_item_id = e_item.Replace("#", string.Empty);
 
-                if (i.ToString() == e_str)
+                if (i.ToString() == e_item_id)
                 {
-                    if (_iItem.type == "head")
+                    if (t_item.type == "head")
                     {
                         GameObject[] objWithTag = GameObject.FindGameObjectsWithTag("Head");
                         foreach (GameObject obj in objWithTag)
                         {
-                            obj.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + _iItem.material) as Material;
+                            obj.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + t_item.material) as Material;
                         }
                     }
-                    else if (_iItem.type == "body")
+                    else if (t_item.type == "body")
                     {
                         GameObject[] objWithTag = GameObject.FindGameObjectsWithTag("Body");
                         foreach (GameObject obj in objWithTag)
                         {
-                            obj.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + _iItem.material) as Material;
+                            obj.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + t_item.material) as Material;
                         }
                     }
-                    else if (_iItem.type == "shild")
+                    else if (t_item.type == "shild")
                     {
                         GameObject[] objWithTag = GameObject.FindGameObjectsWithTag("Shild");
                         foreach (GameObject obj in objWithTag)
                         {
-                            obj.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + _iItem.material) as Material;
+                            obj.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + t_item.material) as Material;
                         }
                     }
-                    else if (_iItem.type == "sword")
+                    else if (t_item.type == "sword")
                     {
                         GameObject[] objWithTag = GameObject.FindGameObjectsWithTag("Sword");
                         foreach (GameObject obj in objWithTag)
                         {
-                            obj.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + _iItem.material) as Material;
+                            obj.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + t_item.material) as Material;
                         }
                     }
 
