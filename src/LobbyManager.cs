@@ -838,24 +838,24 @@ public class LobbyManager : MonoBehaviour {
 		ItemsDataList item_datalist = new ItemsDataList("Data/items");
 		item_datalist.Load();
 		i=1;
-		ItemsData t_data;
+		ItemsData t_item;
 		int t_coin;
-		bool chk = false;
-		for(; item_datalist.GetItemsData(i, out t_data); i++) {
-			t_coin = t_data.coin;
+		bool sell_flug = false;
+		for(; item_datalist.GetItemsData(i, out t_item); i++) {
+			t_coin = t_item.coin;
 			if(t_coin <= coin && t_coin != 0) {
-				bool itchk = false;
-				foreach(string it in pitem) {
-					if(int.Parse(it) == t_data.id) {
-						itchk = true;
+				bool buy_flug = false;
+				foreach(string pitem_id in pitem) {
+					if(int.Parse(pitem_id) == t_item.id) {
+						buy_flug = true;
 						break;
 					}
 				}
-				if(!itchk) {
-					if(PlayerPrefs.GetInt("c_stage_id",0) < 111 && t_data.stage_type == 2) {
+				if(!buy_flug) {
+					if(PlayerPrefs.GetInt("c_stage_id",0) < 111 && t_item.stage_type == 2) {
 						continue;
 					}
-					chk = true;
+					sell_flug = true;
 					if(PlayerPrefs.GetInt ("s_sellmark", 0) == 0) {
 						GameObject.Find ("GoShop").transform.FindChild ("SellMark").gameObject.SetActive (true);
 					}
@@ -863,7 +863,7 @@ public class LobbyManager : MonoBehaviour {
 				}
 			}
 		}
-		if(!chk) {
+		if(!sell_flug) {
 			PlayerPrefs.SetInt ("s_sellmark", 0);
 		}
 	}

@@ -671,49 +671,49 @@ public class LobbyManager2_ending : MonoBehaviour {
 		GameObject.Find ("GoKnight").transform.FindChild ("SellMark").gameObject.SetActive (false);
 		GameObject.Find ("GoShop").transform.FindChild ("SellMark").gameObject.SetActive (false);
 
-		long _coin = long.Parse (PlayerPrefs.GetString ("coin", "0"));
+		long coin = long.Parse (PlayerPrefs.GetString ("coin", "0"));
 		// 강화 체크
 		int l_coin = PlayerPrefs.GetInt("levelup_coin",10);		
 		int m_coin = 0, s_coin = 0;
-		string[] temp;
+		string[] pitem;
 		string p_item_str = PlayerPrefs.GetString("pitems", "1|17|33|49");
-		temp = p_item_str.Split('|');
-		LevelupData temp2;
-		LevelupDataList datalist2 = new LevelupDataList("Data/levelup");
-		datalist2.Load();		
-		datalist2.GetLevelupData(PlayerPrefs.GetInt("levelup_cnt", 0)+1, out temp2);
-		if (temp2 != null) {
-			l_coin = temp2.coin;
+		pitem = p_item_str.Split('|');
+		LevelupData level_info;
+		LevelupDataList level_datalist = new LevelupDataList("Data/levelup");
+		level_datalist.Load();		
+		level_datalist.GetLevelupData(PlayerPrefs.GetInt("levelup_cnt", 0)+1, out level_info);
+		if (level_info != null) {
+			l_coin = level_info.coin;
 		}
-		MagicsDataList  datalist3 = new MagicsDataList ("Data/magics"); 
-		datalist3.Load (); 
-		MagicsData temp3;
-		int mag_id = 1;
+		MagicsDataList  magic_datalist = new MagicsDataList ("Data/magics"); 
+		magic_datalist.Load (); 
+		MagicsData magic_data;
+		int i = 1;
 		int buy_m_id = PlayerPrefs.GetInt("magic_id", 1);
-		for (; datalist3.GetMagicsData (mag_id, out temp3); mag_id++) {
-			if(buy_m_id+1 == mag_id){
-				if (PlayerPrefs.GetInt("c_stage_id", 0) < 111 && mag_id > 12){
+		for (; magic_datalist.GetMagicsData (i, out magic_data); i++) {
+			if(buy_m_id+1 == i){
+				if (PlayerPrefs.GetInt("c_stage_id", 0) < 111 && i > 12){
 				}else{
-					m_coin = temp3.coin;
+					m_coin = magic_data.coin;
 				}
 				break;
 			}
 		}
-		SkillsDataList  datalist4 = new SkillsDataList ("Data/skills"); 
-		datalist4.Load (); 
-		mag_id = 1;
-		SkillsData temp4;
+		SkillsDataList  skill_datalist = new SkillsDataList ("Data/skills"); 
+		skill_datalist.Load (); 
+		i = 1;
+		SkillsData skill_data;
 		int buy_s_id = PlayerPrefs.GetInt("skill_id", 1);
-		for (; datalist4.GetSkillsData (mag_id, out temp4); mag_id++) {
-			if(buy_s_id+1 == mag_id){
-				if (PlayerPrefs.GetInt("c_stage_id", 0) < 111 && mag_id > 12){
+		for (; skill_datalist.GetSkillsData (i, out skill_data); i++) {
+			if(buy_s_id+1 == i){
+				if (PlayerPrefs.GetInt("c_stage_id", 0) < 111 && i > 12){
 				}else{
-					s_coin = temp4.coin;
+					s_coin = skill_data.coin;
 				}
 				break;
 			}
 		}
-		if (l_coin <= _coin && l_coin != 0 || m_coin <= _coin && m_coin != 0 || s_coin <= _coin && s_coin != 0) {
+		if (l_coin <= coin && l_coin != 0 || m_coin <= coin && m_coin != 0 || s_coin <= coin && s_coin != 0) {
 			if (PlayerPrefs.GetInt("k_sellmark", 0) == 0) {
 				GameObject.Find("GoKnight").transform.FindChild ("SellMark").gameObject.SetActive (true);
 			}
@@ -724,26 +724,26 @@ public class LobbyManager2_ending : MonoBehaviour {
 		// 상점 체크
 		ItemsDataList datalist = new ItemsDataList("Data/items");
 		datalist.Load();	
-		ItemsData temp5;
+		ItemsData t_item;
 		int id = 1;
 		int i_coin = 0;
 		// 아이템 구입
-		bool is_flug = false;
-		for (; datalist.GetItemsData(id, out temp5); id++) {
-			i_coin = temp5.coin;
-			if (i_coin <= _coin && i_coin != 0) {
-				bool isflug2 = false;
-				foreach (string i in temp) {
-					if (int.Parse (i) == temp5.id) {
-						isflug2 = true;
+		bool sell_flug = false;
+		for (; datalist.GetItemsData(id, out t_item); id++) {
+			i_coin = t_item.coin;
+			if (i_coin <= coin && i_coin != 0) {
+				bool buy_flug = false;
+				foreach (string pitem_id in pitem) {
+					if (int.Parse (pitem_id) == t_item.id) {
+						buy_flug = true;
 						break;
 					}
 				}
-				if (isflug2 == false) {
-					if (PlayerPrefs.GetInt ("c_stage_id", 0) < 111 && temp5.stage_type == 2) {
+				if (buy_flug == false) {
+					if (PlayerPrefs.GetInt ("c_stage_id", 0) < 111 && t_item.stage_type == 2) {
 						continue;
 					}
-					is_flug = true;
+					sell_flug = true;
 					if (PlayerPrefs.GetInt ("s_sellmark", 0) == 0) {
 						GameObject.Find ("GoShop").transform.FindChild ("SellMark").gameObject.SetActive (true);
 					}
@@ -752,7 +752,7 @@ public class LobbyManager2_ending : MonoBehaviour {
 			} 
 		}
 		// 상점 갱신 체크 (바로 끄지말고)
-		if (is_flug == false) {
+		if (sell_flug == false) {
 			PlayerPrefs.SetInt ("s_sellmark", 0);
 		}
 	}

@@ -916,21 +916,21 @@ public class LobbyManager2_first : MonoBehaviour {
 		pitems = p_item_str.Split('|');
 		
 		//레벨업 코인 체크
-		LevelupData t_item;
-		LevelupDataList datalist1 = new LevelupDataList("Data/levelup");
-		datalist1.Load();
-		datalist1.GetLevelupData(PlayerPrefs.GetInt("levelup_cnt", 0)+1, out t_item);
+		LevelupData level_info;
+		LevelupDataList level_datalist = new LevelupDataList("Data/levelup");
+		level_datalist.Load();
+		level_datalist.GetLevelupData(PlayerPrefs.GetInt("levelup_cnt", 0)+1, out level_info);
 		
-		if(t_item != null)
+		if(level_info != null)
 		{
-			l_coin = t_item.coin;
+			l_coin = level_info.coin;
 		}
 		
 		//마법 코인 체크
-		MagicsDataList datalist2 = new MagicsDataList("Data/magics");
-		datalist2.Load();
-		MagicsData i2_item;
-		for(int i=1; datalist2.GetMagicsData(i, out i2_item); i++)
+		MagicsDataList magic_datalist = new MagicsDataList("Data/magics");
+		magic_datalist.Load();
+		MagicsData magic_data;
+		for(int i=1; magic_datalist.GetMagicsData(i, out magic_data); i++)
 		{
 			if(PlayerPrefs.GetInt("magic_id", 1)+1 == i)
 			{
@@ -941,12 +941,12 @@ public class LobbyManager2_first : MonoBehaviour {
 					}
 					else
 					{
-						m_coin = i2_item.coin;
+						m_coin = magic_data.coin;
 					}
 				}
 				else
 				{
-					m_coin = i2_item.coin;
+					m_coin = magic_data.coin;
 				}
 				
 				break;
@@ -954,10 +954,10 @@ public class LobbyManager2_first : MonoBehaviour {
 		}
 		
 		//스킬 코인 체크
-		SkillsDataList datalist3 = new SkillsDataList("Data/skills");
-		datalist3.Load();
-		SkillsData i3_item;
-		for(int i=1; datalist3.GetSkillsData(i, out i3_item); i++)
+		SkillsDataList skill_datalist = new SkillsDataList("Data/skills");
+		skill_datalist.Load();
+		SkillsData skill_data;
+		for(int i=1; skill_datalist.GetSkillsData(i, out skill_data); i++)
 		{
 			if(PlayerPrefs.GetInt("skill_id", 1)+1 == i)
 			{
@@ -968,12 +968,12 @@ public class LobbyManager2_first : MonoBehaviour {
 					}
 					else
 					{
-						s_coin = i3_item.coin;
+						s_coin = skill_data.coin;
 					}
 				}
 				else
 				{
-					s_coin = i3_item.coin;
+					s_coin = skill_data.coin;
 				}
 				
 				break;
@@ -997,30 +997,30 @@ public class LobbyManager2_first : MonoBehaviour {
 		ItemsDataList datalist = new ItemsDataList("Data/items");
 		datalist.Load();
 
-		ItemsData i_item;
+		ItemsData t_item;
 		int i_coin;
 		bool sell_flug = false;
-		for(int i=1; datalist.GetItemsData(i, out i_item); i++)
+		for(int i=1; datalist.GetItemsData(i, out t_item); i++)
 		{
-			i_coin = i_item.coin;
+			i_coin = t_item.coin;
 			
 			if(i_coin <= coin && i_coin != 0)
 			{
-				bool sellmark = false;
+				bool buy_flug = false;
 				foreach(string pitem_id in pitems)
 				{
-					if(int.Parse(pitem_id) == i_item.id)
+					if(int.Parse(pitem_id) == t_item.id)
 					{
-						sellmark = true;
+						buy_flug = true;
 						break;
 					}
 				}
 
-				if(sellmark == false)
+				if(buy_flug == false)
 				{
 					if(PlayerPrefs.GetInt("c_stage_id",0) < 111)
 					{
-						if(i_item.stage_type == 2)
+						if(t_item.stage_type == 2)
 						{
 							continue;
 						}

@@ -392,34 +392,34 @@ public class LobbyManager_first : MonoBehaviour {
 		GameObject.Find ("GoShop").transform.FindChild ("SellMark").gameObject.SetActive (false);
 
 		long coin = Int64.Parse (PlayerPrefs.GetString ("coin", "0"));
-		int up = PlayerPrefs.GetInt ("levelup_coin", 10);
-		int magic = 0;
-		int skill = 0;
-		string[] it;
+		int levelup_coin = PlayerPrefs.GetInt ("levelup_coin", 10);
+		int magic_coin = 0;
+		int skill_coin = 0;
+		string[] pitem;
 		string p_item_str = PlayerPrefs.GetString("pitems", "1|17|33|49");
-		it = p_item_str.Split('|');
+		pitem = p_item_str.Split('|');
 
 		//次にレベルアップするのに必要なコインを取得
-		LevelupData data;
+		LevelupData level_info;
 		LevelupDataList LevelupList = new LevelupDataList ("Data/levelup");
 		LevelupList.Load ();
-		LevelupList.GetLevelupData (PlayerPrefs.GetInt ("levelup_cnt", 0) + 1, out data);
-		if (data != null) {
-			up = data.coin;
+		LevelupList.GetLevelupData (PlayerPrefs.GetInt ("levelup_cnt", 0) + 1, out level_info);
+		if (level_info != null) {
+			levelup_coin = level_info.coin;
 		}
 
 		//次に魔法を買うのに必要なコインを取得
 		MagicsDataList MagicList = new MagicsDataList ("Data/magics");
 		MagicList.Load ();
 		MagicsData magic_data;
-		int tmp_m = 1;
+		int i = 1;
 		int magic_id = PlayerPrefs.GetInt ("magic_id", 1);
-		for (; MagicList.GetMagicsData(tmp_m, out magic_data); tmp_m++){
-			if (magic_id + 1 == tmp_m) {
+		for (; MagicList.GetMagicsData(i, out magic_data); i++){
+			if (magic_id + 1 == i) {
 				//無料特典ステージでは、魔法とスキルをセールから外す
-				if (PlayerPrefs.GetInt ("c_stage_id", 0) < 111 && tmp_m > 12) {
+				if (PlayerPrefs.GetInt ("c_stage_id", 0) < 111 && i > 12) {
 				} else {
-					magic = magic_data.coin;
+					magic_coin = magic_data.coin;
 				}
 				break;
 			}
@@ -428,15 +428,15 @@ public class LobbyManager_first : MonoBehaviour {
 		//次にスキルを買うのに必要なコインを取得
 		SkillsDataList SkillList = new SkillsDataList ("Data/skills");
 		SkillList.Load ();
-		tmp_m = 1;
+		i = 1;
 		SkillsData skill_data;
 		int skill_id = PlayerPrefs.GetInt ("skill_id", 1);
-		for (; SkillList.GetSkillsData(tmp_m, out skill_data); tmp_m++){
-			if (skill_id + 1 == tmp_m) {
+		for (; SkillList.GetSkillsData(i, out skill_data); i++){
+			if (skill_id + 1 == i) {
 				//無料特典ステージでは、魔法とスキルをセールから外す
-				if (PlayerPrefs.GetInt ("c_stage_id", 0) < 111 && tmp_m > 12) {
+				if (PlayerPrefs.GetInt ("c_stage_id", 0) < 111 && i > 12) {
 				} else {
-					skill = skill_data.coin;
+					skill_coin = skill_data.coin;
 				}
 				break;
 			}
@@ -446,7 +446,7 @@ public class LobbyManager_first : MonoBehaviour {
 
 		//ナイトのセールマーク判定
 		//必要なコイン以内（かつ0以外）だとセールマーク
-		if ((up <= coin && up != 0) || (magic <= coin && magic != 0) || (skill <= coin && skill != 0)) {
+		if ((levelup_coin <= coin && levelup_coin != 0) || (magic_coin <= coin && magic_coin != 0) || (skill_coin <= coin && skill_coin != 0)) {
 			if (PlayerPrefs.GetInt ("k_sellmark", 0) == 0) {
 				GameObject.Find ("GoKnight").transform.FindChild ("SellMark").gameObject.SetActive (true);
 			}
@@ -459,27 +459,27 @@ public class LobbyManager_first : MonoBehaviour {
 		//次にアイテムを買うのに必要なコインを取得
 		ItemsDataList itemList = new ItemsDataList ("Data/items");
 		itemList.Load ();
-		ItemsData data2;
-		int tmp_i = 1;
-		bool check_shop = false;
+		ItemsData t_item;
+		int id = 1;
+		bool sell_flug = false;
 		int item_coin;
-		for (; itemList.GetItemsData(tmp_i, out data2); tmp_i++){
-			item_coin = data2.coin;
+		for (; itemList.GetItemsData(id, out t_item); id++){
+			item_coin = t_item.coin;
 			if (item_coin <= coin && item_coin != 0) {
 				//すでに購入済みのアイテムではないかどうか
 				bool buy_flug = false;
-				foreach (string tmp_item in it) {
-					if (Int32.Parse (tmp_item) == data2.id) {
+				foreach (string pitem_id in pitem) {
+					if (Int32.Parse (pitem_id) == t_item.id) {
 						buy_flug = true;
 						break;
 					}
 				}
 				if (buy_flug == false) {
 					//無料特典ステージでは、武器防具を購入できない
-					if (PlayerPrefs.GetInt ("c_stage_id", 0) < 111 && data2.stage_type == 2) {
+					if (PlayerPrefs.GetInt ("c_stage_id", 0) < 111 && t_item.stage_type == 2) {
 						continue;
 					} else {
-						check_shop = true;
+						sell_flug = true;
 						if (PlayerPrefs.GetInt ("s_sellmark", 0) == 0) {
 							GameObject.Find ("GoShop").transform.FindChild ("SellMark").gameObject.SetActive (true);
 						}
@@ -489,7 +489,7 @@ public class LobbyManager_first : MonoBehaviour {
 			}
 		}
 
-		if (check_shop == false) {
+		if (sell_flug == false) {
 			//私服アイテムを購入→購入金額+少金額でコイン持つ→私服アイテムを外す→ルート画面に戻る
 			//上記のルートを辿った場合、s_sellを0にする
 			PlayerPrefs.SetInt ("s_sellmark", 0);
