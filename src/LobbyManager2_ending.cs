@@ -767,15 +767,15 @@ public class LobbyManager2_ending : MonoBehaviour {
 				resultCallback = result => {
 					if(result.ToString() == "Finished"){
 						long c_coin = long.Parse (PlayerPrefs.GetString ("coin", "0"));
-						int cs_id = PlayerPrefs.GetInt("c_stage_id", 11);
-						if (cs_id >= 205) {
-							cs_id = 205;
+						int c_stage_id = PlayerPrefs.GetInt("c_stage_id", 11);
+						if (c_stage_id >= 205) {
+							c_stage_id = 205;
 						}
-						StageData temp;
+						StageData t_stage;
 						StageDataList datalist = new StageDataList("Data/stage");
 						datalist.Load ();
-						datalist.GetStageData (cs_id, out temp);
-						c_coin += temp.levelup_coin;
+						datalist.GetStageData (c_stage_id, out t_stage);
+						c_coin += t_stage.levelup_coin;
 						PlayerPrefs.SetString ("coin", c_coin.ToString ());
 						ads_count--;
 						PlayerPrefs.SetInt("ads_count", ads_count);
@@ -806,15 +806,15 @@ public class LobbyManager2_ending : MonoBehaviour {
 			GameObject.Find ("UIPanel").transform.Find ("FreeGoldPanel/FaceBookBtn/Label").GetComponent<UILabel>().text = "FACEBOOK";
 		}
 
-		int cs_id = PlayerPrefs.GetInt("c_stage_id", 11);
-		if (cs_id >= 205) {
-			cs_id = 205;
+		int c_stage_id = PlayerPrefs.GetInt("c_stage_id", 11);
+		if (c_stage_id >= 205) {
+			c_stage_id = 205;
 		}
-		StageData temp;
+		StageData t_stage;
 		StageDataList datalist = new StageDataList("Data/stage");
 		datalist.Load ();
-		datalist.GetStageData (cs_id, out temp);
-		GameObject.Find("FreeGoldPanel").transform.FindChild ("VidoeBtn/Label").GetComponent<UILabel> ().text = "FREE GOLD\n"+string.Format("{0:#,###}",temp.levelup_coin);
+		datalist.GetStageData (c_stage_id, out t_stage);
+		GameObject.Find("FreeGoldPanel").transform.FindChild ("VidoeBtn/Label").GetComponent<UILabel> ().text = "FREE GOLD\n"+string.Format("{0:#,###}",t_stage.levelup_coin);
 
 		int ads_count = PlayerPrefs.GetInt("ads_count", 5);
 		string saveAdsTime = PlayerPrefs.GetString ("SaveAdsTime", System.DateTime.Now.ToString ());

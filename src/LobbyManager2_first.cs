@@ -1057,16 +1057,16 @@ public class LobbyManager2_first : MonoBehaviour {
 					{
 						long coin = long.Parse(PlayerPrefs.GetString("coin","0"));
 						
-						int stage_id = PlayerPrefs.GetInt("c_stage_id", 11);
-						if(stage_id >= 205)
+						int c_stage_id = PlayerPrefs.GetInt("c_stage_id", 11);
+						if(c_stage_id >= 205)
 						{
-							stage_id = 205;
+							c_stage_id = 205;
 						}
 						
 						StageData t_stage;
 						StageDataList datalist = new StageDataList("Data/stage");
 						datalist.Load();
-						datalist.GetStageData(stage_id, out t_stage);
+						datalist.GetStageData(c_stage_id, out t_stage);
 						
 						coin += t_stage.levelup_coin;
 						
@@ -1104,16 +1104,16 @@ public class LobbyManager2_first : MonoBehaviour {
 			GameObject.Find("UIPanel").transform.Find("FreeGoldPanel/FaceBookBtn/Label").GetComponent<UILabel>().text = "FACEBOOK";
 		}
 
-		int stage_id = PlayerPrefs.GetInt("c_stage_id", 11);
-		if(stage_id >= 205)
+		int c_stage_id = PlayerPrefs.GetInt("c_stage_id", 11);
+		if(c_stage_id >= 205)
 		{
-			stage_id = 205;
+			c_stage_id = 205;
 		}
 		
 		StageData t_stage;
 		StageDataList datalist = new StageDataList("Data/stage");
 		datalist.Load();
-		datalist.GetStageData(stage_id, out t_stage);
+		datalist.GetStageData(c_stage_id, out t_stage);
 		
 		GameObject.Find("FreeGoldPanel").transform.FindChild("VidoeBtn/Label").GetComponent<UILabel>().text = "FREE GOLD\n"+string.Format("{0:#,###}", t_stage.levelup_coin);
 

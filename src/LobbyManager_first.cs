@@ -505,16 +505,16 @@ public class LobbyManager_first : MonoBehaviour {
 					if (result.ToString () == "Finished") {
 						long coin = Int64.Parse (PlayerPrefs.GetString ("coin", "0"));
 
-						int p_stage = PlayerPrefs.GetInt ("c_stage_id", 11);
-						if (p_stage >= 205) {
-							p_stage = 205;
+						int c_stage_id = PlayerPrefs.GetInt ("c_stage_id", 11);
+						if (c_stage_id >= 205) {
+							c_stage_id = 205;
 						}
-						StageData stage_data;
+						StageData t_stage;
 						StageDataList StageList = new StageDataList ("Data/stage");
 						StageList.Load ();
-						StageList.GetStageData (p_stage, out stage_data);
+						StageList.GetStageData (c_stage_id, out t_stage);
 
-						coin += stage_data.levelup_coin;
+						coin += t_stage.levelup_coin;
 						PlayerPrefs.SetString ("coin", coin.ToString ());
 						ads_count--;
 						PlayerPrefs.SetInt ("ads_count", ads_count);
@@ -541,15 +541,15 @@ public class LobbyManager_first : MonoBehaviour {
 			GameObject.Find ("UIPanel").transform.Find ("FreeGoldPanel/FaceBookBtn/Label").GetComponent<UILabel> ().text = "FACEBOOK";
 		}
 
-		int p_stage = PlayerPrefs.GetInt ("c_stage_id", 11);
-		if (p_stage >= 205) {
-			p_stage = 205;
+		int c_stage_id = PlayerPrefs.GetInt ("c_stage_id", 11);
+		if (c_stage_id >= 205) {
+			c_stage_id = 205;
 		}
-		StageData stage_data;
+		StageData t_stage;
 		StageDataList StageList = new StageDataList ("Data/stage");
 		StageList.Load ();
-		StageList.GetStageData (p_stage, out stage_data);
-		GameObject.Find("FreeGoldPanel").transform.FindChild ("VidoeBtn/Label").GetComponent<UILabel> ().text = "FREE GOLD\n" + string.Format ("{0:#,###}", stage_data.levelup_coin );
+		StageList.GetStageData (c_stage_id, out t_stage);
+		GameObject.Find("FreeGoldPanel").transform.FindChild ("VidoeBtn/Label").GetComponent<UILabel> ().text = "FREE GOLD\n" + string.Format ("{0:#,###}", t_stage.levelup_coin );
 
 		int ads_count = PlayerPrefs.GetInt ("ads_count", 5);
 		string SaveAds = PlayerPrefs.GetString ("SaveAdsTime", System.DateTime.Now.ToString ());

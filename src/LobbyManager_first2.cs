@@ -862,19 +862,19 @@ public class LobbyManager_first2 : MonoBehaviour {
                     if ((result.ToString()) == "Finished")
                     {
                         long getCoin = long.Parse(PlayerPrefs.GetString("coin", "0"));
-                        int set_num = PlayerPrefs.GetInt("c_stage_id", 11);
+                        int c_stage_id = PlayerPrefs.GetInt("c_stage_id", 11);
 
-                        if (set_num >= 205)
+                        if (c_stage_id >= 205)
                         {
-                            set_num = 205;
+                            c_stage_id = 205;
                         }
 
-                        StageData _iData;
+                        StageData t_stage;
                         StageDataList sDataList = new StageDataList("Data/stage");
                         sDataList.Load();
-                        sDataList.GetStageData(set_num, out _iData);
+                        sDataList.GetStageData(c_stage_id, out t_stage);
 
-                        getCoin += _iData.levelup_coin;
+                        getCoin += t_stage.levelup_coin;
                         PlayerPrefs.SetString("coin", getCoin.ToString());
                         ads_count--;
                         PlayerPrefs.SetInt("ads_count", ads_count);
@@ -917,20 +917,20 @@ public class LobbyManager_first2 : MonoBehaviour {
             GameObject.Find("UIPanel").transform.Find("FreeGoldPanel/FaceBookBtn/Label").GetComponent<UILabel>().text = "FACEBOOK";
         }
 
-        int set_num = PlayerPrefs.GetInt("c_stage_id", 11);
+        int c_stage_id = PlayerPrefs.GetInt("c_stage_id", 11);
 
-        if (set_num >= 205)
+        if (c_stage_id >= 205)
         {
-            set_num = 205;
+            c_stage_id = 205;
         }
 
-        StageData _iData;
+        StageData t_stage;
         StageDataList sDataList = new StageDataList("Data/stage");
         sDataList.Load();
-        sDataList.GetStageData(set_num, out _iData);
+        sDataList.GetStageData(c_stage_id, out t_stage);
 
         GameObject.Find("FreeGoldPanel").transform.FindChild("VidoeBtn/Label").GetComponent<UILabel>().text
-            = "FREE GOLD\n" + string.Format("{0:#,###}", _iData.levelup_coin);
+            = "FREE GOLD\n" + string.Format("{0:#,###}", t_stage.levelup_coin);
 
         int ads_count = PlayerPrefs.GetInt("ads_count", 5);
         string SaveTime = PlayerPrefs.GetString("SaveAdsTime", System.DateTime.Now.ToString());
