@@ -88,8 +88,8 @@ public class LobbyManager2_ending : MonoBehaviour {
 		GameObject.Find (cs_id.ToString ()).transform.FindChild ("point").gameObject.SetActive (true);
 		knight_position = GameObject.Find (cs_id.ToString ()).transform.parent.transform.parent.gameObject;
 
-		GameObject[] sbs = GameObject.FindGameObjectsWithTag ("stage_btn");
-		foreach (GameObject go in sbs) {			
+		GameObject[] stage_btns = GameObject.FindGameObjectsWithTag ("stage_btn");
+		foreach (GameObject go in stage_btns) {			
 			if (int.Parse(go.name) <= cs_id){
 				go.GetComponent <UIButton> ().isEnabled = true;
 				if (int.Parse(go.name) < cs_id && cs_id != 11){

@@ -48,8 +48,8 @@ public class LobbyManager_first : MonoBehaviour {
 
 		int f_count = 11;
 
-		GameObject[] objs = GameObject.FindGameObjectsWithTag ("stage_btn");
-		foreach (GameObject obj in objs) {
+		GameObject[] stage_btns = GameObject.FindGameObjectsWithTag ("stage_btn");
+		foreach (GameObject obj in stage_btns) {
 			if(Int32.Parse(obj.name) <= f_count){
 				obj.GetComponent<UIButton> ().isEnabled = true;
 				if (Int32.Parse(obj.name) < f_count && f_count != 11) {

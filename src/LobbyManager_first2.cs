@@ -67,8 +67,8 @@ public class LobbyManager_first2 : MonoBehaviour {
         knight_position = GameObject.Find(set_count.ToString()).transform.parent.transform.parent.gameObject;  
         
 
-        GameObject[] lockPaths = GameObject.FindGameObjectsWithTag("stage_btn");
-        foreach (GameObject obj in lockPaths)
+        GameObject[] stage_btns = GameObject.FindGameObjectsWithTag("stage_btn");
+        foreach (GameObject obj in stage_btns)
         {
             if (int.Parse(obj.name) <= set_count)
             {
