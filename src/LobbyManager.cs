@@ -510,17 +510,17 @@ public class LobbyManager : MonoBehaviour {
 					if(knight.transform.localPosition.x < 110) {
 						knight.transform.position += transform.right * 0.006f;
 					} else {
-						Vector3 target = knight.transform.localScale;
-						target.x = -1f;
-						knight.transform.localScale = target;
+						Vector3 scale = knight.transform.localScale;
+						scale.x = -1f;
+						knight.transform.localScale = scale;
 					}
 				} else {
 					if(knight.transform.localPosition.x > -340) {
 						knight.transform.position += transform.right * -0.006f;
 					} else {
-						Vector3 target = knight.transform.localScale;
-						target.x = 1f;
-						knight.transform.localScale = target;
+						Vector3 scale = knight.transform.localScale;
+						scale.x = 1f;
+						knight.transform.localScale = scale;
 					}
 				}
 			}

@@ -374,17 +374,17 @@ public class LobbyManager2_ending : MonoBehaviour {
 					if (knight.transform.localPosition.x < 110){						
 						knight.transform.position += transform.right * 0.006f;
 					}else{
-						Vector3 scales = knight.transform.localScale;
-						scales.x = -1f;
-						knight.transform.localScale = scales;
+						Vector3 scale = knight.transform.localScale;
+						scale.x = -1f;
+						knight.transform.localScale = scale;
 					}
 				}else{					
 					if (knight.transform.localPosition.x > -340){						
 						knight.transform.position += transform.right * -0.006f;
 					}else{
-						Vector3 scales = knight.transform.localScale;
-						scales.x = 1f;
-						knight.transform.localScale = scales;
+						Vector3 scale = knight.transform.localScale;
+						scale.x = 1f;
+						knight.transform.localScale = scale;
 					}
 				}
 			}

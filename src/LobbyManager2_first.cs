@@ -573,10 +573,10 @@ public class LobbyManager2_first : MonoBehaviour {
 					}
 					else
 					{
-						Vector3 v = knight.transform.localScale;
-						v.x = -1;
+						Vector3 scale = knight.transform.localScale;
+						scale.x = -1;
 						
-						knight.transform.localScale = v;
+						knight.transform.localScale = scale;
 					}
 				}
 				else
@@ -587,10 +587,10 @@ public class LobbyManager2_first : MonoBehaviour {
 					}
 					else
 					{
-						Vector3 v = knight.transform.localScale;
-						v.x = 1;
+						Vector3 scale = knight.transform.localScale;
+						scale.x = 1;
 						
-						knight.transform.localScale = v;
+						knight.transform.localScale = scale;
 					}
 				}
 			}

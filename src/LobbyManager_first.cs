@@ -174,17 +174,17 @@ public class LobbyManager_first : MonoBehaviour {
 					if (knight.transform.localPosition.x < 110f) {
 						knight.transform.position += transform.right * 0.006f;
 					} else {
-						Vector3 tmp_v = knight.transform.localScale;
-						tmp_v.x = -1.0f;
-						knight.transform.localScale = tmp_v;
+						Vector3 scale = knight.transform.localScale;
+						scale.x = -1.0f;
+						knight.transform.localScale = scale;
 					}
 				} else {
 					if (knight.transform.localPosition.x > -340.0f) {
 						knight.transform.position += transform.right * -0.006f;
 					} else {
-						Vector3 tmp_v = knight.transform.localScale;
-						tmp_v.x = 1.0f;
-						knight.transform.localScale = tmp_v;
+						Vector3 scale = knight.transform.localScale;
+						scale.x = 1.0f;
+						knight.transform.localScale = scale;
 					}
 				}
 			}
