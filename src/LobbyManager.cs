@@ -53,10 +53,10 @@ public class LobbyManager : MonoBehaviour {
 			PlayerPrefs.SetString("SaveLastTime",System.DateTime.Now.ToString());
 		}
 		Time.timeScale = 1f;
-		string ppitems = PlayerPrefs.GetString ("pitems", "1|17|33|49");
-		string peitems = PlayerPrefs.GetString ("eitems", "#1#|#17#|#33#|#49#");
-		pitems = ppitems.Split ('|');
-		eitems = peitems.Split ('|');
+		string p_item_str = PlayerPrefs.GetString ("pitems", "1|17|33|49");
+		string e_item_str = PlayerPrefs.GetString ("eitems", "#1#|#17#|#33#|#49#");
+		pitems = p_item_str.Split ('|');
+		eitems = e_item_str.Split ('|');
 		
 		if (Application.loadedLevelName == "Lobby_title" || Application.loadedLevelName == "Lobby_title2") {
 		} else {
@@ -510,17 +510,17 @@ public class LobbyManager : MonoBehaviour {
 					if(knight.transform.localPosition.x < 110) {
 						knight.transform.position += transform.right * 0.006f;
 					} else {
-						Vector3 target = knight.transform.localScale;
-						target.x = -1f;
-						knight.transform.localScale = target;
+						Vector3 scale = knight.transform.localScale;
+						scale.x = -1f;
+						knight.transform.localScale = scale;
 					}
 				} else {
 					if(knight.transform.localPosition.x > -340) {
 						knight.transform.position += transform.right * -0.006f;
 					} else {
-						Vector3 target = knight.transform.localScale;
-						target.x = 1f;
-						knight.transform.localScale = target;
+						Vector3 scale = knight.transform.localScale;
+						scale.x = 1f;
+						knight.transform.localScale = scale;
 					}
 				}
 			}
@@ -742,15 +742,15 @@ public class LobbyManager : MonoBehaviour {
 		StartCoroutine ("Button_motion");
 	}
 	public void Knight_change() {
-		string peitems = PlayerPrefs.GetString ("eitems", "#1#|#17#|#33#|#49#");
-		eitems = peitems.Split ('|');
+		string e_item_str = PlayerPrefs.GetString ("eitems", "#1#|#17#|#33#|#49#");
+		eitems = e_item_str.Split ('|');
 		ItemsDataList datalist = new ItemsDataList("Data/items");
 		datalist.Load();
 		ItemsData t_item;
-		for(int pid=1; datalist.GetItemsData(pid, out t_item); pid++) {
-			foreach(string it in eitems) {
-				string p_it = it.Replace("#",string.Empty);
-				if(pid.ToString() == p_it) {
+		for(int i=1; datalist.GetItemsData(i, out t_item); i++) {
+			foreach(string e_item in eitems) {
+				string e_item_id = e_item.Replace("#",string.Empty);
+				if(i.ToString() == e_item_id) {
 					if(t_item.type == "head") {
 						GameObject[] gos = GameObject.FindGameObjectsWithTag("Head");
 						foreach(GameObject go in gos) {
@@ -788,8 +788,8 @@ public class LobbyManager : MonoBehaviour {
 		int skill_coin = 0;
 		
 		string[] pitem;
-		string ppitem = PlayerPrefs.GetString("pitems", "1|17|33|49");
-		pitem = ppitem.Split('|');
+		string p_item_str = PlayerPrefs.GetString("pitems", "1|17|33|49");
+		pitem = p_item_str.Split('|');
 		
 		LevelupData level_info;
 		LevelupDataList level_datalist = new LevelupDataList("Data/levelup");
@@ -838,24 +838,24 @@ public class LobbyManager : MonoBehaviour {
 		ItemsDataList item_datalist = new ItemsDataList("Data/items");
 		item_datalist.Load();
 		i=1;
-		ItemsData t_data;
+		ItemsData t_item;
 		int t_coin;
-		bool chk = false;
-		for(; item_datalist.GetItemsData(i, out t_data); i++) {
-			t_coin = t_data.coin;
+		bool sell_flug = false;
+		for(; item_datalist.GetItemsData(i, out t_item); i++) {
+			t_coin = t_item.coin;
 			if(t_coin <= coin && t_coin != 0) {
-				bool itchk = false;
-				foreach(string it in pitem) {
-					if(int.Parse(it) == t_data.id) {
-						itchk = true;
+				bool buy_flug = false;
+				foreach(string pitem_id in pitem) {
+					if(int.Parse(pitem_id) == t_item.id) {
+						buy_flug = true;
 						break;
 					}
 				}
-				if(!itchk) {
-					if(PlayerPrefs.GetInt("c_stage_id",0) < 111 && t_data.stage_type == 2) {
+				if(!buy_flug) {
+					if(PlayerPrefs.GetInt("c_stage_id",0) < 111 && t_item.stage_type == 2) {
 						continue;
 					}
-					chk = true;
+					sell_flug = true;
 					if(PlayerPrefs.GetInt ("s_sellmark", 0) == 0) {
 						GameObject.Find ("GoShop").transform.FindChild ("SellMark").gameObject.SetActive (true);
 					}
@@ -863,7 +863,7 @@ public class LobbyManager : MonoBehaviour {
 				}
 			}
 		}
-		if(!chk) {
+		if(!sell_flug) {
 			PlayerPrefs.SetInt ("s_sellmark", 0);
 		}
 	}

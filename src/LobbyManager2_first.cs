@@ -68,10 +68,10 @@ public class LobbyManager2_first : MonoBehaviour {
 		
 		Time.timeScale = 1.0f;
 		
-		string pitem = PlayerPrefs.GetString("pitems","1|17|33|49");
-		string eitem = PlayerPrefs.GetString("eitems","#1#|#17#|#33#|#49#");
-		pitems = pitem.Split('|');
-		eitems = eitem.Split('|');
+		string p_item_str = PlayerPrefs.GetString("pitems","1|17|33|49");
+		string e_item_str = PlayerPrefs.GetString("eitems","#1#|#17#|#33#|#49#");
+		pitems = p_item_str.Split('|');
+		eitems = e_item_str.Split('|');
 		animator = knight.transform.GetComponentInChildren<Animator>();
 		seller_animator = seller.transform.GetComponentInChildren<Animator>();
 		
@@ -573,10 +573,10 @@ public class LobbyManager2_first : MonoBehaviour {
 					}
 					else
 					{
-						Vector3 v = knight.transform.localScale;
-						v.x = -1;
+						Vector3 scale = knight.transform.localScale;
+						scale.x = -1;
 						
-						knight.transform.localScale = v;
+						knight.transform.localScale = scale;
 					}
 				}
 				else
@@ -587,10 +587,10 @@ public class LobbyManager2_first : MonoBehaviour {
 					}
 					else
 					{
-						Vector3 v = knight.transform.localScale;
-						v.x = 1;
+						Vector3 scale = knight.transform.localScale;
+						scale.x = 1;
 						
-						knight.transform.localScale = v;
+						knight.transform.localScale = scale;
 					}
 				}
 			}
@@ -849,50 +849,50 @@ public class LobbyManager2_first : MonoBehaviour {
 	//캐릭 체인지
 	public void Knight_change()
 	{
-		string eitem = PlayerPrefs.GetString("eitems","#1#|#17#|#33#|#49#");
-		eitems = eitem.Split('|');
+		string e_item_str = PlayerPrefs.GetString("eitems","#1#|#17#|#33#|#49#");
+		eitems = e_item_str.Split('|');
 		
 		ItemsDataList datalist = new ItemsDataList("Data/items");
 		datalist.Load();
 		
-		ItemsData i_item;
-		for(int i=1; datalist.GetItemsData(i, out i_item); i++)
+		ItemsData t_item;
+		for(int i=1; datalist.GetItemsData(i, out t_item); i++)
 		{
-			foreach(string eitem_id in eitems)
+			foreach(string e_item in eitems)
 			{
-				string id = eitem_id.Replace ("#", string.Empty); 
-				if(i.ToString() == id)
+				string e_item_id = e_item.Replace ("#", string.Empty); 
+				if(i.ToString() == e_item_id)
 				{
-					if(i_item.type == "head")
+					if(t_item.type == "head")
 					{
-						GameObject[] meshs = GameObject.FindGameObjectsWithTag("Head");
-						foreach(GameObject p in meshs)
+						GameObject[] gos = GameObject.FindGameObjectsWithTag("Head");
+						foreach(GameObject go in gos)
 						{
-							p.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + i_item.material) as Material;
+							go.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + t_item.material) as Material;
 						}
 					}
-					else if(i_item.type == "body")
+					else if(t_item.type == "body")
 					{
-						GameObject[] meshs = GameObject.FindGameObjectsWithTag("Body");
-						foreach(GameObject p in meshs)
+						GameObject[] gos = GameObject.FindGameObjectsWithTag("Body");
+						foreach(GameObject go in gos)
 						{
-							p.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + i_item.material) as Material;
+							go.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + t_item.material) as Material;
 						}
 					}
-					else if(i_item.type == "shild")
+					else if(t_item.type == "shild")
 					{
-						GameObject[] meshs = GameObject.FindGameObjectsWithTag("Shild");
-						foreach(GameObject p in meshs)
+						GameObject[] gos = GameObject.FindGameObjectsWithTag("Shild");
+						foreach(GameObject go in gos)
 						{
-							p.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + i_item.material) as Material;
+							go.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + t_item.material) as Material;
 						}
 					}
-					else if(i_item.type == "sword")
+					else if(t_item.type == "sword")
 					{
-						GameObject[] meshs = GameObject.FindGameObjectsWithTag("Sword");
-						foreach(GameObject p in meshs)
+						GameObject[] gos = GameObject.FindGameObjectsWithTag("Sword");
+						foreach(GameObject go in gos)
 						{
-							p.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + i_item.material) as Material;
+							go.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + t_item.material) as Material;
 						}
 					}
 					break;
@@ -912,25 +912,25 @@ public class LobbyManager2_first : MonoBehaviour {
 		int m_coin = 0;
 		int s_coin = 0;
 		
-		string pitem = PlayerPrefs.GetString("pitems","1|17|33|49");
-		pitems = pitem.Split('|');
+		string p_item_str = PlayerPrefs.GetString("pitems","1|17|33|49");
+		pitems = p_item_str.Split('|');
 		
 		//레벨업 코인 체크
-		LevelupData t_item;
-		LevelupDataList datalist1 = new LevelupDataList("Data/levelup");
-		datalist1.Load();
-		datalist1.GetLevelupData(PlayerPrefs.GetInt("levelup_cnt", 0)+1, out t_item);
+		LevelupData level_info;
+		LevelupDataList level_datalist = new LevelupDataList("Data/levelup");
+		level_datalist.Load();
+		level_datalist.GetLevelupData(PlayerPrefs.GetInt("levelup_cnt", 0)+1, out level_info);
 		
-		if(t_item != null)
+		if(level_info != null)
 		{
-			l_coin = t_item.coin;
+			l_coin = level_info.coin;
 		}
 		
 		//마법 코인 체크
-		MagicsDataList datalist2 = new MagicsDataList("Data/magics");
-		datalist2.Load();
-		MagicsData i2_item;
-		for(int i=1; datalist2.GetMagicsData(i, out i2_item); i++)
+		MagicsDataList magic_datalist = new MagicsDataList("Data/magics");
+		magic_datalist.Load();
+		MagicsData magic_data;
+		for(int i=1; magic_datalist.GetMagicsData(i, out magic_data); i++)
 		{
 			if(PlayerPrefs.GetInt("magic_id", 1)+1 == i)
 			{
@@ -941,12 +941,12 @@ public class LobbyManager2_first : MonoBehaviour {
 					}
 					else
 					{
-						m_coin = i2_item.coin;
+						m_coin = magic_data.coin;
 					}
 				}
 				else
 				{
-					m_coin = i2_item.coin;
+					m_coin = magic_data.coin;
 				}
 				
 				break;
@@ -954,10 +954,10 @@ public class LobbyManager2_first : MonoBehaviour {
 		}
 		
 		//스킬 코인 체크
-		SkillsDataList datalist3 = new SkillsDataList("Data/skills");
-		datalist3.Load();
-		SkillsData i3_item;
-		for(int i=1; datalist3.GetSkillsData(i, out i3_item); i++)
+		SkillsDataList skill_datalist = new SkillsDataList("Data/skills");
+		skill_datalist.Load();
+		SkillsData skill_data;
+		for(int i=1; skill_datalist.GetSkillsData(i, out skill_data); i++)
 		{
 			if(PlayerPrefs.GetInt("skill_id", 1)+1 == i)
 			{
@@ -968,12 +968,12 @@ public class LobbyManager2_first : MonoBehaviour {
 					}
 					else
 					{
-						s_coin = i3_item.coin;
+						s_coin = skill_data.coin;
 					}
 				}
 				else
 				{
-					s_coin = i3_item.coin;
+					s_coin = skill_data.coin;
 				}
 				
 				break;
@@ -997,30 +997,30 @@ public class LobbyManager2_first : MonoBehaviour {
 		ItemsDataList datalist = new ItemsDataList("Data/items");
 		datalist.Load();
 
-		ItemsData i_item;
+		ItemsData t_item;
 		int i_coin;
 		bool sell_flug = false;
-		for(int i=1; datalist.GetItemsData(i, out i_item); i++)
+		for(int i=1; datalist.GetItemsData(i, out t_item); i++)
 		{
-			i_coin = i_item.coin;
+			i_coin = t_item.coin;
 			
 			if(i_coin <= coin && i_coin != 0)
 			{
-				bool sellmark = false;
+				bool buy_flug = false;
 				foreach(string pitem_id in pitems)
 				{
-					if(int.Parse(pitem_id) == i_item.id)
+					if(int.Parse(pitem_id) == t_item.id)
 					{
-						sellmark = true;
+						buy_flug = true;
 						break;
 					}
 				}
 
-				if(sellmark == false)
+				if(buy_flug == false)
 				{
 					if(PlayerPrefs.GetInt("c_stage_id",0) < 111)
 					{
-						if(i_item.stage_type == 2)
+						if(t_item.stage_type == 2)
 						{
 							continue;
 						}
@@ -1057,16 +1057,16 @@ public class LobbyManager2_first : MonoBehaviour {
 					{
 						long coin = long.Parse(PlayerPrefs.GetString("coin","0"));
 						
-						int stage_id = PlayerPrefs.GetInt("c_stage_id", 11);
-						if(stage_id >= 205)
+						int c_stage_id = PlayerPrefs.GetInt("c_stage_id", 11);
+						if(c_stage_id >= 205)
 						{
-							stage_id = 205;
+							c_stage_id = 205;
 						}
 						
 						StageData t_stage;
 						StageDataList datalist = new StageDataList("Data/stage");
 						datalist.Load();
-						datalist.GetStageData(stage_id, out t_stage);
+						datalist.GetStageData(c_stage_id, out t_stage);
 						
 						coin += t_stage.levelup_coin;
 						
@@ -1104,16 +1104,16 @@ public class LobbyManager2_first : MonoBehaviour {
 			GameObject.Find("UIPanel").transform.Find("FreeGoldPanel/FaceBookBtn/Label").GetComponent<UILabel>().text = "FACEBOOK";
 		}
 
-		int stage_id = PlayerPrefs.GetInt("c_stage_id", 11);
-		if(stage_id >= 205)
+		int c_stage_id = PlayerPrefs.GetInt("c_stage_id", 11);
+		if(c_stage_id >= 205)
 		{
-			stage_id = 205;
+			c_stage_id = 205;
 		}
 		
 		StageData t_stage;
 		StageDataList datalist = new StageDataList("Data/stage");
 		datalist.Load();
-		datalist.GetStageData(stage_id, out t_stage);
+		datalist.GetStageData(c_stage_id, out t_stage);
 		
 		GameObject.Find("FreeGoldPanel").transform.FindChild("VidoeBtn/Label").GetComponent<UILabel>().text = "FREE GOLD\n"+string.Format("{0:#,###}", t_stage.levelup_coin);
 

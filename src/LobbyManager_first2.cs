@@ -51,11 +51,11 @@ public class LobbyManager_first2 : MonoBehaviour {
     void Start () {
         Time.timeScale = 1;
 
-        string DB_str = PlayerPrefs.GetString("pitems", "1|17|33|49");
-        string EDB_str = PlayerPrefs.GetString("eitems", "#1#|#17#|#33#|#49#");
+        string p_item_str = PlayerPrefs.GetString("pitems", "1|17|33|49");
+        string e_item_str = PlayerPrefs.GetString("eitems", "#1#|#17#|#33#|#49#");
 
-        pitems = DB_str.Split('|');
-        eitems = EDB_str.Split('|');
+        pitems = p_item_str.Split('|');
+        eitems = e_item_str.Split('|');
 
         animator = knight.transform.GetComponentInChildren<Animator>();
         seller_animator = seller.transform.GetComponentInChildren<Animator>();
@@ -67,8 +67,8 @@ public class LobbyManager_first2 : MonoBehaviour {
         knight_position = GameObject.Find(set_count.ToString()).transform.parent.transform.parent.gameObject;  
         
 
-        GameObject[] lockPaths = GameObject.FindGameObjectsWithTag("stage_btn");
-        foreach (GameObject obj in lockPaths)
+        GameObject[] stage_btns = GameObject.FindGameObjectsWithTag("stage_btn");
+        foreach (GameObject obj in stage_btns)
         {
             if (int.Parse(obj.name) <= set_count)
             {
@@ -788,55 +788,55 @@ public class LobbyManager_first2 : MonoBehaviour {
 
     public void Knight_change()
     {
-        string EDB_str = PlayerPrefs.GetString("eitems", "#1#|#17#|#33#|#49#");
+        string e_item_str = PlayerPrefs.GetString("eitems", "#1#|#17#|#33#|#49#");
 
-        eitems = EDB_str.Split('|');
+        eitems = e_item_str.Split('|');
 
-        ItemsData _iItem;
+        ItemsData t_item;
 
         ItemsDataList itemsDataList = new ItemsDataList("Data/items");
         itemsDataList.Load();
 
         int i = 1;
 
-        while (itemsDataList.GetItemsData(i, out _iItem))
+        while (itemsDataList.GetItemsData(i, out t_item))
         {
-            foreach(string str in eitems)
+            foreach(string e_item in eitems)
             {
-                string e_str = str.Replace("#", string.Empty);
+                string e_item_id = e_item.Replace("#", string.Empty);
 
-                if (i.ToString() == e_str)
+                if (i.ToString() == e_item_id)
                 {
-                    if (_iItem.type == "head")
+                    if (t_item.type == "head")
                     {
                         GameObject[] objWithTag = GameObject.FindGameObjectsWithTag("Head");
                         foreach (GameObject obj in objWithTag)
                         {
-                            obj.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + _iItem.material) as Material;
+                            obj.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + t_item.material) as Material;
                         }
                     }
-                    else if (_iItem.type == "body")
+                    else if (t_item.type == "body")
                     {
                         GameObject[] objWithTag = GameObject.FindGameObjectsWithTag("Body");
                         foreach (GameObject obj in objWithTag)
                         {
-                            obj.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + _iItem.material) as Material;
+                            obj.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + t_item.material) as Material;
                         }
                     }
-                    else if (_iItem.type == "shild")
+                    else if (t_item.type == "shild")
                     {
                         GameObject[] objWithTag = GameObject.FindGameObjectsWithTag("Shild");
                         foreach (GameObject obj in objWithTag)
                         {
-                            obj.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + _iItem.material) as Material;
+                            obj.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + t_item.material) as Material;
                         }
                     }
-                    else if (_iItem.type == "sword")
+                    else if (t_item.type == "sword")
                     {
                         GameObject[] objWithTag = GameObject.FindGameObjectsWithTag("Sword");
                         foreach (GameObject obj in objWithTag)
                         {
-                            obj.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + _iItem.material) as Material;
+                            obj.GetComponent<MeshRenderer>().material = Resources.Load("Equipment/Material/" + t_item.material) as Material;
                         }
                     }
 
@@ -862,19 +862,19 @@ public class LobbyManager_first2 : MonoBehaviour {
                     if ((result.ToString()) == "Finished")
                     {
                         long getCoin = long.Parse(PlayerPrefs.GetString("coin", "0"));
-                        int set_num = PlayerPrefs.GetInt("c_stage_id", 11);
+                        int c_stage_id = PlayerPrefs.GetInt("c_stage_id", 11);
 
-                        if (set_num >= 205)
+                        if (c_stage_id >= 205)
                         {
-                            set_num = 205;
+                            c_stage_id = 205;
                         }
 
-                        StageData _iData;
+                        StageData t_stage;
                         StageDataList sDataList = new StageDataList("Data/stage");
                         sDataList.Load();
-                        sDataList.GetStageData(set_num, out _iData);
+                        sDataList.GetStageData(c_stage_id, out t_stage);
 
-                        getCoin += _iData.levelup_coin;
+                        getCoin += t_stage.levelup_coin;
                         PlayerPrefs.SetString("coin", getCoin.ToString());
                         ads_count--;
                         PlayerPrefs.SetInt("ads_count", ads_count);
@@ -917,20 +917,20 @@ public class LobbyManager_first2 : MonoBehaviour {
             GameObject.Find("UIPanel").transform.Find("FreeGoldPanel/FaceBookBtn/Label").GetComponent<UILabel>().text = "FACEBOOK";
         }
 
-        int set_num = PlayerPrefs.GetInt("c_stage_id", 11);
+        int c_stage_id = PlayerPrefs.GetInt("c_stage_id", 11);
 
-        if (set_num >= 205)
+        if (c_stage_id >= 205)
         {
-            set_num = 205;
+            c_stage_id = 205;
         }
 
-        StageData _iData;
+        StageData t_stage;
         StageDataList sDataList = new StageDataList("Data/stage");
         sDataList.Load();
-        sDataList.GetStageData(set_num, out _iData);
+        sDataList.GetStageData(c_stage_id, out t_stage);
 
         GameObject.Find("FreeGoldPanel").transform.FindChild("VidoeBtn/Label").GetComponent<UILabel>().text
-            = "FREE GOLD\n" + string.Format("{0:#,###}", _iData.levelup_coin);
+            = "FREE GOLD\n" + string.Format("{0:#,###}", t_stage.levelup_coin);
 
         int ads_count = PlayerPrefs.GetInt("ads_count", 5);
         string SaveTime = PlayerPrefs.GetString("SaveAdsTime", System.DateTime.Now.ToString());
