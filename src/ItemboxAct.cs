@@ -115,28 +115,28 @@ public class ItemboxAct : MonoBehaviour {
         {
             // eitems holds the equipped item ids as #id# tokens joined by |, one per slot. The
             // default lists ids 1, 17, 33 and 49.
-            string item = PlayerPrefs.GetString("eitems", "#1#|#17#|#33#|#49#");
+            string playerequiped = PlayerPrefs.GetString("eitems", "#1#|#17#|#33#|#49#");
             GameObject[] ItemBoxes = GameObject.FindGameObjectsWithTag("ItemBox");
             // If no tagged box shows the equipped caption, cItem stays #1#, and that token is the
             // one replaced below.
             string cItem = "#1#";
             ItemsDataList mItemsDataList = new ItemsDataList("Data/items");
             mItemsDataList.Load();
-            ItemsData pk;
+            ItemsData cItemsData;
             // Every ItemBox whose caption reads equipped is reset to the equip sprite and caption.
             // The id of the last one found, parsed from its Image sprite name, becomes the token
             // to replace.
-            foreach (GameObject iitemBox in ItemBoxes)
+            foreach (GameObject itemBox in ItemBoxes)
             {
-                if (iitemBox.transform.FindChild("PBtn/Label").GetComponent<UILabel>().text == "장착중")
+                if (itemBox.transform.FindChild("PBtn/Label").GetComponent<UILabel>().text == "장착중")
                 {
-                    int x = int.Parse(iitemBox.transform.FindChild("Image").GetComponent<UISprite>().spriteName);
-                    cItem = "#" + x + "#";
-                    mItemsDataList.GetItemsData(x, out pk);
-                    iitemBox.transform.FindChild("PBtn").GetComponent<UISprite>().spriteName = "Button_Equip";
-                    iitemBox.transform.FindChild("PBtn").GetComponent<UIButton>().normalSprite = "Button_Equip";
-                    iitemBox.transform.FindChild("PBtn/Label").GetComponent<UILabel>().text = "장착";
-                    iitemBox.transform.FindChild("Emark").gameObject.SetActive(false);
+                    int equipped_id = int.Parse(itemBox.transform.FindChild("Image").GetComponent<UISprite>().spriteName);
+                    cItem = "#" + equipped_id + "#";
+                    mItemsDataList.GetItemsData(equipped_id, out cItemsData);
+                    itemBox.transform.FindChild("PBtn").GetComponent<UISprite>().spriteName = "Button_Equip";
+                    itemBox.transform.FindChild("PBtn").GetComponent<UIButton>().normalSprite = "Button_Equip";
+                    itemBox.transform.FindChild("PBtn/Label").GetComponent<UILabel>().text = "장착";
+                    itemBox.transform.FindChild("Emark").gameObject.SetActive(false);
 
                 }
             }
@@ -148,36 +148,36 @@ public class ItemboxAct : MonoBehaviour {
 
 
             // The Image sprite name doubles as the item id, so it must parse as an integer.
-            int zz = int.Parse(this.transform.FindChild("Image").GetComponent<UISprite>().spriteName);
+            int item_id = int.Parse(this.transform.FindChild("Image").GetComponent<UISprite>().spriteName);
 
             // Tokens are wrapped in #, so replacing #1# leaves #17# untouched. Example: with
             // eitems #1#|#17#|#33#|#49#, an equipped box with sprite 17 and this entry's sprite 20
             // give #1#|#20#|#33#|#49#.
-            item = item.Replace(cItem, "#" + zz + "#");
-            mItemsDataList.GetItemsData(zz, out pk);
+            playerequiped = playerequiped.Replace(cItem, "#" + item_id + "#");
+            mItemsDataList.GetItemsData(item_id, out cItemsData);
 
             if (jr == "head")
             {
-                PlayerPrefs.SetInt("point_d_plus_head", pk.defense); PlayerPrefs.SetInt("point_a_plus_head", pk.attack);
-                PlayerPrefs.SetInt("point_m_plus_head", pk.magic); PlayerPrefs.SetInt("point_c_plus_head", pk.critical);
+                PlayerPrefs.SetInt("point_d_plus_head", cItemsData.defense); PlayerPrefs.SetInt("point_a_plus_head", cItemsData.attack);
+                PlayerPrefs.SetInt("point_m_plus_head", cItemsData.magic); PlayerPrefs.SetInt("point_c_plus_head", cItemsData.critical);
             }
             else if (jr == "body")
             {
-                PlayerPrefs.SetInt("point_d_plus_body", pk.defense); PlayerPrefs.SetInt("point_a_plus_body", pk.attack);
-                PlayerPrefs.SetInt("point_m_plus_body", pk.magic); PlayerPrefs.SetInt("point_c_plus_body", pk.critical);
+                PlayerPrefs.SetInt("point_d_plus_body", cItemsData.defense); PlayerPrefs.SetInt("point_a_plus_body", cItemsData.attack);
+                PlayerPrefs.SetInt("point_m_plus_body", cItemsData.magic); PlayerPrefs.SetInt("point_c_plus_body", cItemsData.critical);
             }
             else if (jr == "sword")
             {
-                PlayerPrefs.SetInt("point_d_plus_sword", pk.defense); PlayerPrefs.SetInt("point_a_plus_sword", pk.attack);
-                PlayerPrefs.SetInt("point_m_plus_sword", pk.magic); PlayerPrefs.SetInt("point_c_plus_sword", pk.critical);
+                PlayerPrefs.SetInt("point_d_plus_sword", cItemsData.defense); PlayerPrefs.SetInt("point_a_plus_sword", cItemsData.attack);
+                PlayerPrefs.SetInt("point_m_plus_sword", cItemsData.magic); PlayerPrefs.SetInt("point_c_plus_sword", cItemsData.critical);
             }
             else if (jr == "shild")
             {
-                PlayerPrefs.SetInt("point_d_plus_shild", pk.defense); PlayerPrefs.SetInt("point_a_plus_shild", pk.attack);
-                PlayerPrefs.SetInt("point_m_plus_shild", pk.magic); PlayerPrefs.SetInt("point_c_plus_shild", pk.critical);
+                PlayerPrefs.SetInt("point_d_plus_shild", cItemsData.defense); PlayerPrefs.SetInt("point_a_plus_shild", cItemsData.attack);
+                PlayerPrefs.SetInt("point_m_plus_shild", cItemsData.magic); PlayerPrefs.SetInt("point_c_plus_shild", cItemsData.critical);
             }
 
-            PlayerPrefs.SetString("eitems", item);
+            PlayerPrefs.SetString("eitems", playerequiped);
         }
         
         // Runs after every branch, including the buy path and the case where no caption matched.
