@@ -78,9 +78,9 @@ public class ShopAct : MonoBehaviour {
 	void GridClear()
 	{
 		List<Transform> gridlists = transform.FindChild ("ShopScrollView/Grid").GetComponent<UIGrid> ().GetChildList ();
-		foreach(Transform ddel in gridlists)
+		foreach(Transform child in gridlists)
 		{
-			Destroy(ddel.gameObject);
+			Destroy(child.gameObject);
 		}
 	}
 
@@ -186,8 +186,8 @@ public class ShopAct : MonoBehaviour {
 					clone.transform.transform.FindChild ("Coin_value").GetComponent<UILabel> ().text = data.coin.ToString ();
 				}
 
-				foreach (string j in pitems) {
-					if(i.ToString() == j)
+				foreach (string pitem in pitems) {
+					if(i.ToString() == pitem)
 					{
 						clone.transform.FindChild ("PBtn").GetComponent<UISprite> ().spriteName = "Button_Equip";
 						clone.transform.FindChild ("PBtn").GetComponent<UIButton> ().normalSprite = "Button_Equip";
