@@ -92,17 +92,17 @@ public class ExitAct : MonoBehaviour {
             
             // A visible Lose panel goes back to y 103.7 and Clear to y 136.9; only y changes, and
             // x and z are kept.
-            if (GameObject.Find("UIRoot2/Lose") != null && GameObject.Find("UIRoot2/Lose").gameObject.activeSelf == true)
+            if (GameObject.Find("UIRoot2/Lose") != null && GameObject.Find("UIRoot2/Lose").activeSelf == true)
             {
-                Vector3 localpos_temp = GameObject.Find("UIRoot2/Lose").gameObject.transform.localPosition;
+                Vector3 localpos_temp = GameObject.Find("UIRoot2/Lose").transform.localPosition;
                 localpos_temp.y = 103.7f;
-                GameObject.Find("UIRoot2/Lose").gameObject.transform.localPosition = localpos_temp;
+                GameObject.Find("UIRoot2/Lose").transform.localPosition = localpos_temp;
             }
-            if (GameObject.Find("UIRoot2/Clear") != null && GameObject.Find("UIRoot2/Clear").gameObject.activeSelf == true)
+            if (GameObject.Find("UIRoot2/Clear") != null && GameObject.Find("UIRoot2/Clear").activeSelf == true)
             {
-                Vector3 localpos_temp = GameObject.Find("UIRoot2/Clear").gameObject.transform.localPosition;
+                Vector3 localpos_temp = GameObject.Find("UIRoot2/Clear").transform.localPosition;
                 localpos_temp.y = 136.9f;
-                GameObject.Find("UIRoot2/Clear").gameObject.transform.localPosition = localpos_temp;
+                GameObject.Find("UIRoot2/Clear").transform.localPosition = localpos_temp;
             }
             
             GameObject.Find("UIRoot2").transform.FindChild("ExitPanel").gameObject.SetActive(false);

@@ -114,18 +114,18 @@ public class LocalNotifyScript : MonoBehaviour {
 					
 					GameObject.Find("UIRoot2").transform.Find ("BlockPanel").gameObject.SetActive (true);
 					
-					if(GameObject.Find("UIRoot2/Lose") != null && GameObject.Find("UIRoot2/Lose").gameObject.activeSelf)
+					if(GameObject.Find("UIRoot2/Lose") != null && GameObject.Find("UIRoot2/Lose").activeSelf)
 					{
-						Vector3 v = GameObject.Find("UIRoot2/Lose").gameObject.transform.localPosition;
+						Vector3 v = GameObject.Find("UIRoot2/Lose").transform.localPosition;
 						v.y = 1000;
-						GameObject.Find("UIRoot2/Lose").gameObject.transform.localPosition = v;
+						GameObject.Find("UIRoot2/Lose").transform.localPosition = v;
 					}
 					
-					if(GameObject.Find("UIRoot2/Clear") != null && GameObject.Find("UIRoot2/Clear").gameObject.activeSelf)
+					if(GameObject.Find("UIRoot2/Clear") != null && GameObject.Find("UIRoot2/Clear").activeSelf)
 					{
-						Vector3 v = GameObject.Find("UIRoot2/Clear").gameObject.transform.localPosition;
+						Vector3 v = GameObject.Find("UIRoot2/Clear").transform.localPosition;
 						v.y = 1000;
-						GameObject.Find("UIRoot2/Clear").gameObject.transform.localPosition = v;
+						GameObject.Find("UIRoot2/Clear").transform.localPosition = v;
 					}
 					
 					

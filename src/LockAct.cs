@@ -40,14 +40,14 @@ public class LockAct : MonoBehaviour {
 
 	public void Lock_down_end()
 	{
-		transform.parent.transform.parent.FindChild ("White").GetComponent<TweenAlpha>().Play ();
+		transform.parent.parent.FindChild ("White").GetComponent<TweenAlpha>().Play ();
 	}
 
 	public void LockEffEnd()
 	{
 		GameObject.Find("UIRoot").transform.FindChild ("WhitePanel").gameObject.SetActive(false);
-		transform.parent.transform.parent.transform.parent.FindChild ("Stage").gameObject.SetActive (true);
-		transform.parent.transform.parent.gameObject.SetActive (false);
+		transform.parent.parent.parent.FindChild ("Stage").gameObject.SetActive (true);
+		transform.parent.parent.gameObject.SetActive (false);
 
 		PlayerPrefs.SetInt ("lock_clear",0);
 

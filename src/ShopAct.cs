@@ -154,35 +154,35 @@ public class ShopAct : MonoBehaviour {
 				
 				if (PlayerPrefs.GetInt ("c_stage_id", 11) < 111) {
 					if (data.stage_type == 2) {
-						clone.transform.transform.FindChild ("Image").GetComponent<UISprite> ().spriteName = i.ToString ();
-						clone.transform.FindChild ("Image").transform.FindChild ("Lock").gameObject.SetActive(true);
-						clone.transform.transform.FindChild ("Name").GetComponent<UILabel> ().text = "????";
-						clone.transform.transform.FindChild ("Defence").GetComponent<UILabel> ().text = "????";
-						clone.transform.transform.FindChild ("Attack").GetComponent<UILabel> ().text = "????";
-						clone.transform.transform.FindChild ("Magic").GetComponent<UILabel> ().text = "????";
-						clone.transform.transform.FindChild ("Critical").GetComponent<UILabel> ().text = "????";
-						clone.transform.transform.FindChild ("Coin").GetComponent<UILabel> ().text = "????";
+						clone.transform.FindChild ("Image").GetComponent<UISprite> ().spriteName = i.ToString ();
+						clone.transform.FindChild ("Image").FindChild ("Lock").gameObject.SetActive(true);
+						clone.transform.FindChild ("Name").GetComponent<UILabel> ().text = "????";
+						clone.transform.FindChild ("Defence").GetComponent<UILabel> ().text = "????";
+						clone.transform.FindChild ("Attack").GetComponent<UILabel> ().text = "????";
+						clone.transform.FindChild ("Magic").GetComponent<UILabel> ().text = "????";
+						clone.transform.FindChild ("Critical").GetComponent<UILabel> ().text = "????";
+						clone.transform.FindChild ("Coin").GetComponent<UILabel> ().text = "????";
 						clone.transform.transform.FindChild ("Coin_value").GetComponent<UILabel> ().text = "0";
-						clone.transform.transform.FindChild ("PBtn").GetComponent<UIButton> ().isEnabled = false;
+						clone.transform.FindChild ("PBtn").GetComponent<UIButton> ().isEnabled = false;
 					} else {
 						
-						clone.transform.transform.FindChild ("Image").GetComponent<UISprite> ().spriteName = i.ToString ();
-						clone.transform.transform.FindChild ("Name").GetComponent<UILabel> ().text = data.name;
-						clone.transform.transform.FindChild ("Defence").GetComponent<UILabel> ().text = Mathf.CeilToInt (data.defense / 10f) + "DP";
-						clone.transform.transform.FindChild ("Attack").GetComponent<UILabel> ().text = data.attack.ToString ();
-						clone.transform.transform.FindChild ("Magic").GetComponent<UILabel> ().text = data.magic.ToString ();
-						clone.transform.transform.FindChild ("Critical").GetComponent<UILabel> ().text = data.critical.ToString ();
-						clone.transform.transform.FindChild ("Coin").GetComponent<UILabel> ().text = string.Format("{0:#,###}", data.coin);
+						clone.transform.FindChild ("Image").GetComponent<UISprite> ().spriteName = i.ToString ();
+						clone.transform.FindChild ("Name").GetComponent<UILabel> ().text = data.name;
+						clone.transform.FindChild ("Defence").GetComponent<UILabel> ().text = Mathf.CeilToInt (data.defense / 10f) + "DP";
+						clone.transform.FindChild ("Attack").GetComponent<UILabel> ().text = data.attack.ToString ();
+						clone.transform.FindChild ("Magic").GetComponent<UILabel> ().text = data.magic.ToString ();
+						clone.transform.FindChild ("Critical").GetComponent<UILabel> ().text = data.critical.ToString ();
+						clone.transform.FindChild ("Coin").GetComponent<UILabel> ().text = string.Format("{0:#,###}", data.coin);
 						clone.transform.transform.FindChild ("Coin_value").GetComponent<UILabel> ().text = data.coin.ToString ();
 					}
 				} else {
-					clone.transform.transform.FindChild ("Image").GetComponent<UISprite> ().spriteName = i.ToString ();
-					clone.transform.transform.FindChild ("Name").GetComponent<UILabel> ().text = data.name;
-					clone.transform.transform.FindChild ("Defence").GetComponent<UILabel> ().text = Mathf.CeilToInt (data.defense / 10f) + "DP";
-					clone.transform.transform.FindChild ("Attack").GetComponent<UILabel> ().text = data.attack.ToString ();
-					clone.transform.transform.FindChild ("Magic").GetComponent<UILabel> ().text = data.magic.ToString ();
-					clone.transform.transform.FindChild ("Critical").GetComponent<UILabel> ().text = data.critical.ToString ();
-					clone.transform.transform.FindChild ("Coin").GetComponent<UILabel> ().text = string.Format("{0:#,###}", data.coin);
+					clone.transform.FindChild ("Image").GetComponent<UISprite> ().spriteName = i.ToString ();
+					clone.transform.FindChild ("Name").GetComponent<UILabel> ().text = data.name;
+					clone.transform.FindChild ("Defence").GetComponent<UILabel> ().text = Mathf.CeilToInt (data.defense / 10f) + "DP";
+					clone.transform.FindChild ("Attack").GetComponent<UILabel> ().text = data.attack.ToString ();
+					clone.transform.FindChild ("Magic").GetComponent<UILabel> ().text = data.magic.ToString ();
+					clone.transform.FindChild ("Critical").GetComponent<UILabel> ().text = data.critical.ToString ();
+					clone.transform.FindChild ("Coin").GetComponent<UILabel> ().text = string.Format("{0:#,###}", data.coin);
 					clone.transform.transform.FindChild ("Coin_value").GetComponent<UILabel> ().text = data.coin.ToString ();
 				}
 
