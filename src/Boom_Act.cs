@@ -99,7 +99,7 @@ public class Boom_Act : MonoBehaviour {
 		GameObject Boom =Resources.Load("Prefabs/Boss/BoomEff") as GameObject;
 		Vector3 boom_pos = transform.position;
 		boom_pos.y -= 0.05f;
-		GameObject BoomEffect = (GameObject)Instantiate(Boom,boom_pos,transform.rotation)as GameObject;
+		GameObject BoomEffect = Instantiate(Boom,boom_pos,transform.rotation)as GameObject;
 		BoomEffect.transform.parent = GameObject.Find("CharacterPanel").transform;
 		// The explosion is spawned and the flag set before the bomb removes itself.
 		Destroy(this.gameObject);	

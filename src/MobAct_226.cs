@@ -77,9 +77,9 @@ public class MobAct_226 : MonoBehaviour {
         // The return value is ignored, so a missing id leaves t_mob null.
         mob_data_list.GetStageData(mob_id, out t_mob);
 
-        hp = (float)t_mob.hp;
-        ori_hp = (float)t_mob.body;
-        speed = (float)t_mob.speed;
+        hp = t_mob.hp;
+        ori_hp = t_mob.body;
+        speed = t_mob.speed;
         coin_count = t_mob.coin_cnt;
 	}
 
