@@ -3,10 +3,6 @@
 /// </summary>
 public class SkillsData
 {
-	public SkillsData ()
-	{
-	}
-
 	public int id {get; set; } 
 	public int attack {get; set; } 
 	public string main {get; set; } 
