@@ -12,24 +12,24 @@ public class SkillAct4_3 : MonoBehaviour {
 		SkillsData skillsData;
 		tableData.GetSkillsData(PlayerPrefs.GetInt("skill_id",1),out skillsData);
 		
-		Vector3 screenPos = this.transform.position;
-		screenPos.y = GameObject.Find ("FirePoint").transform.position.y + skillsData.fire_position;
+		Vector3 pos = this.transform.position;
+		pos.y = GameObject.Find ("FirePoint").transform.position.y + skillsData.fire_position;
 		
 		Vector3 scale = this.transform.localScale;
 		scale.y = 100;
 		if ( GameObject.Find ("Skill4_2(Clone)").transform.localScale.x == -100 )
 		{
 			//左
-			screenPos.x -= 1.5f;
+			pos.x -= 1.5f;
 			scale.x = -100;
 			
 		} else {
 			//右
-			screenPos.x += 1.5f;
+			pos.x += 1.5f;
 			scale.x = 100;
 			
 		}
-		this.transform.position = screenPos;	
+		this.transform.position = pos;	
 		this.transform.localScale = scale;
 		
 		if ( GameObject.Find("Knight").transform.localScale.x < 0 )
