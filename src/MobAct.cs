@@ -63,18 +63,18 @@ public class MobAct : MonoBehaviour {
 		if ( mob_id == 10 || mob_id == 110 || mob_id == 25 || mob_id == 125 
 			|| mob_id == 15 || mob_id == 115 || mob_id == 30 || mob_id == 130){
 			// Only y of the local position changes; x and z keep their spawn values.
-			Vector3 a = transform.localPosition;
-			a.y = -325f;
-			transform.localPosition = a;
+			Vector3 pos = transform.localPosition;
+			pos.y = -325f;
+			transform.localPosition = pos;
 
 		}else if(mob_id == 211 || mob_id == 326){
-			Vector3 a = transform.localPosition;
-			a.y = -293.21f;
-			transform.localPosition = a;
+			Vector3 pos = transform.localPosition;
+			pos.y = -293.21f;
+			transform.localPosition = pos;
 		}else if(mob_id == 111 || mob_id == 126){
-			Vector3 a = transform.localPosition;
-			a.y = -296.2f;
-			transform.localPosition = a;
+			Vector3 pos = transform.localPosition;
+			pos.y = -296.2f;
+			transform.localPosition = pos;
 		}
 
 
