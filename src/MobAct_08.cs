@@ -91,16 +91,16 @@ public class MobAct_08 : MonoBehaviour
 			}
 
 
-			// clac_screen is -125 - 20 * knight_dis. Between -45 and -90 (knight_dis from -4 to
+			// scale_cal is -125 - 20 * knight_dis. Between -45 and -90 (knight_dis from -4 to
 			// -1.75) it becomes the scale directly, so -3 gives (-65, 65). Nearer than that the
 			// indicator is held at (-90, 90), and farther away at (-45, 45).
-			float clac_screen = -45 - (knight_dis * 20) - 80;
+			float scale_cal = -45 - (knight_dis * 20) - 80;
 
 
-			if (clac_screen < -45 && clac_screen > -90) {
+			if (scale_cal < -45 && scale_cal > -90) {
 				localsize.x = -45 - (knight_dis * 20) - 80;
 				localsize.y = (-45 - (knight_dis * 20) - 80) * -1;
-			} else if (clac_screen < -90) {
+			} else if (scale_cal < -90) {
 				localsize.x = -90;
 				localsize.y = 90;
 			} else {

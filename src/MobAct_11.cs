@@ -85,13 +85,13 @@ public class MobAct_11 : MonoBehaviour
 				rel_offset.y = 0.267f;
 			}
 
-			float clac_screen = -45 - (knight_dis * 20) - 80;
+			float scale_cal = -45 - (knight_dis * 20) - 80;
 
 
-			if (clac_screen < -45 && clac_screen > -90) {
+			if (scale_cal < -45 && scale_cal > -90) {
 				localsize.x = -45 - (knight_dis * 20) - 80;
 				localsize.y = (-45 - (knight_dis * 20) - 80) * -1;
-			} else if (clac_screen < -90) {
+			} else if (scale_cal < -90) {
 				localsize.x = -90;
 				localsize.y = 90;
 			} else {

@@ -110,13 +110,13 @@ public class MobAct_13 : MonoBehaviour {
                 // Works out to -125 - 20*dist, which sets the marker size: dist -3 gives -65, so
                 // the scale becomes (-65, 65); dist -1 gives -105, clamped to (-90, 90); dist -5
                 // gives -25 and falls back to (-45, 45).
-                float ori_nagative = -45f - dist * 20 - 80;
-                if (ori_nagative < -45 && ori_nagative > -90)
+                float scale_cal = -45f - dist * 20 - 80;
+                if (scale_cal < -45 && scale_cal > -90)
                 {
                     scale_ind.x = -45f - dist * 20 - 80;
                     scale_ind.y = (-45f - dist * 20 - 80) * -1f;
                 }
-                else if (ori_nagative < -90)
+                else if (scale_cal < -90)
                 {
                     scale_ind.x = -90;
                     scale_ind.y = 90;
@@ -211,13 +211,13 @@ public class MobAct_13 : MonoBehaviour {
                 if (anchor.y > 0.267f)
                     anchor.y = 0.267f;
 
-                float ori_nagative = -45f - dist * 20 - 80;
-                if (ori_nagative < -45 && ori_nagative > -90)
+                float scale_cal = -45f - dist * 20 - 80;
+                if (scale_cal < -45 && scale_cal > -90)
                 {
                     scale_ind.x = -45f - dist * 20 - 80;
                     scale_ind.y = (-45f - dist * 20 - 80) * -1f;
                 }
-                else if (ori_nagative < -90)
+                else if (scale_cal < -90)
                 {
                     scale_ind.x = -90;
                     scale_ind.y = 90;
