@@ -50,9 +50,9 @@ public class MobAct_08 : MonoBehaviour
 	{
 		// Loads the whole mob table and takes the row for mob_id. Instantiate returns before Start
 		// runs, so a spawner can set mob_id in between.
-		var mobdata = new MobDataList ("Data/mobs");
-		mobdata.Load ();
-		mobdata.GetStageData (mob_id, out t_mob);
+		var mob_data_list = new MobDataList ("Data/mobs");
+		mob_data_list.Load ();
+		mob_data_list.GetStageData (mob_id, out t_mob);
 		hp = t_mob.hp;
 		ori_hp = t_mob.body;
 		speed = t_mob.speed;

@@ -43,11 +43,11 @@ public class MobAct_11 : MonoBehaviour
 	{
 		// The Animator is taken from a child; nothing in this class uses it after this.
 		animator = transform.GetComponentInChildren<Animator> ();
-		var mobdata = new MobDataList ("Data/mobs");
-		mobdata.Load ();
+		var mob_data_list = new MobDataList ("Data/mobs");
+		mob_data_list.Load ();
 		// mob_id must be set before Start so that the right table row supplies health, speed,
 		// coins and items.
-		mobdata.GetStageData (mob_id, out t_mob);
+		mob_data_list.GetStageData (mob_id, out t_mob);
 		hp = t_mob.hp;
 		ori_hp = t_mob.body;
 		speed = t_mob.speed;
