@@ -237,15 +237,15 @@ public class MobAct_226 : MonoBehaviour {
             }
 
 			/* ---------- [ 파워 크리티컬 ] ---------- */  // 크리티컬 퍼센트, 크리티컬 hp 수치, 몬스터들 hp 수치
-			float _cital_rate = ((float)skill_point_c / 100); // 크리티컬 확률
-			float _cital_damage = 1.0f; // 크리티컬 데미지가 적용 안 됨
+			float _critical_rate = ((float)skill_point_c / 100); // 크리티컬 확률
+			float _critical_damage = 1.0f; // 크리티컬 데미지가 적용 안 됨
 
 			// The crit chance in percent is point_c / 100, compared with a roll between 1 and 100.
 			// For example, 220 points give a rate of 2.2, so rolls up to 2.2 crit, and a rate of
 			// 100 or more always crits.
-			if (UnityEngine.Random.Range (1.0f, 100) <= _cital_rate) { // 크리티컬 확률에 들어 왔을 때
+			if (UnityEngine.Random.Range (1.0f, 100) <= _critical_rate) { // 크리티컬 확률에 들어 왔을 때
 				// A crit multiplies this hit's damage by a random factor from 5 to 10.
-				_cital_damage = Random.Range (5.0f, 10.0f);  // 크리티컬 데미지가 적용 됨
+				_critical_damage = Random.Range (5.0f, 10.0f);  // 크리티컬 데미지가 적용 됨
 			}
 
 			// Touching the hero kills this enemy at once and sets the push-back state.
@@ -257,12 +257,12 @@ public class MobAct_226 : MonoBehaviour {
 				conflict = 3;
 				// Fire takes point_m / 100 times the crit factor; with point_m 100 that is 1 hit
 				// point.
-				hp = hp - (1 * skill_point_m / 100f) * _cital_damage;
+				hp = hp - (1 * skill_point_m / 100f) * _critical_damage;
 			} else if (col.tag == "Sword") { // 내 캐릭터(검)와 부딪혔을 때
 				conflict = 2;
 				// Sword takes three times the fire amount: 3 with point_m 100, or 15 to 30 on a
 				// crit.
-				hp = hp - (3 * skill_point_m / 100f) * _cital_damage;
+				hp = hp - (3 * skill_point_m / 100f) * _critical_damage;
 				// Tells whichever manager is present that a sword hit landed.
 				if (GameObject.Find ("SceneManager").GetComponent<StageManger> () != null) {
 
@@ -274,7 +274,7 @@ public class MobAct_226 : MonoBehaviour {
 				conflict = 2;
 				// Skill damage uses point_a in place of point_m with the same factor of 3, and it
 				// also reports a sword hit to the manager.
-				hp = hp - (3 * skill_point_a / 100f) * _cital_damage;
+				hp = hp - (3 * skill_point_a / 100f) * _critical_damage;
 				if (GameObject.Find ("SceneManager").GetComponent<StageManger> () != null) {
 
 					GameObject.Find ("SceneManager").GetComponent<StageManger> ().Sword_hit ();
@@ -285,7 +285,7 @@ public class MobAct_226 : MonoBehaviour {
 
 			// The critical effect plays on top of the normal hit effect. The hit effect always
 			// plays and also starts the timer that ends the hit state.
-			if (_cital_damage > 1) {
+			if (_critical_damage > 1) {
 				PlayCriticalParticle ();
 			}
 			PlayHitParticle ();

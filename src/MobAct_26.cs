@@ -228,14 +228,14 @@ public class MobAct_26 : MonoBehaviour {
             }
 
 			/* ---------- [ 파워 크리티컬 ] ---------- */  // 크리티컬 퍼센트, 크리티컬 hp 수치, 몬스터들 hp 수치
-			float _cital_rate = ((float)skill_point_c / 100); // 크리티컬 확률
-			float _cital_damage = 1.0f; // 크리티컬 데미지가 적용 안 됨
+			float _critical_rate = ((float)skill_point_c / 100); // 크리티컬 확률
+			float _critical_damage = 1.0f; // 크리티컬 데미지가 적용 안 됨
 
 			// Crit when a roll from 1 to 100 is at most point_c / 100. With 5000 points the rate
 			// is 50, so roughly half of all hits crit.
-			if (UnityEngine.Random.Range (1.0f, 100) <= _cital_rate) { // 크리티컬 확률에 들어 왔을 때
+			if (UnityEngine.Random.Range (1.0f, 100) <= _critical_rate) { // 크리티컬 확률에 들어 왔을 때
 				// Crit factor is random between 5 and 10 and multiplies the damage below.
-				_cital_damage = Random.Range (5.0f, 10.0f);  // 크리티컬 데미지가 적용 됨
+				_critical_damage = Random.Range (5.0f, 10.0f);  // 크리티컬 데미지가 적용 됨
 			}
 
 			// Contact with the hero drops hp straight to 0.
@@ -246,11 +246,11 @@ public class MobAct_26 : MonoBehaviour {
 			} else if (col.tag == "Fire") { // 내 캐릭터(파이어)와 부딪혔을 때
 				conflict = 3;
 				// Fire: point_m / 100 × crit factor, e.g. 0.5 with point_m 50.
-				hp = hp - (1 * skill_point_m / 100f) * _cital_damage;
+				hp = hp - (1 * skill_point_m / 100f) * _critical_damage;
 			} else if (col.tag == "Sword") { // 내 캐릭터(검)와 부딪혔을 때
 				conflict = 2;
 				// Sword: 3 × point_m / 100 × crit factor, e.g. 1.5 with point_m 50.
-				hp = hp - (3 * skill_point_m / 100f) * _cital_damage;
+				hp = hp - (3 * skill_point_m / 100f) * _critical_damage;
 				// Reports the sword hit to whichever stage manager is present.
 				if (GameObject.Find ("SceneManager").GetComponent<StageManger> () != null) {
 
@@ -261,7 +261,7 @@ public class MobAct_26 : MonoBehaviour {
 			} else if (col.tag == "Skill") {
 				conflict = 2;
 				// Skill hits scale with point_a, not point_m, and are reported as sword hits.
-				hp = hp - (3 * skill_point_a / 100f) * _cital_damage;
+				hp = hp - (3 * skill_point_a / 100f) * _critical_damage;
 				if (GameObject.Find ("SceneManager").GetComponent<StageManger> () != null) {
 
 					GameObject.Find ("SceneManager").GetComponent<StageManger> ().Sword_hit ();
@@ -272,7 +272,7 @@ public class MobAct_26 : MonoBehaviour {
 
 			// A crit adds camera shake and the critical effect; the hit effect and its timer
 			// always follow.
-			if (_cital_damage > 1) {
+			if (_critical_damage > 1) {
 				PlayCriticalParticle ();
 			}
 			PlayHitParticle ();
