@@ -373,11 +373,11 @@ public class MobAct_26 : MonoBehaviour {
 		// Splits the row's item text on '|' into three counts for item1, item2 and item3, e.g.
 		// "0|3|0" drops three item2. Fewer than three fields or a non-number throws before
 		// Destroy.
-		string[] item_pro = t_mob.item.Split('|');
+		string[] item_info = t_mob.item.Split('|');
 /* ★ super_b_p */
-		if (int.Parse(item_pro[0]) > 0) {
+		if (int.Parse(item_info[0]) > 0) {
 			GameObject item1 = Resources.Load ("Prefabs/items/item1") as GameObject;
-			item_cnt = int.Parse(item_pro[0]);
+			item_cnt = int.Parse(item_info[0]);
 			for(int i=0; i<item_cnt; i++){
 				GameObject _item1 = Instantiate (item1, transform.position, transform.rotation) as GameObject;
 				_item1.transform.parent = GameObject.Find ("CharacterPanel").transform;
@@ -385,9 +385,9 @@ public class MobAct_26 : MonoBehaviour {
 		} /* ★ 스킬 포인트 */
 		
 /* ★ super_chest_p */
-		if (int.Parse(item_pro[1]) > 0) {
+		if (int.Parse(item_info[1]) > 0) {
 			GameObject item2 = Resources.Load ("Prefabs/items/item2") as GameObject;
-			item_cnt = int.Parse(item_pro[1]);
+			item_cnt = int.Parse(item_info[1]);
 			for(int i=0; i<item_cnt; i++){
 				GameObject _item2 = Instantiate (item2, transform.position, transform.rotation) as GameObject;
 				_item2.transform.parent = GameObject.Find ("CharacterPanel").transform;
@@ -395,9 +395,9 @@ public class MobAct_26 : MonoBehaviour {
 		} /* ★ 상자열쇠 */
 		
 /* ★ bonus_key_c */
-		if (int.Parse(item_pro[2]) > 0) {
+		if (int.Parse(item_info[2]) > 0) {
 			GameObject item3 = Resources.Load ("Prefabs/items/item3") as GameObject;
-			item_cnt = int.Parse(item_pro[2]);
+			item_cnt = int.Parse(item_info[2]);
 			for(int i=0; i<item_cnt; i++){
 				GameObject _item3 = Instantiate (item3, transform.position, transform.rotation) as GameObject;
 				_item3.transform.parent = GameObject.Find ("CharacterPanel").transform;
