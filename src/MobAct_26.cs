@@ -346,8 +346,8 @@ public class MobAct_26 : MonoBehaviour {
 			_pos.x = _pos.x + 0.1f;
 		}
 
-		GameObject hitparticle = Instantiate(hitParticle, _pos, transform.rotation) as GameObject; // 프리팹 소환
-		hitparticle.transform.parent = GameObject.Find ("CharacterPanel").transform;
+		GameObject hit = Instantiate(hitParticle, _pos, transform.rotation) as GameObject; // 프리팹 소환
+		hit.transform.parent = GameObject.Find ("CharacterPanel").transform;
 		StartCoroutine ("StopHitParticle");
 	}
 
