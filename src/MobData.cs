@@ -63,12 +63,12 @@ public class MobDataList : CSVParser
 		_mobDataMap.Add(mobData.id, mobData);
 	}
 
-	public bool GetStageData(int stageUID, out MobData mobData)
+	public bool GetStageData(int mobUID, out MobData mobData)
 	{
 		// For an unknown id, logs a warning, returns false and leaves mobData null.
-		if (!_mobDataMap.TryGetValue(stageUID, out mobData))
+		if (!_mobDataMap.TryGetValue(mobUID, out mobData))
 		{
-            Debug.LogWarning("Mob 정보 없음" + stageUID.ToString());
+            Debug.LogWarning("Mob 정보 없음" + mobUID.ToString());
 			return false;
 		}
 		return true;
