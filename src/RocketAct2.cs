@@ -24,9 +24,9 @@ public class RocketAct2 : MonoBehaviour {
     void BoomStart()
     {
         GameObject Boomeff = Resources.Load("Prefabs/Boss/BoomEff2") as GameObject;
-        Vector3 bum_vc = transform.position;
-        bum_vc.y -= 0.05f;
-        GameObject Boomobj = Instantiate(Boomeff, bum_vc, transform.rotation) as GameObject;
+        Vector3 boom_pos = transform.position;
+        boom_pos.y -= 0.05f;
+        GameObject Boomobj = Instantiate(Boomeff, boom_pos, transform.rotation) as GameObject;
         Boomobj.transform.parent = GameObject.Find("CharacterPanel").transform;
         Destroy(gameObject);
     }
