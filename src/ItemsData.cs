@@ -50,20 +50,20 @@ public class ItemsDataList : CSVParser
     /// </summary>
     public override void Parse(string[] inputData)
     {
-        int _index = 0;
+        int index = 0;
 
         ItemsData item = new ItemsData();
-        item.id = System.Convert.ToInt32(inputData[_index++]);
-        item.name = inputData[_index++];
-        item.defense = System.Convert.ToInt32(inputData[_index++]);
-        item.attack = System.Convert.ToInt32(inputData[_index++]);
-        item.magic = System.Convert.ToInt32(inputData[_index++]);
-        item.lucky = System.Convert.ToInt32(inputData[_index++]);
-        item.critical = System.Convert.ToInt32(inputData[_index++]);
-        item.coin = System.Convert.ToInt32(inputData[_index++]);
-        item.type = inputData[_index++];
-        item.material = inputData[_index++];
-        item.stage_type = System.Convert.ToInt32(inputData[_index++]);
+        item.id = System.Convert.ToInt32(inputData[index++]);
+        item.name = inputData[index++];
+        item.defense = System.Convert.ToInt32(inputData[index++]);
+        item.attack = System.Convert.ToInt32(inputData[index++]);
+        item.magic = System.Convert.ToInt32(inputData[index++]);
+        item.lucky = System.Convert.ToInt32(inputData[index++]);
+        item.critical = System.Convert.ToInt32(inputData[index++]);
+        item.coin = System.Convert.ToInt32(inputData[index++]);
+        item.type = inputData[index++];
+        item.material = inputData[index++];
+        item.stage_type = System.Convert.ToInt32(inputData[index++]);
        
 
         _itemsDataMap.Add(item.id, item);

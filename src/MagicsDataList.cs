@@ -60,16 +60,16 @@ public class MagicsDataList : CSVParser
 	// parse all row.
 	public override void Parse( string[] inputData )
 	{
-		int i = 0;
+		int index = 0;
 		
 		MagicsData magicsData = new MagicsData();
-		magicsData.id = Convert.ToInt32( inputData[i ++] );
-		magicsData.attack = Convert.ToInt32( inputData[i ++] );
-		magicsData.main = inputData[i ++];
-		magicsData.coin = Convert.ToInt32( inputData[i ++] );
-		magicsData.fire_id= Convert.ToInt32( inputData[i ++] );
-		magicsData.fire_position= float.Parse( inputData[i ++], CultureInfo.InvariantCulture );
-		magicsData.stage_type = Convert.ToInt32( inputData[i ++] );
+		magicsData.id = Convert.ToInt32( inputData[index ++] );
+		magicsData.attack = Convert.ToInt32( inputData[index ++] );
+		magicsData.main = inputData[index ++];
+		magicsData.coin = Convert.ToInt32( inputData[index ++] );
+		magicsData.fire_id= Convert.ToInt32( inputData[index ++] );
+		magicsData.fire_position= float.Parse( inputData[index ++], CultureInfo.InvariantCulture );
+		magicsData.stage_type = Convert.ToInt32( inputData[index ++] );
 
 		
 		_magicsDataMap.Add (magicsData.id, magicsData);

@@ -50,16 +50,16 @@ public class MobDataList : CSVParser
 	/// </summary>
 	public override void Parse(string[] inputData)
 	{
-		int idx = 0;
+		int index = 0;
 		MobData mobData = new MobData();
 
-		mobData.id = Convert.ToInt32(inputData[idx++]);
-		mobData.hp = float.Parse(inputData[idx++], CultureInfo.InvariantCulture);
-		mobData.speed = float.Parse(inputData[idx++], CultureInfo.InvariantCulture);
-		mobData.coin_cnt = Convert.ToInt32(inputData[idx++]);
-		mobData.coin_plus = Convert.ToInt32(inputData[idx++]);
-		mobData.item = inputData[idx++];
-		mobData.body = float.Parse(inputData[idx++], CultureInfo.InvariantCulture);
+		mobData.id = Convert.ToInt32(inputData[index++]);
+		mobData.hp = float.Parse(inputData[index++], CultureInfo.InvariantCulture);
+		mobData.speed = float.Parse(inputData[index++], CultureInfo.InvariantCulture);
+		mobData.coin_cnt = Convert.ToInt32(inputData[index++]);
+		mobData.coin_plus = Convert.ToInt32(inputData[index++]);
+		mobData.item = inputData[index++];
+		mobData.body = float.Parse(inputData[index++], CultureInfo.InvariantCulture);
 		_mobDataMap.Add(mobData.id, mobData);
 	}
 

@@ -41,17 +41,17 @@ public class SkillsDataList : CSVParser
 	/// <param name="inputData">読み込みデータ(文字列)</param>
 	public override void Parse(string[] inputData)
 	{
-			int i = 0;
+			int index = 0;
 			
 			SkillsData data = new SkillsData();
 			
-			data.id = Convert.ToInt32(inputData[i++]); 
-			data.attack = Convert.ToInt32(inputData[i++]); 
-			data.main = inputData[i++]; 
-			data.coin = Convert.ToInt32(inputData[i++]); 
-			data.skill_id = Convert.ToInt32(inputData[i++]); 
-			data.fire_position = float.Parse(inputData[i++], CultureInfo.InvariantCulture); 
-			data.stage_type = Convert.ToInt32(inputData[i++]); 
+			data.id = Convert.ToInt32(inputData[index++]); 
+			data.attack = Convert.ToInt32(inputData[index++]); 
+			data.main = inputData[index++]; 
+			data.coin = Convert.ToInt32(inputData[index++]); 
+			data.skill_id = Convert.ToInt32(inputData[index++]); 
+			data.fire_position = float.Parse(inputData[index++], CultureInfo.InvariantCulture); 
+			data.stage_type = Convert.ToInt32(inputData[index++]); 
 			
 			
 		_skillsDataMap.Add(data.id, data);

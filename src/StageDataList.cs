@@ -44,25 +44,25 @@ public class StageDataList : CSVParser
 
 	public override void Parse(string[] inputData)
 	{
-		int dataCount = 0;
+		int index = 0;
 
 		StageData data = new StageData();
-		data.stage = Convert.ToInt32(inputData[dataCount++]);
-		data.wave1 = inputData[dataCount++];
-		data.wave2 = inputData[dataCount++];
-		data.wave3 = inputData[dataCount++];
-		data.wave4 = inputData[dataCount++];
-		data.wave5 = inputData[dataCount++];
-		data.wave6 = inputData[dataCount++];
-		data.boss = inputData[dataCount++];
-		data.trap = inputData[dataCount++];
+		data.stage = Convert.ToInt32(inputData[index++]);
+		data.wave1 = inputData[index++];
+		data.wave2 = inputData[index++];
+		data.wave3 = inputData[index++];
+		data.wave4 = inputData[index++];
+		data.wave5 = inputData[index++];
+		data.wave6 = inputData[index++];
+		data.boss = inputData[index++];
+		data.trap = inputData[index++];
 
-		data.name = inputData[dataCount++];
-		data.stage_name = inputData[dataCount++];
-		data.eff = inputData[dataCount++];
-		data.background = inputData[dataCount++];
-		data.levelup_coin = Convert.ToInt32(inputData[dataCount++]);
-		data.bonus = Convert.ToInt32(inputData[dataCount++]);
+		data.name = inputData[index++];
+		data.stage_name = inputData[index++];
+		data.eff = inputData[index++];
+		data.background = inputData[index++];
+		data.levelup_coin = Convert.ToInt32(inputData[index++]);
+		data.bonus = Convert.ToInt32(inputData[index++]);
 
 		_stageDataMap.Add(data.stage, data);
 	}

@@ -31,11 +31,11 @@ public class TipDataList : CSVParser
 
 	public override void Parse(string[] inputData)
 	{
-		int dataCount = 0;
+		int index = 0;
 
 		TipData data = new TipData();
-		data.id = Convert.ToInt32(inputData[dataCount++]);
-		data.tip = inputData[dataCount++];
+		data.id = Convert.ToInt32(inputData[index++]);
+		data.tip = inputData[index++];
 
 		_tipDataMap.Add(data.id, data);
 	}
