@@ -264,7 +264,7 @@ public class MobAct_05 : MonoBehaviour {
 		// offset further for mob_id 3.
 		GameObject.Find ("Camera").GetComponent<CameraShake>().shake = 0.5f;
 		
-		GameObject particleCount = Resources.Load<GameObject>("Prefabs/Critical");
+		GameObject particleCritical = Resources.Load<GameObject>("Prefabs/Critical");
 		Vector3 pos = gameObject.transform.position;
 		
 		pos.y += 0.5f;
@@ -287,7 +287,7 @@ public class MobAct_05 : MonoBehaviour {
 			pos.x += 0.1f;
 		}
 		
-		GameObject hit = Instantiate(particleCount, pos, gameObject.transform.rotation) as GameObject; 	
+		GameObject hit = Instantiate(particleCritical, pos, gameObject.transform.rotation) as GameObject; 	
 		hit.transform.parent = GameObject.Find("CharacterPanel").transform;	
 	}
 	
