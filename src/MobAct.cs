@@ -270,12 +270,12 @@ public class MobAct : MonoBehaviour {
 			// point_c is read in hundredths, so 550 gives per_cri = 5.5. The roll Random.Range(1,
 			// 100) ≤ 5.5 then succeeds roughly 4.5 times in 99.
 			float per_cri = return_point_c / 100f;
-			float cri_plus = 1f;
+			float critical = 1f;
 			
 			// A critical multiplies the damage by a random factor from 5 to 10. Otherwise the
 			// factor stays at 1.
 			if(Random.Range(1f,100f) <= per_cri){
-				cri_plus = Random.Range (5f, 10f);
+				critical = Random.Range (5f, 10f);
 			}
 
 
@@ -286,12 +286,12 @@ public class MobAct : MonoBehaviour {
 			} else if (col.tag == "Fire") {
 				conflict = 3;
 				// Example: point_m = 150 with no critical subtracts 1 × 150 / 100 = 1.5.
-				hp = hp - 1 * return_point_m / 100f * cri_plus;
+				hp = hp - 1 * return_point_m / 100f * critical;
 			} else if (col.tag == "Sword") {
 				conflict = 2;
 				// A Sword hit does three times the Fire damage (4.5 at point_m = 150) and notifies
 				// whichever manager exists.
-				hp = hp - 3 * return_point_m / 100f * cri_plus;
+				hp = hp - 3 * return_point_m / 100f * critical;
 				if (GameObject.Find ("SceneManager").GetComponent<StageManger> () != null) {
 					GameObject.Find ("SceneManager").GetComponent<StageManger> ().Sword_hit ();
 				} else if (GameObject.Find ("SceneManager").GetComponent<StageBossManger> () != null) {
@@ -301,7 +301,7 @@ public class MobAct : MonoBehaviour {
 				conflict = 2;
 				// A Skill hit uses the same formula as Sword but scales by point_a instead of
 				// point_m.
-				hp = hp - 3 * return_point_a / 100f * cri_plus;
+				hp = hp - 3 * return_point_a / 100f * critical;
 				if (GameObject.Find ("SceneManager").GetComponent<StageManger> () != null) {
 					GameObject.Find ("SceneManager").GetComponent<StageManger> ().Sword_hit ();
 				} else if (GameObject.Find ("SceneManager").GetComponent<StageBossManger> () != null) {
@@ -309,7 +309,7 @@ public class MobAct : MonoBehaviour {
 				}
 			}
 			
-			if(cri_plus > 1){
+			if(critical > 1){
 				PlayCriticalParticle();
 			}
 			
