@@ -50,9 +50,9 @@ public class MobAct_08 : MonoBehaviour
 	{
 		// Loads the whole mob table and takes the row for mob_id. Instantiate returns before Start
 		// runs, so a spawner can set mob_id in between.
-		var mobdata = new MobDataList ("Data/mobs");
-		mobdata.Load ();
-		mobdata.GetStageData (mob_id, out t_mob);
+		var mob_data_list = new MobDataList ("Data/mobs");
+		mob_data_list.Load ();
+		mob_data_list.GetStageData (mob_id, out t_mob);
 		hp = t_mob.hp;
 		ori_hp = t_mob.body;
 		speed = t_mob.speed;
@@ -91,16 +91,16 @@ public class MobAct_08 : MonoBehaviour
 			}
 
 
-			// clac_screen is -125 - 20 * knight_dis. Between -45 and -90 (knight_dis from -4 to
+			// scale_cal is -125 - 20 * knight_dis. Between -45 and -90 (knight_dis from -4 to
 			// -1.75) it becomes the scale directly, so -3 gives (-65, 65). Nearer than that the
 			// indicator is held at (-90, 90), and farther away at (-45, 45).
-			float clac_screen = -45 - (knight_dis * 20) - 80;
+			float scale_cal = -45 - (knight_dis * 20) - 80;
 
 
-			if (clac_screen < -45 && clac_screen > -90) {
+			if (scale_cal < -45 && scale_cal > -90) {
 				localsize.x = -45 - (knight_dis * 20) - 80;
 				localsize.y = (-45 - (knight_dis * 20) - 80) * -1;
-			} else if (clac_screen < -90) {
+			} else if (scale_cal < -90) {
 				localsize.x = -90;
 				localsize.y = 90;
 			} else {

@@ -74,9 +74,9 @@ public class MobAct_26 : MonoBehaviour {
         // Whether the lookup succeeded is not checked; a missing id leaves t_mob null.
         mob_data_list.GetStageData(mob_id, out t_mob);
 
-        hp = (float)t_mob.hp;
-        ori_hp = (float)t_mob.body;
-        speed = (float)t_mob.speed;
+        hp = t_mob.hp;
+        ori_hp = t_mob.body;
+        speed = t_mob.speed;
         coin_count = t_mob.coin_cnt;
 	}
 
@@ -228,14 +228,14 @@ public class MobAct_26 : MonoBehaviour {
             }
 
 			/* ---------- [ 파워 크리티컬 ] ---------- */  // 크리티컬 퍼센트, 크리티컬 hp 수치, 몬스터들 hp 수치
-			float _cital_rate = ((float)skill_point_c / 100); // 크리티컬 확률
-			float _cital_damage = 1.0f; // 크리티컬 데미지가 적용 안 됨
+			float _critical_rate = ((float)skill_point_c / 100); // 크리티컬 확률
+			float _critical_damage = 1.0f; // 크리티컬 데미지가 적용 안 됨
 
 			// Crit when a roll from 1 to 100 is at most point_c / 100. With 5000 points the rate
 			// is 50, so roughly half of all hits crit.
-			if (UnityEngine.Random.Range (1.0f, 100) <= _cital_rate) { // 크리티컬 확률에 들어 왔을 때
+			if (UnityEngine.Random.Range (1.0f, 100) <= _critical_rate) { // 크리티컬 확률에 들어 왔을 때
 				// Crit factor is random between 5 and 10 and multiplies the damage below.
-				_cital_damage = Random.Range (5.0f, 10.0f);  // 크리티컬 데미지가 적용 됨
+				_critical_damage = Random.Range (5.0f, 10.0f);  // 크리티컬 데미지가 적용 됨
 			}
 
 			// Contact with the hero drops hp straight to 0.
@@ -246,11 +246,11 @@ public class MobAct_26 : MonoBehaviour {
 			} else if (col.tag == "Fire") { // 내 캐릭터(파이어)와 부딪혔을 때
 				conflict = 3;
 				// Fire: point_m / 100 × crit factor, e.g. 0.5 with point_m 50.
-				hp = hp - (1 * skill_point_m / 100f) * _cital_damage;
+				hp = hp - (1 * skill_point_m / 100f) * _critical_damage;
 			} else if (col.tag == "Sword") { // 내 캐릭터(검)와 부딪혔을 때
 				conflict = 2;
 				// Sword: 3 × point_m / 100 × crit factor, e.g. 1.5 with point_m 50.
-				hp = hp - (3 * skill_point_m / 100f) * _cital_damage;
+				hp = hp - (3 * skill_point_m / 100f) * _critical_damage;
 				// Reports the sword hit to whichever stage manager is present.
 				if (GameObject.Find ("SceneManager").GetComponent<StageManger> () != null) {
 
@@ -261,7 +261,7 @@ public class MobAct_26 : MonoBehaviour {
 			} else if (col.tag == "Skill") {
 				conflict = 2;
 				// Skill hits scale with point_a, not point_m, and are reported as sword hits.
-				hp = hp - (3 * skill_point_a / 100f) * _cital_damage;
+				hp = hp - (3 * skill_point_a / 100f) * _critical_damage;
 				if (GameObject.Find ("SceneManager").GetComponent<StageManger> () != null) {
 
 					GameObject.Find ("SceneManager").GetComponent<StageManger> ().Sword_hit ();
@@ -272,7 +272,7 @@ public class MobAct_26 : MonoBehaviour {
 
 			// A crit adds camera shake and the critical effect; the hit effect and its timer
 			// always follow.
-			if (_cital_damage > 1) {
+			if (_critical_damage > 1) {
 				PlayCriticalParticle ();
 			}
 			PlayHitParticle ();
@@ -346,8 +346,8 @@ public class MobAct_26 : MonoBehaviour {
 			_pos.x = _pos.x + 0.1f;
 		}
 
-		GameObject hitparticle = Instantiate(hitParticle, _pos, transform.rotation) as GameObject; // 프리팹 소환
-		hitparticle.transform.parent = GameObject.Find ("CharacterPanel").transform;
+		GameObject hit = Instantiate(hitParticle, _pos, transform.rotation) as GameObject; // 프리팹 소환
+		hit.transform.parent = GameObject.Find ("CharacterPanel").transform;
 		StartCoroutine ("StopHitParticle");
 	}
 
@@ -373,11 +373,11 @@ public class MobAct_26 : MonoBehaviour {
 		// Splits the row's item text on '|' into three counts for item1, item2 and item3, e.g.
 		// "0|3|0" drops three item2. Fewer than three fields or a non-number throws before
 		// Destroy.
-		string[] item_pro = t_mob.item.Split('|');
+		string[] item_info = t_mob.item.Split('|');
 /* ★ super_b_p */
-		if (int.Parse(item_pro[0]) > 0) {
+		if (int.Parse(item_info[0]) > 0) {
 			GameObject item1 = Resources.Load ("Prefabs/items/item1") as GameObject;
-			item_cnt = int.Parse(item_pro[0]);
+			item_cnt = int.Parse(item_info[0]);
 			for(int i=0; i<item_cnt; i++){
 				GameObject _item1 = Instantiate (item1, transform.position, transform.rotation) as GameObject;
 				_item1.transform.parent = GameObject.Find ("CharacterPanel").transform;
@@ -385,9 +385,9 @@ public class MobAct_26 : MonoBehaviour {
 		} /* ★ 스킬 포인트 */
 		
 /* ★ super_chest_p */
-		if (int.Parse(item_pro[1]) > 0) {
+		if (int.Parse(item_info[1]) > 0) {
 			GameObject item2 = Resources.Load ("Prefabs/items/item2") as GameObject;
-			item_cnt = int.Parse(item_pro[1]);
+			item_cnt = int.Parse(item_info[1]);
 			for(int i=0; i<item_cnt; i++){
 				GameObject _item2 = Instantiate (item2, transform.position, transform.rotation) as GameObject;
 				_item2.transform.parent = GameObject.Find ("CharacterPanel").transform;
@@ -395,9 +395,9 @@ public class MobAct_26 : MonoBehaviour {
 		} /* ★ 상자열쇠 */
 		
 /* ★ bonus_key_c */
-		if (int.Parse(item_pro[2]) > 0) {
+		if (int.Parse(item_info[2]) > 0) {
 			GameObject item3 = Resources.Load ("Prefabs/items/item3") as GameObject;
-			item_cnt = int.Parse(item_pro[2]);
+			item_cnt = int.Parse(item_info[2]);
 			for(int i=0; i<item_cnt; i++){
 				GameObject _item3 = Instantiate (item3, transform.position, transform.rotation) as GameObject;
 				_item3.transform.parent = GameObject.Find ("CharacterPanel").transform;
