@@ -143,7 +143,7 @@ public static class StageScene
 		return go;
 	}
 
-	// Mob ids of Data/mobs with the script each prefab carries (jobs.md §3).
+	// Mob ids of Data/mobs with the script each prefab carries.
 	public static readonly (int id, string act)[] Mobs =
 	{
 		(1, "MobAct"), (5, "MobAct_05"), (8, "MobAct_08"), (11, "MobAct_11"), (13, "MobAct_13"),

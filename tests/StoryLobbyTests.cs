@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static LobbyScene;
 
-// The tutorial and story lobbies (issue 5): LobbyManager_first, LobbyManager_first2,
+// The tutorial and story lobbies: LobbyManager_first, LobbyManager_first2,
 // LobbyManager2_first and LobbyManager2_ending, LobbyManager in area 2, the area unlock effect
 // (LockAct) and the portal. The Fungus blocks are scene data: a test calls what a block calls and
 // reads which flowchart under "FlowObj" was asked for.
