@@ -98,10 +98,10 @@ public static class StageScene
 	public static StageManger Manager => SceneBuilder.Get<StageManger>("SceneManager");
 	public static GameObject KnightObject => SceneBuilder.Get("CharacterPanel/Knight");
 
-	// Builds the Stage scene for a stage id as LoadingAct opens it (prefabs registered first).
 	// The notifier that the Logo scene keeps alive through the scene loads.
 	public static readonly string[] Notifier = { "LocalNotifyObj:LocalNotifyScript", "LocalNotifyObj/GAv3:GoogleAnalyticsV3" };
 
+	// Builds the Stage scene for a stage id as LoadingAct opens it (prefabs registered first).
 	public static StageManger Load(int stageId)
 	{
 		PlayerPrefs.SetInt("stage_id", stageId);
