@@ -8,7 +8,7 @@ public static class StageScene
 	// The knight on CharacterPanel (built first, so that GameObject.Find("Camera") meets the knight's
 	// camera before the UI camera): trigger collider, animator with the body's animation events,
 	// the camera that follows it, the sword's hitbox, the fire point and the wing of skill 6.
-	public static readonly string[] Knight =
+	public static readonly string[] KnightSpecs =
 	{
 		"CharacterPanel/Knight#Knight:KnightAct,KnightBodyAct,Animator,BoxCollider2D,MeshRenderer",
 		"CharacterPanel/Knight/Camera:Camera,CameraShake",
@@ -21,7 +21,7 @@ public static class StageScene
 	};
 
 	// UIRoot2 (the stage's panels, hearts, gauges, wave markers, buttons and labels) and the sound boxes.
-	public static readonly string[] UI = new[]
+	public static readonly string[] UiSpecs = new[]
 	{
 		"UIRoot2/Camera:Camera,AudioSource",
 		"UIRoot2/LoadingPanel",
@@ -96,7 +96,7 @@ public static class StageScene
 	.ToArray();
 
 	public static StageManger Manager => SceneBuilder.Get<StageManger>("SceneManager");
-	public static GameObject KnightObject => SceneBuilder.Get("CharacterPanel/Knight");
+	public static GameObject Knight => SceneBuilder.Get("CharacterPanel/Knight");
 
 	// The notifier that the Logo scene keeps alive through the scene loads.
 	public static readonly string[] Notifier = { "LocalNotifyObj:LocalNotifyScript", "LocalNotifyObj/GAv3:GoogleAnalyticsV3" };
@@ -112,14 +112,14 @@ public static class StageScene
 		}
 		RegisterPrefabs();
 		bool kept = GameObject.Find("LocalNotifyObj") != null;
-		SceneBuilder.Load("Stage", Knight.Concat(UI).Concat(Field).Concat(kept ? new string[0] : Notifier).ToArray(), Inspector);
+		SceneBuilder.Load("Stage", KnightSpecs.Concat(UiSpecs).Concat(Field).Concat(kept ? new string[0] : Notifier).ToArray(), Inspector);
 		return Manager;
 	}
 
 	static void Inspector()
 	{
 		StageManger sm = Manager;
-		sm.knight = KnightObject;
+		sm.knight = Knight;
 		sm.knight.transform.localPosition = new Vector3(0, -1, 0);
 		sm.firepoint = SceneBuilder.Get("CharacterPanel/Knight/FirePoint");
 		sm.firepoint.transform.localPosition = new Vector3(0.5f, 0.3f, 0);

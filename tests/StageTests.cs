@@ -6,7 +6,7 @@ public class StageTests : GameTest
 {
 	static GameObject[] Tagged(string tag) => GameObject.FindGameObjectsWithTag(tag);
 	static bool Active(string path) => SceneBuilder.Get(path).activeSelf;
-	static Collider2D KnightCol => StageScene.KnightObject.GetComponent<BoxCollider2D>();
+	static Collider2D KnightCol => StageScene.Knight.GetComponent<BoxCollider2D>();
 	static Collider2D SwordCol => SceneBuilder.Get<BoxCollider2D>("CharacterPanel/Knight/Sword");
 	static void Hit(GameObject target, Collider2D by) => Host.Send(target, "OnTriggerEnter2D", by);
 
@@ -129,7 +129,7 @@ public class StageTests : GameTest
 	public void TheKnightMovesTurnsAndStaysInsideTheStage()
 	{
 		StageManger sm = Begin(11);
-		Transform knight = StageScene.KnightObject.transform;
+		Transform knight = StageScene.Knight.transform;
 		Animator animator = knight.GetComponent<Animator>();
 		sm.GoRight();
 		Host.Run(1);
@@ -183,7 +183,7 @@ public class StageTests : GameTest
 	public void SwordAttacksAndSkillsRunOutAndFreeTheKnight()
 	{
 		StageManger sm = Begin(11);
-		GameObject knight = StageScene.KnightObject;
+		GameObject knight = StageScene.Knight;
 		Animator animator = knight.GetComponent<Animator>();
 		KnightBodyAct body = knight.GetComponent<KnightBodyAct>();
 		sm.swordAttack();
@@ -399,7 +399,7 @@ public class StageTests : GameTest
 		Host.Run(0.5f);
 		Assert.Equal(x, walker.transform.position.x);
 		int coins = Tagged("Coin").Length;
-		walker.transform.position = StageScene.KnightObject.transform.position - new Vector3(2 * walker.transform.localScale.x, 0, 0);
+		walker.transform.position = StageScene.Knight.transform.position - new Vector3(2 * walker.transform.localScale.x, 0, 0);
 		Host.Frame();
 		Assert.True(walker == null);
 		Assert.Equal(coins, Tagged("Coin").Length);
@@ -444,7 +444,7 @@ public class StageTests : GameTest
 		StageManger sm = Begin(33);
 		Host.Run(0.85f);
 		GameObject mob = Tagged("Mob").Single();
-		Transform knight = StageScene.KnightObject.transform;
+		Transform knight = StageScene.Knight.transform;
 		float x = knight.position.x;
 		Hit(knight.gameObject, mob.GetComponent<Collider2D>());
 		Assert.Equal(mob.transform.position.x > x ? 0 : 1, sm.lrchecker);
@@ -475,15 +475,15 @@ public class StageTests : GameTest
 		StageManger sm = Begin(11);
 		Host.Run(0.85f);
 		GameObject mob = Tagged("Mob").Single();
-		for (int i = 0; i < 3; i++) Hit(StageScene.KnightObject, mob.GetComponent<Collider2D>());
+		for (int i = 0; i < 3; i++) Hit(StageScene.Knight, mob.GetComponent<Collider2D>());
 		Assert.True(sm.hp <= 0);
-		Animator animator = StageScene.KnightObject.GetComponent<Animator>();
+		Animator animator = StageScene.Knight.GetComponent<Animator>();
 		Assert.Contains("Dead", Host.Triggers(animator));
 		Assert.False(KnightCol.enabled);
 		Assert.Equal(0.1f, Time.timeScale, 3);
-		float scale = StageScene.KnightObject.transform.localScale.x;
+		float scale = StageScene.Knight.transform.localScale.x;
 		sm.GoLeft();
-		Assert.Equal(scale, StageScene.KnightObject.transform.localScale.x);
+		Assert.Equal(scale, StageScene.Knight.transform.localScale.x);
 		Host.Run(2.05f);
 		Assert.Equal(1, Time.timeScale);
 		Host.Run(1);
@@ -496,7 +496,7 @@ public class StageTests : GameTest
 		Assert.False(Active("UIRoot2/WhitePanel"));
 
 		sm.Revival();
-		Assert.Equal(0, StageScene.KnightObject.transform.localPosition.x);
+		Assert.Equal(0, StageScene.Knight.transform.localPosition.x);
 		Assert.Equal(2, sm.hp);
 		Assert.Equal(1, SceneBuilder.Get<UISprite>("UIRoot2/Hearts/Heart2/Heart_fill").fillAmount);
 		Assert.True(KnightCol.enabled);
@@ -515,7 +515,7 @@ public class StageTests : GameTest
 		UnityEngine.Advertisements.Advertisement.Initialize("game");
 		StageManger sm = Begin(11);
 		Host.Run(0.85f);
-		for (int i = 0; i < 3; i++) Hit(StageScene.KnightObject, Tagged("Mob").Single().GetComponent<Collider2D>());
+		for (int i = 0; i < 3; i++) Hit(StageScene.Knight, Tagged("Mob").Single().GetComponent<Collider2D>());
 		Host.Run(6.1f);
 		Assert.True(SceneBuilder.Get<UIButton>("UIRoot2/GameOver/Revival").enabled);
 		sm.Revival_click();
@@ -657,7 +657,7 @@ public class StageTests : GameTest
 		ClearWave(1);
 		ClearWave(2);
 		Host.Run(2.45f);
-		Hit(StageScene.KnightObject, Tagged("Mob")[0].GetComponent<Collider2D>());
+		Hit(StageScene.Knight, Tagged("Mob")[0].GetComponent<Collider2D>());
 		SceneBuilder.Get<UISprite>("UIRoot2/Gauge").fillAmount = 0.4f;
 		foreach (GameObject mob in Tagged("Mob")) Hit(mob, KnightCol);
 		Host.Frame();
@@ -673,9 +673,9 @@ public class StageTests : GameTest
 		Assert.Equal(SceneBuilder.Get("CharacterPanel").transform, GameObject.Find("Camera").transform.parent);
 		Assert.Equal(expected, PlayerPrefs.GetInt("boss_coin", 0));
 		Assert.Equal(0.4f, PlayerPrefs.GetFloat("Gauge", 0), 3);
-		float x = StageScene.KnightObject.transform.position.x;
+		float x = StageScene.Knight.transform.position.x;
 		Host.Run(2.9f);
-		Assert.True(StageScene.KnightObject.transform.position.x > x);
+		Assert.True(StageScene.Knight.transform.position.x > x);
 		Assert.Equal("Stage", Application.loadedLevelName);
 		Host.Run(0.2f);
 		Assert.Equal("Stage_boss", Application.loadedLevelName);
@@ -712,7 +712,7 @@ public class StageTests : GameTest
 			Assert.False(On("UIRoot2/Attack_btn"));
 			Host.Run(1.05f);
 			Assert.Equal(new[] { "Start" }, Asked(steps[i]));
-			StageScene.KnightObject.GetComponent<KnightBodyAct>().SwordOn();
+			StageScene.Knight.GetComponent<KnightBodyAct>().SwordOn();
 		}
 		sm.Tuto_Gauge();
 		Assert.True(Active("UIRoot2/Gauge/tuto_gauge"));
