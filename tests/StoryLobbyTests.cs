@@ -14,7 +14,7 @@ public class StoryLobbyTests : GameTest
 	static List<string> Asked(string flowchart) => SceneBuilder.Get<Fungus.Flowchart>("FlowObj/" + flowchart).executed;
 	static bool Enabled(int stage) => SceneBuilder.Get<UIButton>(Button(stage)).isEnabled;
 	static long Coin => long.Parse(PlayerPrefs.GetString("coin", "0"));
-	static string House0 => House.TrimEnd('/');
+	static string HousePath => House.TrimEnd('/');
 
 	static void Open(string manager, string level)
 	{
@@ -83,7 +83,7 @@ public class StoryLobbyTests : GameTest
 		Assert.False(Enabled(13));
 		Assert.Equal("MapStageClear_1", SceneBuilder.Get<UISprite>(Button(11)).spriteName);
 		Host.Run(1.1f);
-		Assert.Same(Go(House0), SceneBuilder.Get<UICenterOnChild>(Grid.TrimEnd('/')).centeredObject);
+		Assert.Same(Go(HousePath), SceneBuilder.Get<UICenterOnChild>(Grid.TrimEnd('/')).centeredObject);
 		Assert.True(SceneBuilder.Get<TweenPosition>(House + "Shop").enabled);
 		Assert.Empty(Asked("Flowchart1"));
 		Host.Run(1);
@@ -145,7 +145,7 @@ public class StoryLobbyTests : GameTest
 		Assert.True(Enabled(111));
 		Assert.False(Enabled(112));
 		Host.Run(1.1f);
-		Assert.Same(Go(House0), SceneBuilder.Get<UICenterOnChild>(Grid.TrimEnd('/')).centeredObject);
+		Assert.Same(Go(HousePath), SceneBuilder.Get<UICenterOnChild>(Grid.TrimEnd('/')).centeredObject);
 		Assert.Equal("LobbyBack_2_2", SceneBuilder.Get<UISprite>("UIRoot/BGSprite").spriteName);
 		Assert.True(SceneBuilder.Get<TweenPosition>(House + "Shop").enabled);
 		Host.Run(1);
@@ -198,7 +198,7 @@ public class StoryLobbyTests : GameTest
 		Assert.False(On(Dungeon(20) + "/Panel"));
 		Assert.True(On(Chars + "Portal"));
 		Host.Run(2.1f);
-		Assert.Same(Go(House0), SceneBuilder.Get<UICenterOnChild>(Grid.TrimEnd('/')).centeredObject);
+		Assert.Same(Go(HousePath), SceneBuilder.Get<UICenterOnChild>(Grid.TrimEnd('/')).centeredObject);
 		Assert.True(On(UI + "WhitePanel"));
 		Assert.Equal(new[] { "Start" }, Asked("Flowchart1"));
 
@@ -257,7 +257,7 @@ public class StoryLobbyTests : GameTest
 		Call("GoDungeon");
 		Assert.Same(Go(Dungeon(dungeon)), map.centeredObject);
 		Call("GoHome");
-		Assert.Same(Go(House0), map.centeredObject);
+		Assert.Same(Go(HousePath), map.centeredObject);
 		Call("GoShop");
 		Assert.True(SceneBuilder.Get<TweenPosition>(House + "Shop").enabled);
 		Assert.Equal("Walk", Host.Triggers(SceneBuilder.Get<Animator>(House + "Shop/Seller"))[^1]);
@@ -372,7 +372,7 @@ public class StoryLobbyTests : GameTest
 		Assert.Equal("MapStageClear_3", SceneBuilder.Get<UISprite>(Button(195)).spriteName);
 		Assert.Equal("MapStageClear_2", SceneBuilder.Get<UISprite>(Button(185)).spriteName);
 		Assert.False(On(Dungeon(20) + "/Panel"));
-		Assert.Same(Go(House0), m.before_center);
+		Assert.Same(Go(HousePath), m.before_center);
 		m.GoDungeon();
 		Assert.Same(Go(Dungeon(11)), SceneBuilder.Get<UICenterOnChild>(Grid.TrimEnd('/')).centeredObject);
 		Assert.Equal("MapSelect_back", SceneBuilder.Get<UISprite>("UIRoot/BGSprite").spriteName);
