@@ -8,7 +8,7 @@ public static class StageScene
 	// The knight on CharacterPanel (built first, so that GameObject.Find("Camera") meets the knight's
 	// camera before the UI camera): trigger collider, animator with the body's animation events,
 	// the camera that follows it, the sword's hitbox, the fire point and the wing of skill 6.
-	public static readonly string[] Knight =
+	public static readonly string[] KnightSpecs =
 	{
 		"CharacterPanel/Knight#Knight:KnightAct,KnightBodyAct,Animator,BoxCollider2D,MeshRenderer",
 		"CharacterPanel/Knight/Camera:Camera,CameraShake",
@@ -21,7 +21,7 @@ public static class StageScene
 	};
 
 	// UIRoot2 (the stage's panels, hearts, gauges, wave markers, buttons and labels) and the sound boxes.
-	public static readonly string[] UI = new[]
+	public static readonly string[] UiSpecs = new[]
 	{
 		"UIRoot2/Camera:Camera,AudioSource",
 		"UIRoot2/LoadingPanel",
@@ -96,12 +96,12 @@ public static class StageScene
 	.ToArray();
 
 	public static StageManger Manager => SceneBuilder.Get<StageManger>("SceneManager");
-	public static GameObject KnightObject => SceneBuilder.Get("CharacterPanel/Knight");
+	public static GameObject Knight => SceneBuilder.Get("CharacterPanel/Knight");
 
-	// Builds the Stage scene for a stage id as LoadingAct opens it (prefabs registered first).
 	// The notifier that the Logo scene keeps alive through the scene loads.
 	public static readonly string[] Notifier = { "LocalNotifyObj:LocalNotifyScript", "LocalNotifyObj/GAv3:GoogleAnalyticsV3" };
 
+	// Builds the Stage scene for a stage id as LoadingAct opens it (prefabs registered first).
 	public static StageManger Load(int stageId)
 	{
 		PlayerPrefs.SetInt("stage_id", stageId);
@@ -112,14 +112,14 @@ public static class StageScene
 		}
 		RegisterPrefabs();
 		bool kept = GameObject.Find("LocalNotifyObj") != null;
-		SceneBuilder.Load("Stage", Knight.Concat(UI).Concat(Field).Concat(kept ? new string[0] : Notifier).ToArray(), Inspector);
+		SceneBuilder.Load("Stage", KnightSpecs.Concat(UiSpecs).Concat(Field).Concat(kept ? new string[0] : Notifier).ToArray(), Inspector);
 		return Manager;
 	}
 
 	static void Inspector()
 	{
 		StageManger sm = Manager;
-		sm.knight = KnightObject;
+		sm.knight = Knight;
 		sm.knight.transform.localPosition = new Vector3(0, -1, 0);
 		sm.firepoint = SceneBuilder.Get("CharacterPanel/Knight/FirePoint");
 		sm.firepoint.transform.localPosition = new Vector3(0.5f, 0.3f, 0);
@@ -143,7 +143,7 @@ public static class StageScene
 		return go;
 	}
 
-	// Mob ids of Data/mobs with the script each prefab carries (jobs.md §3).
+	// Mob ids of Data/mobs with the script each prefab carries.
 	public static readonly (int id, string act)[] Mobs =
 	{
 		(1, "MobAct"), (5, "MobAct_05"), (8, "MobAct_08"), (11, "MobAct_11"), (13, "MobAct_13"),
